@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Belmera.Game.Bonuses.LevelObjectBonuses.Speed
+{
+    [CreateAssetMenu(menuName = "Belmera/Bonus/Runner speed bonus", fileName = "RunnerSpeedBonus")]
+    public class RunnerSpeedBonus : SpeedBonus
+    {
+    }
+}

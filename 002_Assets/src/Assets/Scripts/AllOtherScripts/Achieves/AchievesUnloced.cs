@@ -1,0 +1,6 @@
+namespace Achieves
+{
+    public class AchievesUnloced : BaseUnloced_lvl
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Achieves
+{
+    public class HiddenObjectUnloced : BaseUnloced_lvl
+    {
+    }
+}

@@ -1,0 +1,36 @@
+using Belmera.Common.Events;
+using Belmera.Game.LevelObject.Components.Worker;
+using Belmera.Game.TaskManagement;
+using Belmera.Utils.Singleton;
+using System.Linq;
+using UnityEngine;
+
+public class Magical_Orientation_Animation : MonoBehaviour
+{
+    [SerializeField] private Task task;
+    
+    private Animator _animator;
+    
+    private void Start()
+    {
+        SceneSingleton<EventManager>.Instance.AddEventListener<TaskInQueueEvent>(OnCurrentTask);
+        _animator = GetComponent<Animator>();
+    }
+
+    private void OnCurrentTask(TaskInQueueEvent taskInQueueEvent)
+    {
+        if(taskInQueueEvent.Target.Task != task) return;
+        if (taskInQueueEvent.EventSubtype != TaskManagerEventType.QUEUE_REMOVED) return;
+        
+        Vector3 vector3 = taskInQueueEvent.Target.Workers.First().transform.position - transform.position;
+        vector3.Normalize();
+        
+        _animator.SetFloat("VelocityX", vector3.x);
+        _animator.SetFloat("VelocityY", vector3.y);
+    }
+    
+    private void OnDestroy()
+    {
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<TaskInQueueEvent>(OnCurrentTask);
+    }
+}

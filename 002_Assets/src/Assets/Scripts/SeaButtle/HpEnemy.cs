@@ -1,0 +1,11 @@
+namespace SeaBattle
+{
+
+    public class HpEnemy : Indicator
+    {
+        protected override void Start()
+        {
+            base.Start();
+        }
+    }
+}

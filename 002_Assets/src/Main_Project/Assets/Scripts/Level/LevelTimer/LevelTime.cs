@@ -1,0 +1,14 @@
+namespace Level
+{
+    public class LevelTime : BaseLevelTimer
+    {
+        protected override void Init()
+        {
+            if (IsGameMode())
+            {
+                gameObject.SetActive(false);
+            }
+            base.Init();
+        }
+    }
+}

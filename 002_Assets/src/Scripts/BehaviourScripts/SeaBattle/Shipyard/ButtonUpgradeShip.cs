@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ButtonUpgradeShip : MonoBehaviour
+{
+    private void Start()
+    {
+        
+    }
+
+    private void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ability
+{
+    public class PlanOverfulfilment : BaseAbility
+    {
+    }
+}

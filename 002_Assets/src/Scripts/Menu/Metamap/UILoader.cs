@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace Level
+{
+    public class UILoader : MonoBehaviour
+    {
+        [SerializeField] Canvas[] prefabsUI;
+        Camera mainCamera;
+
+        private void Start()
+        {
+            mainCamera = Camera.main;
+            InitUI(prefabsUI, mainCamera, transform);
+        }
+
+        void InitUI(Canvas[] prefabsUI, Camera camera, Transform uiParent)
+        {
+            for (int i = 0; i < prefabsUI.Length; i++)
+            {
+                Canvas uiPrefab = Instantiate(prefabsUI[i], uiParent);
+                uiPrefab.worldCamera = camera;
+            }
+        }
+    }
+}

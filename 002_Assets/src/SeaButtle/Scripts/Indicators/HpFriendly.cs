@@ -1,0 +1,10 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SeaBattle
+{
+    public class HpFriendly : Indicator
+    {
+    }
+}

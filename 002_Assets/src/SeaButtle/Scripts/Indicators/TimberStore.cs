@@ -1,0 +1,11 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SeaBattle
+{
+    public class TimberStore : Indicator
+    {
+        
+    }
+}

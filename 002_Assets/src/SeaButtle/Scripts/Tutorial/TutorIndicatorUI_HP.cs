@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace SeaBattle
+{
+
+    public class TutorIndicatorUI_HP : MonoBehaviour
+    {
+        
+    }
+}

@@ -1,0 +1,41 @@
+using Profile;
+using Belmera.Common.Localization;
+using Belmera.Common.Profiles;
+using Belmera.Utils.Singleton;
+using TMPro;
+using UnityEngine;
+
+namespace Main
+{
+    public class ProfileErrorWindow : Window
+    {
+        [SerializeField]
+        private TextMeshProUGUI _text;
+
+        [SerializeField]
+        [LocalizationKey]
+        private string _textKey;
+
+        private void Update()
+        {
+            if (!ProfileManager.CurrentProfileCorrupted)
+            {
+                return;
+            }
+
+            string str = LocalizationManager.Instance.GetString(_textKey);
+            str = str.Replace("%PLAYER_NAME%", ProfileManager.CorruptedProfileName);
+            _text.text = str;
+            ProfileManager.Instance.SetActiveProfile<PiratesPlayerProfile>(string.Empty);
+            ProfileManager.CurrentProfileCorrupted = false;
+            CurrentWindow = null;
+            Show();
+        }
+
+        public override void Close()
+        {
+            base.Close();
+            FindObjectOfType<NewPlayerWindow>().Show();
+        }
+    }
+}
