@@ -132,7 +132,7 @@ namespace Belmera.Game.Level
 
         private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
         {
-            if (levelObjectEvent.EventSubtype == LevelObjectEventType.Created
+            if (levelObjectEvent.EventSubtype == LevelObjectEventType.Enabled
                 && !_levelObjects.Contains(levelObjectEvent.Target))
             {
                 _levelObjects.Add(levelObjectEvent.Target);

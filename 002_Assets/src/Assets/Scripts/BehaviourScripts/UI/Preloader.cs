@@ -17,12 +17,15 @@ public class Preloader : ApplicationSingleton<Preloader>
     {
         PiratesPlayerProfile.Initialize();
         SceneSingleton<EventManager>.Instance.AddEventListener<SceneSwitcherEvent>(OnSceneSwitcherEvent);
-        SceneSingleton<ScreenSizeManager>.Instance.AsyncOperation.completed += (AsyncOperation a) =>
-        {
-            StartCoroutine(FakeAnimation(true));
-            SceneSingleton<ScreenSizeManager>.Instance.AsyncOperation.allowSceneActivation = true;
-            SceneManager.UnloadSceneAsync(0);
-        };
+        StartCoroutine(ActivateMenu());
+    }
+
+    private IEnumerator ActivateMenu()
+    {
+        yield return new WaitUntil(() => SceneSingleton<ScreenSizeManager>.Instance.AsyncOperation?.progress >= 0.9f);
+        StartCoroutine(FakeAnimation(true));
+        SceneSingleton<ScreenSizeManager>.Instance.AsyncOperation.allowSceneActivation = true;
+        SceneManager.UnloadSceneAsync(0);
     }
 
     private void OnSceneSwitcherEvent(SceneSwitcherEvent sceneSwitcherEvent)

@@ -46,7 +46,7 @@ namespace Belmera.Game.LevelObject.Components.Producer
         {
             switch (levelEvent.EventSubtype)
             {
-                case LevelEventType.Start:
+                case LevelEventType.LevelStarted:
                     StartProducing();
                     break;
             }

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Belmera.Common.AnimationBehaviours
+{
+	public class AnimatorParameterSelectorAttribute : PropertyAttribute
+	{
+	}
+}

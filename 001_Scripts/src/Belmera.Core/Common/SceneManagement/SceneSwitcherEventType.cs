@@ -1,0 +1,9 @@
+namespace Belmera.Common.SceneManagement
+{
+	public enum SceneSwitcherEventType
+	{
+		SCENE_SWITCH,
+		SWITCH_PROGRESS,
+		SWITCH_COMPLETE
+	}
+}

@@ -1,0 +1,11 @@
+namespace Belmera.Game.Level
+{
+	public enum LevelEventType
+	{
+		LevelStarted,
+		LevelPaused,
+		LevelUnPaused,
+		LevelComplete,
+		LevelFailed
+	}
+}

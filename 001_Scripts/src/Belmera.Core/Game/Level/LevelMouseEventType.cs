@@ -1,0 +1,10 @@
+namespace Belmera.Game.Level
+{
+	public enum LevelMouseEventType
+	{
+		MouseOver,
+		MouseOut,
+		MouseDown,
+		MouseUp
+	}
+}

@@ -1,0 +1,6 @@
+namespace Belmera.Game.LevelObject.Components.AudioComponent
+{
+	public enum AudioComponentStateType
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Belmera.Game.LevelObject.Components.Common.Areas
+{
+	public enum AreaComponentStateType
+	{
+	}
+}

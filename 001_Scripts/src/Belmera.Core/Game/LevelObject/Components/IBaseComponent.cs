@@ -1,0 +1,6 @@
+namespace Belmera.Game.LevelObject.Components
+{
+	public interface IBaseComponent
+	{
+	}
+}

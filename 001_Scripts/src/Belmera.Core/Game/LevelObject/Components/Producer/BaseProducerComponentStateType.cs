@@ -1,0 +1,7 @@
+namespace Belmera.Game.LevelObject.Components.Producer
+{
+	public enum BaseProducerComponentStateType
+	{
+		OneTimeProducing
+	}
+}

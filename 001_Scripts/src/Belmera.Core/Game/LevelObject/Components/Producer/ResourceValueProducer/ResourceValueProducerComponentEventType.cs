@@ -1,0 +1,10 @@
+namespace Belmera.Game.LevelObject.Components.Producer.ResourceValueProducer
+{
+	public enum ResourceValueProducerComponentEventType
+	{
+		Start,
+		Stop,
+		Filling,
+		Produced
+	}
+}

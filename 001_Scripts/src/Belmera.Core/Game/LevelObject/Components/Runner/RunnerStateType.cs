@@ -1,0 +1,10 @@
+namespace Belmera.Game.LevelObject.Components.Runner
+{
+	public enum RunnerStateType
+	{
+		Idle,
+		Task,
+		TaggedWaypoint,
+		Random
+	}
+}

@@ -1,0 +1,8 @@
+namespace Belmera.Game.LevelObject.Components.VisibilityArea
+{
+	public enum VisibilityAreComponentEventType
+	{
+		Activate,
+		Diactivate
+	}
+}

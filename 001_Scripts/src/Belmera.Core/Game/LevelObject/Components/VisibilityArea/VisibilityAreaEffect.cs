@@ -1,0 +1,6 @@
+namespace Belmera.Game.LevelObject.Components.VisibilityArea
+{
+	public enum VisibilityAreaEffect
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Belmera.Game.LevelObject.Components.WaypointSeeker
+{
+	public enum WaypointSeekerComponentEventType
+	{
+	}
+}

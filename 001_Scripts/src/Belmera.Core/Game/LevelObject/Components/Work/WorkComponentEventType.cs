@@ -1,0 +1,9 @@
+namespace Belmera.Game.LevelObject.Components.Work
+{
+	public enum WorkComponentEventType
+	{
+		WorkStart,
+		WorkProgress,
+		WorkComplete
+	}
+}

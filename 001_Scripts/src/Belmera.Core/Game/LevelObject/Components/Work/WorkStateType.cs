@@ -1,0 +1,10 @@
+namespace Belmera.Game.LevelObject.Components.Work
+{
+	public enum WorkStateType
+	{
+		WorkStartsWithoutWorkers,
+		WorkStartsWithOneWorker,
+		WorkStartsWithAllWorkers,
+		WorkStartsWithSpecificWorkersCount
+	}
+}

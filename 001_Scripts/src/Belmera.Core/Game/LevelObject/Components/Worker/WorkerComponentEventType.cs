@@ -1,0 +1,10 @@
+namespace Belmera.Game.LevelObject.Components.Worker
+{
+	public enum WorkerComponentEventType
+	{
+		TaskRecieved,
+		TaskStarted,
+		TaskCancelled,
+		TaskComplete
+	}
+}

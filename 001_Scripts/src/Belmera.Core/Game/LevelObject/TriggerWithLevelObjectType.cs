@@ -1,0 +1,9 @@
+namespace Belmera.Game.LevelObject
+{
+	public enum TriggerWithLevelObjectType
+	{
+		Any,
+		TriggerOwner,
+		LevelObjectWithTags
+	}
+}

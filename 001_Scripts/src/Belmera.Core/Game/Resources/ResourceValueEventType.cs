@@ -1,0 +1,9 @@
+namespace Belmera.Game.Resources
+{
+	public enum ResourceValueEventType
+	{
+		ResourceValueChanged,
+		ResourceLimitChanged,
+		ResourceToWork
+	}
+}

@@ -1,0 +1,9 @@
+namespace Belmera.Game.TaskManagement
+{
+	public enum TaskTargetType
+	{
+		TaskInitiator,
+		PreviousTaskTarget,
+		LevelObjectWithTags
+	}
+}

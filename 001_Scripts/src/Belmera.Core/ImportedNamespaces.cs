@@ -1,0 +1,7 @@
+namespace Belmera.Game.Common
+{
+}
+
+namespace Belmera.Game.LevelObject.Components.Storage
+{
+}

@@ -1,0 +1,12 @@
+namespace GameCursor
+{
+    public enum CursorMove
+    {
+        Normal,
+        Up,
+        Down,
+        Left,
+        Right,
+        Move
+    }
+}

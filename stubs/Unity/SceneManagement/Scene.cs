@@ -1,0 +1,53 @@
+// Stand-in for the Unity engine: a handle to a loaded scene.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        internal readonly SceneData m_Data;
+
+        internal Scene(SceneData data)
+        {
+            m_Data = data;
+        }
+
+        public string name => m_Data?.m_Name;
+
+        public int buildIndex => m_Data?.m_BuildIndex ?? -1;
+
+        public bool isLoaded => m_Data != null && m_Data.m_IsLoaded;
+
+        public bool IsValid()
+        {
+            return m_Data != null && !m_Data.m_Unloaded;
+        }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            if (m_Data == null)
+            {
+                return new GameObject[0];
+            }
+            return m_Data.m_Roots.FindAll(go => !go.m_Destroyed).ToArray();
+        }
+
+        public static bool operator ==(Scene lhs, Scene rhs)
+        {
+            return ReferenceEquals(lhs.m_Data, rhs.m_Data);
+        }
+
+        public static bool operator !=(Scene lhs, Scene rhs)
+        {
+            return !ReferenceEquals(lhs.m_Data, rhs.m_Data);
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Scene scene && this == scene;
+        }
+
+        public override int GetHashCode()
+        {
+            return m_Data?.m_Handle ?? 0;
+        }
+    }
+}

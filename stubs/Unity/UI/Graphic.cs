@@ -1,0 +1,50 @@
+// Stand-in for Unity UI: the base of UI graphics, which keeps colour and material; nothing is drawn.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        [SerializeField]
+        private Color m_Color = Color.white;
+        [SerializeField]
+        private Material m_Material;
+        [SerializeField]
+        private bool m_RaycastTarget = true;
+
+        public virtual Color color
+        {
+            get => m_Color;
+            set => m_Color = value;
+        }
+
+        public virtual Material material
+        {
+            get => m_Material;
+            set => m_Material = value;
+        }
+
+        public virtual bool raycastTarget
+        {
+            get => m_RaycastTarget;
+            set => m_RaycastTarget = value;
+        }
+
+        public RectTransform rectTransform
+        {
+            get
+            {
+                if (transform is RectTransform rect)
+                {
+                    return rect;
+                }
+                gameObject.AddComponent<RectTransform>();
+                return transform as RectTransform ?? gameObject.GetComponent<RectTransform>();
+            }
+        }
+
+        public virtual void SetNativeSize()
+        {
+        }
+    }
+}

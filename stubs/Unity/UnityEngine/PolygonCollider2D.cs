@@ -1,0 +1,34 @@
+// Stand-in for the Unity engine: a polygon collider, turned and scaled with its transform.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class PolygonCollider2D : Collider2D
+    {
+        private Vector2[] m_Points = Array.Empty<Vector2>();
+        private Vector2 m_Offset;
+
+        public Vector2[] points
+        {
+            get => (Vector2[])m_Points.Clone();
+            set => m_Points = value == null ? Array.Empty<Vector2>() : (Vector2[])value.Clone();
+        }
+
+        public Vector2 offset
+        {
+            get => m_Offset;
+            set => m_Offset = value;
+        }
+
+        internal override List<Vector2> WorldPolygon()
+        {
+            List<Vector2> local = new List<Vector2>();
+            foreach (Vector2 point in m_Points)
+            {
+                local.Add(new Vector2(point.x + m_Offset.x, point.y + m_Offset.y));
+            }
+            return ToWorld(local);
+        }
+    }
+}

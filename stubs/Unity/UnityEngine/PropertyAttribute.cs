@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine: base of the inspector drawing attributes.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public abstract class PropertyAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,297 @@
+// Stand-in for the Unity engine: the player's part, for tests and the start program (not Unity API).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class UnityHost
+    {
+        private static readonly List<string> s_Logs = new List<string>();
+        private static readonly List<string> s_Errors = new List<string>();
+
+        /// Errors and exceptions logged since the last Reset or ClearErrors.
+        public static IReadOnlyList<string> Errors => s_Errors;
+
+        /// Every message logged since the last Reset, errors included.
+        public static IReadOnlyList<string> Logs => s_Logs;
+
+        /// Also writes each logged message to the console.
+        public static bool EchoLogs { get; set; }
+
+        /// Whether the UI event system finds a UI element under the pointer.
+        public static bool PointerOverUI { get; set; }
+
+        /// The folder Application.streamingAssetsPath names.
+        public static string StreamingAssetsPath
+        {
+            get => Application.s_StreamingAssetsPath;
+            set => Application.s_StreamingAssetsPath = value;
+        }
+
+        /// Application.productName.
+        public static string ProductName
+        {
+            set => Application.s_ProductName = value;
+        }
+
+        /// Application.platform.
+        public static RuntimePlatform Platform
+        {
+            set => Application.s_Platform = value;
+        }
+
+        /// Debug.isDebugBuild.
+        public static bool IsDebugBuild
+        {
+            set => Debug.s_IsDebugBuild = value;
+        }
+
+        /// How many times Application.Quit was called.
+        public static int QuitCount => Application.s_QuitCount;
+
+        /// Destroys every object and puts the engine back to its state at start.
+        public static void Reset()
+        {
+            Engine.ResetAll();
+            SceneManager.Reset();
+            Time.Reset();
+            Input.Reset();
+            Screen.Reset();
+            Application.Reset();
+            Resources.s_Assets.Clear();
+            Debug.s_IsDebugBuild = false;
+            PointerOverUI = false;
+            s_Logs.Clear();
+            s_Errors.Clear();
+        }
+
+        /// Runs the static methods marked [RuntimeInitializeOnLoadMethod], BeforeSceneLoad ones first.
+        public static void RunInitializeOnLoadMethods(params Assembly[] assemblies)
+        {
+            List<(MethodInfo method, RuntimeInitializeLoadType loadType)> found = new List<(MethodInfo, RuntimeInitializeLoadType)>();
+            foreach (Assembly assembly in assemblies)
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(t => t != null).ToArray();
+                }
+                foreach (Type type in types)
+                {
+                    if (type.ContainsGenericParameters)
+                    {
+                        continue;
+                    }
+                    foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic |
+                        BindingFlags.DeclaredOnly))
+                    {
+                        RuntimeInitializeOnLoadMethodAttribute attribute =
+                            method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                        if (attribute != null && method.GetParameters().Length == 0)
+                        {
+                            found.Add((method, attribute.m_LoadType));
+                        }
+                    }
+                }
+            }
+            RuntimeInitializeLoadType[] order = { RuntimeInitializeLoadType.BeforeSceneLoad, RuntimeInitializeLoadType.AfterSceneLoad };
+            foreach (RuntimeInitializeLoadType loadType in order)
+            {
+                foreach ((MethodInfo method, RuntimeInitializeLoadType type) in found)
+                {
+                    if (type != loadType)
+                    {
+                        continue;
+                    }
+                    try
+                    {
+                        method.Invoke(null, BindingFlags.DoNotWrapExceptions, null, null, null);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
+            }
+        }
+
+        /// Sets the scenes of the build; a scene's build index is its position.
+        public static void SetBuildScenes(params string[] sceneNames)
+        {
+            SceneManager.SetBuildScenes(sceneNames);
+        }
+
+        /// Adds what runs while the named scene loads; the objects it makes go into that scene.
+        public static void OnSceneLoad(string sceneName, Action populate)
+        {
+            SceneManager.OnSceneLoad(sceneName, populate);
+        }
+
+        /// Loads build scene 0 as the only, active scene, as the player does at start.
+        public static void LoadFirstScene()
+        {
+            SceneManager.LoadFirstScene();
+        }
+
+        /// Runs one frame in Unity's order, then clears the input of that frame.
+        public static void Frame(float deltaTime = 1f / 60f)
+        {
+            if (deltaTime < 0f)
+            {
+                throw new ArgumentOutOfRangeException(nameof(deltaTime));
+            }
+            Engine.RunFrame(deltaTime);
+        }
+
+        /// Runs frames until the given unscaled time has passed.
+        public static void RunFor(float seconds, float deltaTime = 1f / 60f)
+        {
+            RunUntil(() => false, seconds, deltaTime);
+        }
+
+        /// Runs frames until the condition holds (true) or the given unscaled time has passed (false).
+        public static bool RunUntil(Func<bool> condition, float maxSeconds, float deltaTime = 1f / 60f)
+        {
+            if (deltaTime <= 0f)
+            {
+                throw new ArgumentOutOfRangeException(nameof(deltaTime));
+            }
+            double elapsed = 0;
+            while (!condition())
+            {
+                if (elapsed >= maxSeconds - 1e-6)
+                {
+                    return false;
+                }
+                Frame(deltaTime);
+                elapsed += deltaTime;
+            }
+            return true;
+        }
+
+        /// Puts the mouse at a screen position from the next frame on.
+        public static void SetMousePosition(Vector3 position)
+        {
+            Input.SetMousePosition(position);
+        }
+
+        /// Presses a mouse button: down in the next frame, held after.
+        public static void PressMouseButton(int button)
+        {
+            Input.PressMouseButton(button);
+        }
+
+        /// Releases a mouse button: up in the next frame.
+        public static void ReleaseMouseButton(int button)
+        {
+            Input.ReleaseMouseButton(button);
+        }
+
+        /// Presses a key: down in the next frame, held after.
+        public static void PressKey(KeyCode key)
+        {
+            Input.PressKey(key);
+        }
+
+        /// Releases a key: up in the next frame.
+        public static void ReleaseKey(KeyCode key)
+        {
+            Input.ReleaseKey(key);
+        }
+
+        /// Sets an instance field of any access, searched up the class hierarchy, as a scene or asset file would.
+        public static void SetField(object target, string fieldName, object value)
+        {
+            FieldInfo field = FindField(target, fieldName);
+            field.SetValue(target, Convert(value, field.FieldType, fieldName));
+        }
+
+        /// Reads an instance field of any access, searched up the class hierarchy.
+        public static T GetField<T>(object target, string fieldName)
+        {
+            return (T)FindField(target, fieldName).GetValue(target);
+        }
+
+        /// Sets the monitor's resolution (Screen.currentResolution) and the window's size.
+        public static void SetScreenResolution(int width, int height)
+        {
+            Screen.SetMonitor(width, height);
+        }
+
+        /// Makes Resources.Load return the asset for the path.
+        public static void RegisterResource(string path, Object asset)
+        {
+            Resources.s_Assets[path] = asset;
+        }
+
+        /// Forgets the errors logged so far.
+        public static void ClearErrors()
+        {
+            s_Errors.Clear();
+        }
+
+        internal static void Record(string message, bool isError)
+        {
+            s_Logs.Add(message);
+            if (isError)
+            {
+                s_Errors.Add(message);
+            }
+            if (EchoLogs)
+            {
+                Console.WriteLine(message);
+            }
+        }
+
+        private static FieldInfo FindField(object target, string fieldName)
+        {
+            if (target == null)
+            {
+                throw new ArgumentNullException(nameof(target));
+            }
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+                FieldInfo field = type.GetField(fieldName, flags) ?? type.GetField("<" + fieldName + ">k__BackingField", flags);
+                if (field != null)
+                {
+                    return field;
+                }
+            }
+            throw new MissingFieldException("Type '" + target.GetType().FullName + "' has no instance field '" + fieldName + "'.");
+        }
+
+        private static object Convert(object value, Type fieldType, string fieldName)
+        {
+            if (value == null || fieldType.IsInstanceOfType(value))
+            {
+                return value;
+            }
+            try
+            {
+                if (fieldType.IsEnum)
+                {
+                    return Enum.ToObject(fieldType, value);
+                }
+                if (fieldType.IsPrimitive && value is IConvertible)
+                {
+                    return System.Convert.ChangeType(value, fieldType);
+                }
+            }
+            catch (Exception e)
+            {
+                throw new ArgumentException("Cannot set field '" + fieldName + "' of type " + fieldType.FullName + " to a " +
+                    value.GetType().FullName + ".", e);
+            }
+            throw new ArgumentException("Cannot set field '" + fieldName + "' of type " + fieldType.FullName + " to a " +
+                value.GetType().FullName + ".");
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Belmera.Utils;
+using Profile;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    // Each test starts from a fresh engine and a fresh profile folder, as a new player start would, and fails on any error the host logged.
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string AppDataPath;
+
+        protected GameTest()
+        {
+            UnityHost.Reset();
+            AppDataPath = Directory.CreateTempSubdirectory("game-tests").FullName;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", AppDataPath);
+            typeof(PiratesPlayerProfile).GetField("_initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            UnityHost.RunInitializeOnLoadMethods(typeof(PiratesPlayerProfile).Assembly);
+        }
+
+        public void Dispose()
+        {
+            string[] errors = UnityHost.Errors.ToArray();
+            UnityHost.Reset();
+            Assert.Empty(errors);
+        }
+
+        protected static SceneField SceneField(string sceneName)
+        {
+            SceneField sceneField = new SceneField();
+            UnityHost.SetField(sceneField, "_sceneName", sceneName);
+            return sceneField;
+        }
+
+        protected static T AddConfigured<T>(GameObject gameObject, params (string field, object value)[] fields) where T : Component
+        {
+            bool active = gameObject.activeSelf;
+            gameObject.SetActive(false);
+            T component = gameObject.AddComponent<T>();
+            foreach ((string field, object value) in fields)
+            {
+                UnityHost.SetField(component, field, value);
+            }
+            gameObject.SetActive(active);
+            return component;
+        }
+    }
+}
