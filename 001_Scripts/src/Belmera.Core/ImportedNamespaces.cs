@@ -5,3 +5,51 @@ namespace Belmera.Game.Common
 namespace Belmera.Game.LevelObject.Components.Storage
 {
 }
+
+namespace Belmera.Common.Sights
+{
+}
+
+namespace Belmera.Common.Timers
+{
+}
+
+namespace Belmera.Game.Conditions
+{
+}
+
+namespace Belmera.Game.LevelObject.Inventory
+{
+}
+
+namespace Belmera.Game.LevelObject.StateMachine
+{
+}
+
+namespace Belmera.Game.LevelSaving
+{
+}
+
+namespace Belmera.Game.LevelSaving.PersistantState
+{
+}
+
+namespace Belmera.Game.Settings
+{
+}
+
+namespace Belmera.Game.UI.Windows.Settings.Elements
+{
+}
+
+namespace Belmera.Utils.Tween
+{
+}
+
+namespace Belmera.Game.LevelObject.Turret
+{
+}
+
+namespace Belmera.Game.LevelObject.Turret.Capture
+{
+}

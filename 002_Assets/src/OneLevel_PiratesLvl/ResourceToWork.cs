@@ -32,12 +32,12 @@ public class ResourceToWork : MonoBehaviour
         {
             return;
         }
-        if (workerComponentEvent.EventSubtype == WorkComponentEventType.WorkBegun)
+        if (workerComponentEvent.EventSubtype == WorkComponentEventType.WorkStart)
         {
             _checkTime = StartCoroutine(TimeCheckToResource());
         }
 
-        if (workerComponentEvent.EventSubtype == WorkComponentEventType.WorkEnded)
+        if (workerComponentEvent.EventSubtype == WorkComponentEventType.WorkComplete)
         {
             StopCoroutine(_checkTime);
         }

@@ -213,7 +213,7 @@ namespace Level
             var levelObject = levelMouseEvent.Target as LevelObject;
             if (levelObject != null)
             {
-                if (levelMouseEvent.EventSubtype == LevelMouseEventType.Enter)
+                if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseOver)
                 {
                     if (_notPath != null)
                     {

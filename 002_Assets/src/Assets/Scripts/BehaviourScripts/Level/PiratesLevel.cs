@@ -51,7 +51,7 @@ public class PiratesLevel : Belmera.Game.Level.Level
 
     private void OnTriggerHandlerEvent(TriggerHandlerEvent triggerHandlerEvent)
     {
-        if(triggerHandlerEvent.EventSubtype != TriggerHandlerEventType.INSIDE)return;
+        if(triggerHandlerEvent.EventSubtype != TriggerHandlerEventType.TriggerHandlerComplete)return;
 
         if (triggerHandlerEvent.Target == _endTrigger)
         {

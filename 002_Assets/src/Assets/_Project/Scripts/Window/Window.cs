@@ -11,7 +11,7 @@ public class Window : MonoBehaviour
 {
 	protected static List<Window> _windowsStack;
 	public static Window CurrentWindow;
-	protected Action da;
+	protected Action OnShowComplete;
 
 	[SerializeField] protected AnimationCurve curveOpen;
 	[SerializeField] protected AnimationCurve curveClose;
@@ -81,7 +81,7 @@ public class Window : MonoBehaviour
 
 		_animationComplete = true;
 		
-		da?.Invoke();
+		OnShowComplete?.Invoke();
 
 		if (FindObjectOfType<TutorialUI_Base>() == null)
 		{

@@ -65,11 +65,11 @@ namespace Level
             if (lvlObject == null || lvlObject != _levelObject)
                 return;
 
-            if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseEnter)
+            if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseOver)
             {
                 StartHighlight();
             }
-            else if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseExit && _currentHighlight > float.Epsilon)
+            else if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseOut && _currentHighlight > float.Epsilon)
             {
                 StopHighlight();
             }

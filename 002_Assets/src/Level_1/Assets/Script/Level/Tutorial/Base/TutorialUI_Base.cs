@@ -276,7 +276,7 @@ namespace Level.Tutorial
 
         private void OnTaskManagerEvent(TaskInQueueEvent taskInQueueEvent)
         {
-            if(taskInQueueEvent.EventSubtype != TaskManagerEventType.TaskFinished || _arrowsByObjects.Count == 0)
+            if(taskInQueueEvent.EventSubtype != TaskManagerEventType.TaskComplete || _arrowsByObjects.Count == 0)
                 return;
 
             if (!_arrowsByObjects.ContainsKey(taskInQueueEvent.Target.Target))
@@ -299,7 +299,7 @@ namespace Level.Tutorial
             if (_triggerHandler != triggerHandlerEvent.Target)
                 return;
             
-            if(triggerHandlerEvent.EventSubtype != TriggerHandlerEventType.Triggered)
+            if(triggerHandlerEvent.EventSubtype != TriggerHandlerEventType.TriggerHandlerComplete)
                 return;
             
             HideTutorial();

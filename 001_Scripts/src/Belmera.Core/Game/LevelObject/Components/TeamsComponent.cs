@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Belmera.Game.LevelObject.Components
+{
+	public class TeamsComponent : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Profile
+{
+    public static class GameMode
+    {
+        public const int Timeless = 0;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Markert
+{
+    public enum Markert
+    {
+        Raw,
+        Process,
+        Ware
+    }
+}

@@ -1,0 +1,10 @@
+namespace Level.Tutorial
+{
+    public enum PositionAnimationArrow
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,11 @@
+namespace Level.Tutorial
+{
+    public enum PositionTextPanel
+    {
+        None,
+        Up,
+        Down,
+        UpButton,
+        DownButton
+    }
+}
