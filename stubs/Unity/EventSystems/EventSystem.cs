@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: the UI event system; its raycast finds the UI objects the host says are under the pointer.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -9,12 +8,8 @@ namespace UnityEngine.EventSystems
         internal static readonly List<GameObject> UiUnderPointer = new List<GameObject>();
 
         private static EventSystem s_Current;
-        [NonSerialized]
-        private GameObject m_CurrentSelected;
 
         public static EventSystem current => s_Current != null ? s_Current : null;
-
-        public GameObject currentSelectedGameObject => m_CurrentSelected != null ? m_CurrentSelected : null;
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
@@ -26,11 +21,6 @@ namespace UnityEngine.EventSystems
                     raycastResults.Add(new RaycastResult { gameObject = hit });
                 }
             }
-        }
-
-        internal void SetSelectedGameObject(GameObject selected)
-        {
-            m_CurrentSelected = selected;
         }
 
         private void OnEnable()

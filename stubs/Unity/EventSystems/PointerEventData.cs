@@ -8,15 +8,6 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
         public Vector2 position { get; set; }
-
-        public InputButton button { get; set; }
     }
 }

@@ -3,6 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public struct RaycastResult
     {
-        public GameObject gameObject { get; set; }
+        internal GameObject gameObject { get; set; }
     }
 }

@@ -12,23 +12,7 @@ namespace UnityEngine.SceneManagement
 
         public string name => m_Data?.m_Name;
 
-        public int buildIndex => m_Data?.m_BuildIndex ?? -1;
-
         public bool isLoaded => m_Data != null && m_Data.m_IsLoaded;
-
-        public bool IsValid()
-        {
-            return m_Data != null && !m_Data.m_Unloaded;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            if (m_Data == null)
-            {
-                return new GameObject[0];
-            }
-            return m_Data.m_Roots.FindAll(go => !go.m_Destroyed).ToArray();
-        }
 
         public static bool operator ==(Scene lhs, Scene rhs)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
         internal readonly List<GameObject> m_Roots = new List<GameObject>();
         internal bool m_IsLoaded;
         internal bool m_Unloading;
-        internal bool m_Unloaded;
 
         internal SceneData(string name, int buildIndex)
         {

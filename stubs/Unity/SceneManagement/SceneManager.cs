@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: loads and unloads scenes from the host's build list; a scene holds what the host puts into it.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -27,25 +26,11 @@ namespace UnityEngine.SceneManagement
             Reset();
         }
 
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static event UnityAction<Scene> sceneUnloaded;
-
         public static int sceneCount => s_Loaded.Count;
 
         public static Scene GetActiveScene()
         {
             return new Scene(s_Active);
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.m_Data == null || !s_Loaded.Contains(scene.m_Data) || !scene.m_Data.m_IsLoaded)
-            {
-                return false;
-            }
-            s_Active = scene.m_Data;
-            return true;
         }
 
         public static Scene GetSceneAt(int index)
@@ -58,11 +43,6 @@ namespace UnityEngine.SceneManagement
             return new Scene(s_Loaded.Find(scene => scene.m_Name == name));
         }
 
-        public static void LoadScene(string sceneName)
-        {
-            LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             int buildIndex = BuildIndexOf(sceneName);
@@ -72,7 +52,7 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
+        private static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
             if (sceneBuildIndex < 0 || sceneBuildIndex >= s_BuildScenes.Count)
             {
@@ -102,16 +82,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
         {
             return Unload(s_Loaded.Find(scene => scene.m_BuildIndex == sceneBuildIndex && !scene.m_Unloading));
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return Unload(s_Loaded.Find(scene => scene.m_Name == sceneName && !scene.m_Unloading));
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            return Unload(scene.m_Data);
         }
 
         internal static SceneData DontDestroyScene
@@ -214,8 +184,6 @@ namespace UnityEngine.SceneManagement
             s_Active = null;
             s_Loading = null;
             s_DontDestroy = null;
-            sceneLoaded = null;
-            sceneUnloaded = null;
             SceneForNewObject();
         }
 
@@ -291,14 +259,6 @@ namespace UnityEngine.SceneManagement
                 }
             }
             ActivateRoots(DontDestroyScene);
-            try
-            {
-                sceneLoaded?.Invoke(new Scene(scene), mode);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
         }
 
         private static void ActivateRoots(SceneData scene)
@@ -329,15 +289,6 @@ namespace UnityEngine.SceneManagement
             {
                 s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : null;
             }
-            try
-            {
-                sceneUnloaded?.Invoke(new Scene(scene));
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
-            scene.m_Unloaded = true;
         }
     }
 }

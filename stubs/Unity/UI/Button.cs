@@ -14,10 +14,6 @@ namespace UnityEngine.UI
         {
         }
 
-        public ButtonClickedEvent onClick
-        {
-            get => m_OnClick;
-            set => m_OnClick = value;
-        }
+        public ButtonClickedEvent onClick => m_OnClick;
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine.UI
         private Color m_Color = Color.white;
         [SerializeField]
         private Material m_Material;
-        [SerializeField]
-        private bool m_RaycastTarget = true;
 
         public virtual Color color
         {
@@ -24,12 +22,6 @@ namespace UnityEngine.UI
             set => m_Material = value;
         }
 
-        public virtual bool raycastTarget
-        {
-            get => m_RaycastTarget;
-            set => m_RaycastTarget = value;
-        }
-
         public RectTransform rectTransform
         {
             get
@@ -41,10 +33,6 @@ namespace UnityEngine.UI
                 gameObject.AddComponent<RectTransform>();
                 return transform as RectTransform ?? gameObject.GetComponent<RectTransform>();
             }
-        }
-
-        public virtual void SetNativeSize()
-        {
         }
     }
 }

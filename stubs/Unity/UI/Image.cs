@@ -28,7 +28,7 @@ namespace UnityEngine.UI
             set => m_FillAmount = Mathf.Clamp01(value);
         }
 
-        public override void SetNativeSize()
+        public void SetNativeSize()
         {
             if (m_Sprite == null)
             {

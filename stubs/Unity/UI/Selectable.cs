@@ -20,11 +20,7 @@ namespace UnityEngine.UI
             set => m_Interactable = value;
         }
 
-        public Image image
-        {
-            get => m_TargetGraphic as Image;
-            set => m_TargetGraphic = value;
-        }
+        public Image image => m_TargetGraphic as Image;
 
         public Navigation navigation
         {
@@ -40,11 +36,6 @@ namespace UnityEngine.UI
 
         public virtual void Select()
         {
-            EventSystem eventSystem = EventSystem.current;
-            if (eventSystem != null)
-            {
-                eventSystem.SetSelectedGameObject(gameObject);
-            }
         }
     }
 }

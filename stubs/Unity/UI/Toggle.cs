@@ -1,7 +1,4 @@
 // Stand-in for Unity UI: an on/off control, optionally in a group of which one is on.
-using System;
-using UnityEngine.Events;
-
 namespace UnityEngine.UI
 {
     public class Toggle : Selectable
@@ -10,40 +7,6 @@ namespace UnityEngine.UI
         private ToggleGroup m_Group;
         [SerializeField]
         private bool m_IsOn;
-        [SerializeField]
-        private ToggleEvent m_OnValueChanged = new ToggleEvent();
-
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
-        public ToggleEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set
-            {
-                if (m_Group != null)
-                {
-                    m_Group.UnregisterToggle(this);
-                }
-                m_Group = value;
-                if (m_Group != null && isActiveAndEnabled)
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn)
-                    {
-                        m_Group.NotifyToggleOn(this);
-                    }
-                }
-            }
-        }
 
         public bool isOn
         {
@@ -57,13 +20,12 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 if (m_Group != null && m_Group.isActiveAndEnabled && isActiveAndEnabled)
                 {
-                    if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                    if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.AllowSwitchOff))
                     {
                         m_IsOn = true;
                         m_Group.NotifyToggleOn(this);
                     }
                 }
-                m_OnValueChanged.Invoke(m_IsOn);
             }
         }
 

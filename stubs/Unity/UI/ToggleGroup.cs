@@ -11,11 +11,7 @@ namespace UnityEngine.UI
         private bool m_AllowSwitchOff;
         private readonly List<Toggle> m_Toggles = new List<Toggle>();
 
-        public bool allowSwitchOff
-        {
-            get => m_AllowSwitchOff;
-            set => m_AllowSwitchOff = value;
-        }
+        internal bool AllowSwitchOff => m_AllowSwitchOff;
 
         public IEnumerable<Toggle> ActiveToggles()
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: a curve of keys, evaluated as cubic Hermite segments over the keys' tangents.
+// Stand-in for the Unity engine: a curve of keys (from the scene or asset, sorted by time), evaluated as cubic Hermite segments over the keys' tangents.
 using System;
 
 namespace UnityEngine
@@ -8,23 +8,6 @@ namespace UnityEngine
     {
         [SerializeField]
         private Keyframe[] m_Keys;
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            m_Keys = (Keyframe[])(keys ?? Array.Empty<Keyframe>()).Clone();
-            Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float tangent = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
 
         public float Evaluate(float time)
         {

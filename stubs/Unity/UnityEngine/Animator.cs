@@ -19,8 +19,6 @@ namespace UnityEngine
         [NonSerialized]
         private float _normalizedTime;
 
-        public float speed { get; set; } = 1f;
-
         public int layerCount => 1;
 
         public static int StringToHash(string name)
@@ -93,19 +91,9 @@ namespace UnityEngine
             _bools[StringToHash(name)] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            return _bools.TryGetValue(StringToHash(name), out bool value) && value;
-        }
-
         public void SetTrigger(string name)
         {
             SetBool(name, true);
-        }
-
-        public void ResetTrigger(string name)
-        {
-            SetBool(name, false);
         }
 
         public void SetFloat(string name, float value)
@@ -118,24 +106,9 @@ namespace UnityEngine
             _floats[id] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return GetFloat(StringToHash(name));
-        }
-
-        public float GetFloat(int id)
-        {
-            return _floats.TryGetValue(id, out float value) ? value : 0f;
-        }
-
         public void SetInteger(string name, int value)
         {
             _integers[StringToHash(name)] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return _integers.TryGetValue(StringToHash(name), out int value) ? value : 0;
         }
     }
 }

@@ -29,9 +29,6 @@ namespace UnityEngine
 
         public static string streamingAssetsPath => s_StreamingAssetsPath;
 
-        public static string persistentDataPath =>
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), s_ProductName);
-
         public static string productName => s_ProductName;
 
         public static RuntimePlatform platform => s_Platform;

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: a scene load or unload that completes over the next frames.
-using System;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -14,8 +13,6 @@ namespace UnityEngine
         internal float m_Progress;
         private bool m_IsDone;
         private bool m_AllowSceneActivation = true;
-        private int m_Priority;
-        private Action<AsyncOperation> m_Completed;
 
         internal AsyncOperation(int buildIndex, LoadSceneMode mode)
         {
@@ -41,54 +38,10 @@ namespace UnityEngine
             set => m_AllowSceneActivation = value;
         }
 
-        public int priority
-        {
-            get => m_Priority;
-            set => m_Priority = value;
-        }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (m_IsDone)
-                {
-                    Invoke(value);
-                }
-                else
-                {
-                    m_Completed += value;
-                }
-            }
-            remove => m_Completed -= value;
-        }
-
         internal void Complete()
         {
             m_Progress = 1f;
             m_IsDone = true;
-            Action<AsyncOperation> handlers = m_Completed;
-            m_Completed = null;
-            Invoke(handlers);
-        }
-
-        private void Invoke(Action<AsyncOperation> handlers)
-        {
-            if (handlers == null)
-            {
-                return;
-            }
-            foreach (Delegate handler in handlers.GetInvocationList())
-            {
-                try
-                {
-                    ((Action<AsyncOperation>)handler)(this);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
         }
     }
 }

@@ -8,17 +8,7 @@ namespace UnityEngine
         private Vector2 m_Size = new Vector2(1f, 1f);
         private Vector2 m_Offset;
 
-        public Vector2 size
-        {
-            get => m_Size;
-            set => m_Size = value;
-        }
-
-        public Vector2 offset
-        {
-            get => m_Offset;
-            set => m_Offset = value;
-        }
+        public Vector2 size => m_Size;
 
         internal override List<Vector2> WorldPolygon()
         {

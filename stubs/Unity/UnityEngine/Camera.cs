@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        private bool m_Orthographic = true;
         private float m_OrthographicSize = 5f;
 
         public static Camera main
@@ -19,12 +18,6 @@ namespace UnityEngine
                 }
                 return null;
             }
-        }
-
-        public bool orthographic
-        {
-            get => m_Orthographic;
-            set => m_Orthographic = value;
         }
 
         public float orthographicSize
@@ -67,7 +60,7 @@ namespace UnityEngine
             return new Vector3((position.x - centre.x) / width + 0.5f, (position.y - centre.y) / height + 0.5f, position.z - centre.z);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 position)
+        internal Vector3 ViewportToWorldPoint(Vector3 position)
         {
             Vector3 centre = transform.position;
             float height = m_OrthographicSize * 2f;

@@ -14,12 +14,6 @@ namespace UnityEngine
             set => m_Radius = value;
         }
 
-        public Vector2 offset
-        {
-            get => m_Offset;
-            set => m_Offset = value;
-        }
-
         internal override bool GetCircle(out Vector2 centre, out float radius)
         {
             Vector3 world = transform.TransformPoint(new Vector3(m_Offset.x, m_Offset.y, 0f));

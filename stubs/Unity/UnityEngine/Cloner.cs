@@ -118,7 +118,7 @@ namespace UnityEngine
             return clone;
         }
 
-        private static object CreateInstance(Type type)
+        internal static object CreateInstance(Type type)
         {
             ConstructorInfo constructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
                 null, Type.EmptyTypes, null);
@@ -132,6 +132,37 @@ namespace UnityEngine
                 created.AssignInstanceId();
             }
             return instance;
+        }
+
+        internal static void InitializeSerializedFields(object target, int depth = 0)
+        {
+            foreach (FieldInfo field in SerializedFields(target.GetType()))
+            {
+                Type type = field.FieldType;
+                if (field.DeclaringType.Assembly == typeof(Object).Assembly || type.IsValueType || field.GetValue(target) != null ||
+                    typeof(Object).IsAssignableFrom(type) || !IsSerializable(type))
+                {
+                    continue;
+                }
+                if (type == typeof(string))
+                {
+                    field.SetValue(target, "");
+                }
+                else if (type.IsArray)
+                {
+                    field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                }
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    field.SetValue(target, Activator.CreateInstance(type));
+                }
+                else if (depth < MaxDepth)
+                {
+                    object value = CreateInstance(type);
+                    InitializeSerializedFields(value, depth + 1);
+                    field.SetValue(target, value);
+                }
+            }
         }
 
         private static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth)

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: the base of everything attached to a GameObject.
-using System;
 
 namespace UnityEngine
 {
@@ -10,12 +9,6 @@ namespace UnityEngine
         public GameObject gameObject => m_GameObject;
 
         public Transform transform => m_GameObject?.transform;
-
-        public string tag
-        {
-            get => m_GameObject.tag;
-            set => m_GameObject.tag = value;
-        }
 
         internal override string GetName()
         {
@@ -39,19 +32,9 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return m_GameObject.GetComponentInChildren<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentInChildren<T>(includeInactive);
         }
 
         public T GetComponentInParent<T>()

@@ -20,5 +20,13 @@ namespace UnityEngine
             LastHotspot = hotspot;
             LastMode = cursorMode;
         }
+
+        internal static void Reset()
+        {
+            s_Visible = true;
+            LastTexture = null;
+            LastHotspot = default;
+            LastMode = CursorMode.Auto;
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
             UnityHost.Record(Text(message), false);
         }
 
-        public static void LogWarning(object message)
+        internal static void LogWarning(object message)
         {
             UnityHost.Record("Warning: " + Text(message), false);
         }
@@ -24,7 +24,7 @@ namespace UnityEngine
             UnityHost.Record("Error: " + Text(message), true);
         }
 
-        public static void LogException(Exception exception)
+        internal static void LogException(Exception exception)
         {
             UnityHost.Record("Exception: " + exception, true);
         }

@@ -379,6 +379,7 @@ namespace UnityEngine
                     Messages.Send(behaviour, Message.OnGUI);
                 }
             }
+            GUILayout.PressedButtons.Clear();
         }
 
         private static void MouseMessages()

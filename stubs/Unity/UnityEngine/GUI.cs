@@ -12,10 +12,5 @@ namespace UnityEngine
         public static void Label(Rect position, string text, GUIStyle style)
         {
         }
-
-        public static bool Button(Rect position, string text)
-        {
-            return GUILayout.PressedButtons.Contains(text);
-        }
     }
 }

@@ -14,11 +14,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal string m_Tag = "Untagged";
 
-        public GameObject()
-            : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             m_Name = name;
@@ -39,8 +34,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
 
         public Transform transform => m_Transform;
-
-        public Scene scene => new Scene(SceneData);
 
         public bool activeSelf => m_ActiveSelf;
 
@@ -63,12 +56,6 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get => m_Tag;
-            set => m_Tag = value;
-        }
-
         internal SceneData SceneData => m_Transform.Root.m_GameObject.m_Scene;
 
         public void SetActive(bool value)
@@ -87,7 +74,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type componentType)
+        internal Component AddComponent(Type componentType)
         {
             if (componentType == null)
             {
@@ -191,7 +178,7 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component component in m_Components)
             {
@@ -203,7 +190,7 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
+        internal T[] GetComponents<T>()
         {
             List<T> result = new List<T>();
             CollectComponents(result);
@@ -215,7 +202,7 @@ namespace UnityEngine
             return GetComponentInChildren<T>(false);
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
+        internal T GetComponentInChildren<T>(bool includeInactive)
         {
             if (includeInactive || activeInHierarchy)
             {
@@ -241,7 +228,7 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(false);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        internal T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> result = new List<T>();
             CollectInChildren(result, includeInactive);

@@ -8,7 +8,6 @@ namespace UnityEngine
         private static readonly HashSet<int> s_ButtonsHeld = new HashSet<int>();
         private static readonly HashSet<int> s_ButtonsDown = new HashSet<int>();
         private static readonly HashSet<int> s_ButtonsUp = new HashSet<int>();
-        private static readonly HashSet<KeyCode> s_KeysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
         private static Vector3 s_MousePosition;
@@ -28,11 +27,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button)
         {
             return s_ButtonsUp.Contains(button);
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return s_KeysHeld.Contains(key);
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -64,13 +58,11 @@ namespace UnityEngine
 
         internal static void PressKey(KeyCode key)
         {
-            s_KeysHeld.Add(key);
             s_KeysDown.Add(key);
         }
 
         internal static void ReleaseKey(KeyCode key)
         {
-            s_KeysHeld.Remove(key);
             s_KeysUp.Add(key);
         }
 
@@ -86,7 +78,6 @@ namespace UnityEngine
         {
             EndFrame();
             s_ButtonsHeld.Clear();
-            s_KeysHeld.Clear();
             s_MousePosition = new Vector3(0f, 0f, 0f);
         }
     }

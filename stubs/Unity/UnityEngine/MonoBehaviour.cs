@@ -10,6 +10,11 @@ namespace UnityEngine
         internal bool m_EnabledCalled;
         internal bool m_Started;
 
+        public MonoBehaviour()
+        {
+            Cloner.InitializeSerializedFields(this);
+        }
+
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal bool m_Destroyed;
         internal bool m_PendingDestroy;
 
-        public Object()
+        internal Object()
         {
             AssignInstanceId();
         }
@@ -26,7 +26,7 @@ namespace UnityEngine
         public string name
         {
             get => GetName();
-            set => SetName(value);
+            internal set => SetName(value);
         }
 
         internal virtual string GetName()

@@ -1,30 +1,18 @@
-// Stand-in for the Unity engine: a particle system that keeps whether it plays and its shape radius; no particles.
-using System;
-
+// Stand-in for the Unity engine: a particle system that keeps its shape radius; no particles.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
         [SerializeField]
         private float m_ShapeRadius = 1f;
-        [NonSerialized]
-        private bool m_Playing;
-
-        public bool isPlaying => m_Playing;
 
         public ShapeModule shape => new ShapeModule(this);
 
         public void Play()
         {
-            m_Playing = true;
         }
 
         public void Stop()
-        {
-            m_Playing = false;
-        }
-
-        public void Clear()
         {
         }
 

@@ -20,14 +20,13 @@ namespace UnityEngine
                 {
                     if (collider.OverlapPoint(origin))
                     {
-                        hits.Add(new RaycastHit2D(collider, origin));
+                        hits.Add(new RaycastHit2D(collider));
                         fractions.Add(0f);
                     }
                 }
                 else if (collider.Raycast(origin, end, out float fraction))
                 {
-                    Vector2 point = new Vector2(origin.x + (end.x - origin.x) * fraction, origin.y + (end.y - origin.y) * fraction);
-                    hits.Add(new RaycastHit2D(collider, point));
+                    hits.Add(new RaycastHit2D(collider));
                     fractions.Add(fraction);
                 }
             }
@@ -58,7 +57,7 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public static Collider2D OverlapPoint(Vector2 point)
+        internal static Collider2D OverlapPoint(Vector2 point)
         {
             foreach (Collider2D collider in Colliders())
             {

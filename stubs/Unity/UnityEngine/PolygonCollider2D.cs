@@ -9,18 +9,6 @@ namespace UnityEngine
         private Vector2[] m_Points = Array.Empty<Vector2>();
         private Vector2 m_Offset;
 
-        public Vector2[] points
-        {
-            get => (Vector2[])m_Points.Clone();
-            set => m_Points = value == null ? Array.Empty<Vector2>() : (Vector2[])value.Clone();
-        }
-
-        public Vector2 offset
-        {
-            get => m_Offset;
-            set => m_Offset = value;
-        }
-
         internal override List<Vector2> WorldPolygon()
         {
             List<Vector2> local = new List<Vector2>();

@@ -1,12 +1,10 @@
-// Stand-in for the Unity engine: a renderer that keeps its sorting, material and visibility; nothing is drawn.
+// Stand-in for the Unity engine: a renderer that keeps its sorting and material; nothing is drawn.
 using System;
 
 namespace UnityEngine
 {
     public class Renderer : Component
     {
-        [SerializeField]
-        private bool m_Enabled = true;
         [SerializeField]
         private string m_SortingLayerName = "Default";
         [SerializeField]
@@ -15,12 +13,6 @@ namespace UnityEngine
         private Material m_Material;
         [NonSerialized]
         private Material m_InstancedMaterial;
-
-        public bool enabled
-        {
-            get => m_Enabled;
-            set => m_Enabled = value;
-        }
 
         public string sortingLayerName
         {
@@ -34,11 +26,7 @@ namespace UnityEngine
             set => m_SortingOrder = value;
         }
 
-        public Material sharedMaterial
-        {
-            get => m_Material;
-            set => m_Material = value;
-        }
+        public Material sharedMaterial => m_Material;
 
         public Material material
         {

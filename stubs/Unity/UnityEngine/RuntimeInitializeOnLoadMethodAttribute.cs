@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum RuntimeInitializeLoadType
+    internal enum RuntimeInitializeLoadType
     {
         AfterSceneLoad = 0,
         BeforeSceneLoad = 1
@@ -19,7 +19,7 @@ namespace UnityEngine
         {
         }
 
-        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)
+        internal RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)
         {
             m_LoadType = loadType;
         }

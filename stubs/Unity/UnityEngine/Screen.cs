@@ -3,9 +3,9 @@ namespace UnityEngine
 {
     public struct Resolution
     {
-        public int width { get; set; }
+        public int width { get; internal set; }
 
-        public int height { get; set; }
+        public int height { get; internal set; }
     }
 
     public enum FullScreenMode

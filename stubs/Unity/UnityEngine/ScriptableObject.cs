@@ -5,6 +5,7 @@ namespace UnityEngine
     {
         public ScriptableObject()
         {
+            Cloner.InitializeSerializedFields(this);
         }
     }
 }

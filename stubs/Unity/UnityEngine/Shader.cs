@@ -7,11 +7,6 @@ namespace UnityEngine
         {
         }
 
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
-
         public static int PropertyToID(string name)
         {
             uint hash = 2166136261;

@@ -18,17 +18,15 @@ namespace UnityEngine
 
         public Texture2D texture => m_Texture;
 
-        public Rect rect => m_Rect;
+        internal Rect rect => m_Rect;
 
-        public Vector2 pivot => new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height);
-
-        public float pixelsPerUnit => m_PixelsPerUnit;
+        internal float pixelsPerUnit => m_PixelsPerUnit;
 
         internal Bounds localBounds
         {
             get
             {
-                Vector2 size = new Vector2(m_Rect.width, m_Rect.height) / m_PixelsPerUnit;
+                Vector2 size = new Vector2(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit);
                 Vector2 center = new Vector2((0.5f - m_Pivot.x) * size.x, (0.5f - m_Pivot.y) * size.y);
                 return new Bounds(center, size);
             }

@@ -8,7 +8,7 @@ namespace UnityEngine
         [SerializeField]
         private protected int m_Height;
 
-        protected Texture()
+        private protected Texture()
         {
         }
 

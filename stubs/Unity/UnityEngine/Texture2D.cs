@@ -18,7 +18,7 @@ namespace UnityEngine
             Reinitialize(width, height);
         }
 
-        public bool Reinitialize(int width, int height)
+        internal bool Reinitialize(int width, int height)
         {
             m_Width = width;
             m_Height = height;
@@ -33,11 +33,6 @@ namespace UnityEngine
                 throw new ArgumentException("Array size must be at least width*height");
             }
             Array.Copy(colors, m_Pixels, m_Pixels.Length);
-        }
-
-        public Color[] GetPixels()
-        {
-            return (Color[])m_Pixels.Clone();
         }
 
         public void Apply()

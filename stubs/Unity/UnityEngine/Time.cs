@@ -16,9 +16,7 @@ namespace UnityEngine
 
         public static float time => (float)s_Time;
 
-        public static float unscaledTime => (float)s_UnscaledTime;
-
-        public static int frameCount => s_FrameCount;
+        internal static int frameCount => s_FrameCount;
 
         public static float timeScale
         {

@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine: position, rotation about z and scale of a GameObject, and its place in the hierarchy.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal List<Transform> m_Children = new List<Transform>();
@@ -60,16 +59,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => Normalized(m_LocalEuler);
-            set
-            {
-                m_LocalEuler = value;
-                MarkChanged();
-            }
-        }
-
         public Vector3 eulerAngles
         {
             get => Normalized(WorldEuler);
@@ -87,7 +76,7 @@ namespace UnityEngine
                 Vector3 euler = eulerAngles;
                 return Quaternion.Euler(euler.x, euler.y, euler.z);
             }
-            set => eulerAngles = value.eulerAngles;
+            internal set => eulerAngles = value.eulerAngles;
         }
 
         public Vector3 localScale
@@ -100,7 +89,7 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {
@@ -114,8 +103,6 @@ namespace UnityEngine
         }
 
         public Vector3 up => Rotate(new Vector3(0f, 1f, 0f), WorldEuler.z);
-
-        public Vector3 right => Rotate(new Vector3(1f, 0f, 0f), WorldEuler.z);
 
         public bool hasChanged
         {
@@ -134,11 +121,6 @@ namespace UnityEngine
                 }
                 return euler;
             }
-        }
-
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
         }
 
         public void SetParent(Transform parent, bool worldPositionStays)
@@ -204,11 +186,6 @@ namespace UnityEngine
             return m_Children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return Siblings.IndexOf(this);
-        }
-
         public void SetAsFirstSibling()
         {
             MoveSibling(true);
@@ -217,29 +194,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             MoveSibling(false);
-        }
-
-        public Transform Find(string name)
-        {
-            Transform current = this;
-            foreach (string part in name.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform child in current.m_Children)
-                {
-                    if (child.m_GameObject.m_Name == part)
-                    {
-                        next = child;
-                        break;
-                    }
-                }
-                if (next == null)
-                {
-                    return null;
-                }
-                current = next;
-            }
-            return current;
         }
 
         public void Translate(Vector3 translation)
@@ -266,29 +220,12 @@ namespace UnityEngine
             return m_Parent == null ? local : m_Parent.TransformPoint(local);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 position)
+        internal Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 local = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
             Vector3 unrotated = Rotate(local - m_LocalPosition, -m_LocalEuler.z);
             return new Vector3(Divide(unrotated.x, m_LocalScale.x), Divide(unrotated.y, m_LocalScale.y),
                 Divide(unrotated.z, m_LocalScale.z));
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return new List<Transform>(m_Children).GetEnumerator();
-        }
-
-        private List<Transform> Siblings
-        {
-            get
-            {
-                if (m_Parent != null)
-                {
-                    return m_Parent.m_Children;
-                }
-                return m_GameObject.SceneData?.m_Roots.ConvertAll(go => go.m_Transform) ?? new List<Transform>();
-            }
         }
 
         private void MoveSibling(bool first)

@@ -21,9 +21,6 @@ namespace UnityEngine
         /// Also writes each logged message to the console.
         public static bool EchoLogs { get; set; }
 
-        /// Whether the UI event system finds a UI element under the pointer.
-        public static bool PointerOverUI { get; set; }
-
         /// The folder Application.streamingAssetsPath names.
         public static string StreamingAssetsPath
         {
@@ -63,7 +60,12 @@ namespace UnityEngine
             Application.Reset();
             Resources.s_Assets.Clear();
             Debug.s_IsDebugBuild = false;
-            PointerOverUI = false;
+            Cursor.Reset();
+            AudioListener.pause = false;
+            Random.InitState(0);
+            GUILayout.PressedButtons.Clear();
+            EventSystems.EventSystem.UiUnderPointer.Clear();
+            Gizmos.color = Color.white;
             s_Logs.Clear();
             s_Errors.Clear();
         }
@@ -194,7 +196,7 @@ namespace UnityEngine
             Input.ReleaseMouseButton(button);
         }
 
-        /// Presses a key: down in the next frame, held after.
+        /// Presses a key: down in the next frame.
         public static void PressKey(KeyCode key)
         {
             Input.PressKey(key);
@@ -204,6 +206,19 @@ namespace UnityEngine
         public static void ReleaseKey(KeyCode key)
         {
             Input.ReleaseKey(key);
+        }
+
+        /// Sets the UI objects EventSystem.RaycastAll reports as under the pointer (the active ones), until set again; none to clear.
+        public static void SetUiUnderPointer(params GameObject[] objects)
+        {
+            EventSystems.EventSystem.UiUnderPointer.Clear();
+            EventSystems.EventSystem.UiUnderPointer.AddRange(objects ?? Array.Empty<GameObject>());
+        }
+
+        /// Presses the GUILayout button or SelectionGrid entry with this label for the OnGUI calls of the next frame.
+        public static void PressGuiButton(string label)
+        {
+            GUILayout.PressedButtons.Add(label);
         }
 
         /// Sets an instance field of any access, searched up the class hierarchy, as a scene or asset file would.
@@ -217,6 +232,21 @@ namespace UnityEngine
         public static T GetField<T>(object target, string fieldName)
         {
             return (T)FindField(target, fieldName).GetValue(target);
+        }
+
+
+        /// Makes an object of a [Serializable] class as a scene or asset file holds it: serialized fields left unset are empty, not null.
+        public static T New<T>()
+        {
+            return (T)New(typeof(T));
+        }
+
+        /// Makes an object of a [Serializable] class, private nested ones included, as a scene or asset file holds it.
+        public static object New(Type type)
+        {
+            object value = Cloner.CreateInstance(type);
+            Cloner.InitializeSerializedFields(value);
+            return value;
         }
 
         /// Sets the monitor's resolution (Screen.currentResolution) and the window's size.

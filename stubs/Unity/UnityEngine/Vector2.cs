@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: a 2D vector.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -23,14 +22,14 @@ namespace UnityEngine
 
         public float sqrMagnitude => x * x + y * y;
 
-        public float magnitude => (float)Math.Sqrt(x * x + y * y);
+        internal float magnitude => (float)Math.Sqrt(x * x + y * y);
 
         public Vector2 normalized
         {
             get
             {
                 float length = magnitude;
-                return length > Epsilon ? this / length : zero;
+                return length > Epsilon ? new Vector2(x / length, y / length) : zero;
             }
         }
 
@@ -70,7 +69,7 @@ namespace UnityEngine
                 return target;
             }
             float distance = (float)Math.Sqrt(sqrDistance);
-            return current + toTarget / distance * maxDistanceDelta;
+            return current + new Vector2(toTarget.x / distance, toTarget.y / distance) * maxDistanceDelta;
         }
 
         public static Vector2 operator +(Vector2 a, Vector2 b)
@@ -91,11 +90,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d)
         {
             return new Vector2(a.x * d, a.y * d);
-        }
-
-        public static Vector2 operator /(Vector2 a, float d)
-        {
-            return new Vector2(a.x / d, a.y / d);
         }
 
         public static bool operator ==(Vector2 lhs, Vector2 rhs)
@@ -131,11 +125,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return HashCode.Combine(x, y);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
         }
     }
 }

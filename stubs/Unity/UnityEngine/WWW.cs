@@ -7,7 +7,6 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         private readonly byte[] m_Bytes;
-        private readonly string m_Error;
         private Texture2D m_Texture;
 
         public WWW(string url)
@@ -21,15 +20,13 @@ namespace UnityEngine
             {
                 m_Bytes = File.ReadAllBytes(path);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                m_Error = "Cannot read '" + path + "': " + e.Message;
+                m_Bytes = null;
             }
         }
 
-        public override bool keepWaiting => false;
-
-        public string error => m_Error;
+        internal override bool keepWaiting => false;
 
         public Texture2D texture
         {

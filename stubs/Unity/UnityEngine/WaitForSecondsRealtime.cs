@@ -11,7 +11,7 @@ namespace UnityEngine
             m_WaitTime = time;
         }
 
-        public override bool keepWaiting
+        internal override bool keepWaiting
         {
             get
             {

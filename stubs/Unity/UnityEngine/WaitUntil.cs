@@ -12,6 +12,6 @@ namespace UnityEngine
             m_Predicate = predicate;
         }
 
-        public override bool keepWaiting => !m_Predicate();
+        internal override bool keepWaiting => !m_Predicate();
     }
 }

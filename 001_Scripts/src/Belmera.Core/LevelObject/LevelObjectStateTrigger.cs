@@ -13,6 +13,8 @@ namespace Belmera.Game.LevelObject
 
 		public override ITriggerHandler GetHandler() => new LevelObjectStateTriggerHandler(NeededCount, EventType, this);
 
+		public override ITriggerHandler GetHandler(LevelObject levelObject) => new LevelObjectStateTriggerHandler(NeededCount, EventType, this, levelObject);
+
 		public override bool EventFitsConditions(LevelObjectEvent triggerEvent, TriggerHandler<LevelObjectEvent, LevelObjectEventType, Game.LevelObject.LevelObject> triggerHandler) => base.EventFitsConditions(triggerEvent, triggerHandler) &&
 			_targetLevelObjectState.Contains(GetEventLevelObject(triggerEvent).CurrentStateName);
 

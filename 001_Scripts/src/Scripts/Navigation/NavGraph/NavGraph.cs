@@ -67,15 +67,22 @@ namespace Belmera.Game.NavGraph
                 
                 var vertex1 = _vertices[edge.Vertex1];
                 var vertex2 = _vertices[edge.Vertex2];
+                var center = realCenter;
+                if (Mathf.Approximately(vertex1.x, vertex2.x))
+                {
+                    vertex1 = new Vector2(vertex1.y, vertex1.x);
+                    vertex2 = new Vector2(vertex2.y, vertex2.x);
+                    center = new Vector2(realCenter.y, realCenter.x);
+                }
 
                 var m = (vertex2.y - vertex1.y) / (vertex2.x - vertex1.x);
                 var b = vertex1.y - m * vertex1.x;
 
                 // https://www.bondk12.com/bhs/files/BHSTutoringFiles/math/finalexamreview/intersectionofalineandacircle.pdf
                 var x = 1 + m * m;
-                var y = (2 * m * b) - (2 * realCenter.x) - (2 * m * realCenter.y);
-                var z = realCenter.x * realCenter.x + b * b + realCenter.y * realCenter.y -
-                        2 * b * realCenter.y - radius * radius;
+                var y = (2 * m * b) - (2 * center.x) - (2 * m * center.y);
+                var z = center.x * center.x + b * b + center.y * center.y -
+                        2 * b * center.y - radius * radius;
 
                 var discriminant = y * y - 4 * x * z;
 

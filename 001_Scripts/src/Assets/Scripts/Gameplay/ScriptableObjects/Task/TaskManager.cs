@@ -105,6 +105,8 @@ namespace Belmera.Game.TaskManagement
                             taskInQueue.Workers.Add(taskWorker);
                             taskWorker.StartTask(taskInQueue, waypoint.Item1);
                             viableCost = cost;
+                            taskInQueue.WorkerCosts.Remove(cost);
+                            break;
                         }
                     }
                 }

@@ -2,6 +2,7 @@ namespace Belmera.Game.LevelObject.Components.Producer
 {
 	public enum BaseProducerComponentStateType
 	{
+		Continuous,
 		OneTimeProducing
 	}
 }

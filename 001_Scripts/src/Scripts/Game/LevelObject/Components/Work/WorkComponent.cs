@@ -322,7 +322,7 @@ namespace Belmera.Game.LevelObject.Components.Work
 
         private void OnTaskManagerEvent(TaskManagement.TaskInQueueEvent baseEvent)
         {
-            if (baseEvent.EventSubtype == TaskManagement.TaskManagerEventType.TaskStarted &&
+            if (baseEvent.EventSubtype == TaskManagement.TaskManagerEventType.TaskQueued &&
                 baseEvent.Target.Target == LevelObject)
             {
                 _workStarted = false;

@@ -1,5 +1,0 @@
-// Stand-in for the Unity engine: a callback with one argument.
-namespace UnityEngine.Events
-{
-    public delegate void UnityAction<T0>(T0 arg0);
-}
