@@ -29,7 +29,7 @@ namespace Game.Tests
         {
             string[] errors = UnityHost.Errors.ToArray();
             UnityHost.Reset();
-            Assert.Empty(errors);
+            Assert.True(errors.Length == 0, string.Join("\n", errors));
         }
 
         protected static SceneField SceneField(string sceneName)

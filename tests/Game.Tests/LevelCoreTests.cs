@@ -98,5 +98,64 @@ namespace Game.Tests
             Assert.Equal(new[] { "TaskQueued Chop", "TaskStarted Chop", "WorkStart" }, events.Take(3));
             Assert.Same(nextTask, worker.GetComponent<WorkerComponent>().CurrentTask.Task);
         }
+        private float _workStartTime = -1;
+
+        private LevelObject StartTwoWorkerTask(WorkStateType workStateType, int workersCount)
+        {
+            CreateLevelWithGraph();
+            Task task = LevelScene.Task("Build", Cost(_colonist, 2));
+            CreateWorker("Near", new Vector2(10, 0));
+            CreateWorker("Far", new Vector2(0, 0), 2);
+            LevelObject building = CreateBuilding("Fort", new Vector2(10, 10), task, workStateType, 1f);
+            UnityHost.SetField(building.GetComponent<WorkComponent>(), "_componentStates", new List<WorkComponentState>
+            {
+                ComponentState<WorkComponentState>(workStateType, new[] { "Idle" }, ("_workTime", 1f), ("_workersCount", workersCount))
+            });
+            _level.Started = true;
+            UnityHost.Frame();
+            EventManager.Instance.AddEventListener<WorkComponentEvent>(e =>
+            {
+                if (e.EventSubtype == WorkComponentEventType.WorkStart && _workStartTime < 0)
+                {
+                    _workStartTime = Time.time;
+                }
+            });
+            TaskManager.Instance.AddTask(building, task);
+            return building;
+        }
+
+        [Fact]
+        public void WorkWithAllWorkersStartsOnlyWhenTheLastWorkerArrives()
+        {
+            LevelObject building = StartTwoWorkerTask(WorkStateType.WorkStartsWithAllWorkers, 0);
+
+            Assert.True(UnityHost.RunUntil(() => building.GetComponent<WorkComponent>().GetWorkers().Count == 1, 5f));
+            UnityHost.RunFor(1f);
+            Assert.Equal(-1, _workStartTime);
+            Assert.True(UnityHost.RunUntil(() => _workStartTime >= 0, 15f));
+            Assert.Equal(2, building.GetComponent<WorkComponent>().GetWorkers().Count);
+        }
+
+        [Fact]
+        public void WorkWithASpecificWorkersCountStartsOnceThatManyHaveArrived()
+        {
+            LevelObject building = StartTwoWorkerTask(WorkStateType.WorkStartsWithSpecificWorkersCount, 1);
+
+            Assert.True(UnityHost.RunUntil(() => _workStartTime >= 0, 5f));
+            Assert.Single(building.GetComponent<WorkComponent>().GetWorkers());
+        }
+
+        [Fact]
+        public void WorkWithoutWorkersRunsAsSoonAsItsStateIsActive()
+        {
+            CreateLevelWithGraph();
+            LevelObject building = CreateBuilding("Well", new Vector2(10, 10), LevelScene.Task("Draw"), WorkStateType.WorkStartsWithoutWorkers, 0.5f);
+            List<WorkComponentEventType> events = new List<WorkComponentEventType>();
+            EventManager.Instance.AddEventListener<WorkComponentEvent>(e => events.Add(e.EventSubtype));
+
+            Assert.True(UnityHost.RunUntil(() => events.Contains(WorkComponentEventType.WorkComplete), 1f));
+            Assert.Contains(WorkComponentEventType.WorkProgress, events);
+            Assert.True(building.GetComponent<WorkComponent>().WorkProgress >= 1f);
+        }
     }
 }

@@ -448,14 +448,17 @@ namespace UnityEngine
             s_InFrame = false;
             s_SuspendAwake = 0;
             Coroutines.Clear();
-            foreach (GameObject go in s_GameObjects.ToArray())
+            for (int pass = 0; pass < 10 && s_GameObjects.Exists(go => !go.m_Destroyed); pass++)
             {
-                if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
+                foreach (GameObject go in s_GameObjects.ToArray())
                 {
-                    DestroyGameObject(go);
+                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
+                    {
+                        DestroyGameObject(go);
+                    }
                 }
+                ProcessDestroy();
             }
-            ProcessDestroy();
             Coroutines.Clear();
             s_PendingDestroy.Clear();
             s_GameObjects.Clear();
