@@ -85,6 +85,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AClickCountsOnlyOnceASplashIsShownAndNotAfterTheLast()
+        {
+            BuildStartScenes("Splash", "Start", "MainMenu");
+            UnityHost.LoadFirstScene();
+            UnityHost.Frame();
+            SplashManager splashManager = _logo.GetComponentInParent<SplashManager>();
+
+            splashManager.ClickSplash();
+            Assert.True(UnityHost.RunUntil(() => _logo.sprite != null, 1f));
+            Assert.Equal(64, _logo.sprite.texture.width);
+
+            Assert.True(UnityHost.RunUntil(() => IsLoaded("Start"), 6f));
+            int startScenes = 0;
+            UnityHost.OnSceneLoad("Start", () => startScenes++);
+            splashManager.ClickSplash();
+            UnityHost.RunFor(0.5f);
+            Assert.Equal(0, startScenes);
+        }
+
+        [Fact]
         public void J02_StartHoldsTheLockSetsTitleAndResolutionAndLoadsTheMenuInTheBackground()
         {
             ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>().Fullscreen = false;

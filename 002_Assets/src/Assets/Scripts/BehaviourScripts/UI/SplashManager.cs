@@ -21,7 +21,7 @@ public class SplashManager : MonoBehaviour
     
     private void Awake()
     {
-        _canSkip = true;
+        _canSkip = false;
         PiratesPlayerProfile.Initialize();
         SceneSingleton<ProfileManager>.Instance.SetActiveProfile<PiratesPlayerProfile>(
             SceneSingleton<ProfileManager>.Instance.GetActiveProfile<PiratesPlayerProfile>().PlayerName);
@@ -107,6 +107,7 @@ public class SplashManager : MonoBehaviour
         yield return new WaitForSecondsRealtime(splash.Duration);
         if (_splashes.Count <= 0)
         {
+            _canSkip = false;
             SceneManager.LoadScene(nextSceneToSplash, LoadSceneMode.Additive);
             yield break;
         }
