@@ -64,7 +64,7 @@ public class PiratesLevelConfig : LevelConfig
     
     private LevelConfig _levelConfigImplementation;
     public override bool ResourcesAreLimited => false;
-    public override IEnumerable<string> CheatResourcesNames { get; }
+    public override IEnumerable<string> CheatResourcesNames { get; } = Enumerable.Empty<string>();
     public override IEnumerable<LevelCondition> WinConditions => _winConditions;
     public override IEnumerable<LevelCondition> LooseConditions => Enumerable.Empty<LevelCondition>();
     public override IEnumerable<LevelCondition> Dialogs => _dialogs;

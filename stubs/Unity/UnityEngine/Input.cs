@@ -31,12 +31,12 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return s_KeysDown.Contains(key);
+            return s_KeysDown.Contains(key) || key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2 && s_ButtonsDown.Contains(key - KeyCode.Mouse0);
         }
 
         public static bool GetKeyUp(KeyCode key)
         {
-            return s_KeysUp.Contains(key);
+            return s_KeysUp.Contains(key) || key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2 && s_ButtonsUp.Contains(key - KeyCode.Mouse0);
         }
 
         internal static void SetMousePosition(Vector3 position)
