@@ -1,4 +1,7 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
 using Belmera.Common.Profiles;
 using Belmera.Utils;
 using Profile;
@@ -8,7 +11,7 @@ using UnityEngine.UI;
 
 namespace Example
 {
-    // The Unity player's part for the game's start: the first scenes with what they hold, then frames until the main menu is active.
+    // The Unity player's part for the game's start: the first scenes with what they hold, then frames in real time until the main menu is active.
     public static class Program
     {
         private const string SplashScene = "Splash";
@@ -32,8 +35,10 @@ namespace Example
             Sprite shownSplash = null;
             string loadedScenes = null;
             float fill = -1f;
+            Stopwatch clock = Stopwatch.StartNew();
             for (int frame = 0; frame < 60 * 30; frame++)
             {
+                Thread.Sleep(Math.Max(0, (int)(frame * 1000f / 60f - clock.ElapsedMilliseconds)));
                 UnityHost.Frame();
                 if (UnityHost.QuitCount > 0)
                 {
@@ -61,7 +66,13 @@ namespace Example
                 }
                 if (SceneManager.GetActiveScene().name == MainMenuScene && SceneManager.sceneCount == 1 && preloader == null)
                 {
-                    Console.WriteLine($"{Time.time:F2}s main menu loaded and active, screen {Screen.width}x{Screen.height}");
+                    Console.WriteLine($"{Time.time:F2}s main menu loaded and active, screen {Screen.width}x{Screen.height}; Enter quits");
+                    Task<string> quit = Task.Run(Console.In.ReadLine);
+                    while (!quit.IsCompleted)
+                    {
+                        Thread.Sleep(1000 / 60);
+                        UnityHost.Frame();
+                    }
                     return UnityHost.Errors.Count == 0 ? 0 : 1;
                 }
             }
