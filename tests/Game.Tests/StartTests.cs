@@ -30,8 +30,8 @@ namespace Game.Tests
             UnityHost.OnSceneLoad("Splash", () =>
             {
                 GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
-                UnityHost.SetField(canvas.transform, "m_Width", 800f);
-                UnityHost.SetField(canvas.transform, "m_Height", 600f);
+                ((RectTransform)canvas.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 800);
+                ((RectTransform)canvas.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 600);
                 _logo = new GameObject("Logo", typeof(RectTransform)).AddComponent<Image>();
                 _logo.transform.SetParent(canvas.transform, false);
                 AddConfigured<SplashManager>(canvas, ("logo", _logo), ("nextSceneToSplash", SceneField("Start")));
