@@ -29,6 +29,7 @@ namespace Game.Tests
         {
             string[] errors = UnityHost.Errors.ToArray();
             UnityHost.Reset();
+            Directory.Delete(AppDataPath, true);
             Assert.True(errors.Length == 0, string.Join("\n", errors));
         }
 
