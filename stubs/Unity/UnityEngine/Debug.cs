@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        internal static bool s_IsDebugBuild;
-
-        public static bool isDebugBuild => s_IsDebugBuild;
+        public static bool isDebugBuild => false;
 
         public static void Log(object message)
         {

@@ -9,14 +9,10 @@ namespace UnityEngine
 {
     public static class UnityHost
     {
-        private static readonly List<string> s_Logs = new List<string>();
         private static readonly List<string> s_Errors = new List<string>();
 
-        /// Errors and exceptions logged since the last Reset or ClearErrors.
+        /// Errors and exceptions logged since the last Reset.
         public static IReadOnlyList<string> Errors => s_Errors;
-
-        /// Every message logged since the last Reset, errors included.
-        public static IReadOnlyList<string> Logs => s_Logs;
 
         /// Also writes each logged message to the console.
         public static bool EchoLogs { get; set; }
@@ -26,24 +22,6 @@ namespace UnityEngine
         {
             get => Application.s_StreamingAssetsPath;
             set => Application.s_StreamingAssetsPath = value;
-        }
-
-        /// Application.productName.
-        public static string ProductName
-        {
-            set => Application.s_ProductName = value;
-        }
-
-        /// Application.platform.
-        public static RuntimePlatform Platform
-        {
-            set => Application.s_Platform = value;
-        }
-
-        /// Debug.isDebugBuild.
-        public static bool IsDebugBuild
-        {
-            set => Debug.s_IsDebugBuild = value;
         }
 
         /// How many times Application.Quit was called.
@@ -58,15 +36,12 @@ namespace UnityEngine
             Input.Reset();
             Screen.Reset();
             Application.Reset();
-            Resources.s_Assets.Clear();
-            Debug.s_IsDebugBuild = false;
             Cursor.Reset();
             AudioListener.pause = false;
             Random.InitState(0);
             GUILayout.PressedButtons.Clear();
             EventSystems.EventSystem.UiUnderPointer.Clear();
             Gizmos.color = Color.white;
-            s_Logs.Clear();
             s_Errors.Clear();
         }
 
@@ -255,21 +230,8 @@ namespace UnityEngine
             Screen.SetMonitor(width, height);
         }
 
-        /// Makes Resources.Load return the asset for the path.
-        public static void RegisterResource(string path, Object asset)
-        {
-            Resources.s_Assets[path] = asset;
-        }
-
-        /// Forgets the errors logged so far.
-        public static void ClearErrors()
-        {
-            s_Errors.Clear();
-        }
-
         internal static void Record(string message, bool isError)
         {
-            s_Logs.Add(message);
             if (isError)
             {
                 s_Errors.Add(message);
