@@ -419,29 +419,31 @@ namespace Game.Tests
             Assert.Equal(15, _level.GetResourceCount(_wood));
         }
 
-        private LevelObject CreateProducer(string name, Resource resource)
+        private LevelObject CreateProducer(string name, Resource resource, bool active = true)
         {
             GameObject gameObject = Inactive(name, Vector2.zero);
             LevelObject levelObject = Object(gameObject, "Work", State("Work"));
+            UnityHost.SetField(levelObject, "_tagCollection", LevelObjectTags(name));
             Add<ResourceValueProducerComponent>(gameObject, ("_componentStates", new List<ResourceValueProducerComponentState>
             {
                 ComponentState<ResourceValueProducerComponentState>(BaseProducerComponentStateType.Continuous, new[] { "Work" },
                     ("_time", 1f), ("_resourceValues", new List<ResourceValue> { Value(resource, 1) }))
             }));
-            gameObject.SetActive(true);
+            gameObject.SetActive(active);
             return levelObject;
         }
 
         [Fact]
-        public void ALevelObjectBonusAffectsOnlyTheObjectWithTheSameTagsInOneOfItsStates()
+        public void J14_ALevelObjectBonusAimedAtAPrefabAffectsItsCopiesInOneOfItsStatesAndNoObjectWithOtherTags()
         {
             _level = CreateLevel(Limited(_gold, 0, 1000), Limited(_wood, 0, 1000));
             _level.Started = true;
-            LevelObject mine = CreateProducer("Mine", _gold);
+            LevelObject minePrefab = CreateProducer("Mine", _gold, false);
+            UnityEngine.Object.Instantiate(minePrefab.gameObject).SetActive(true);
             LevelObject sawmill = CreateProducer("Sawmill", _wood);
             UnityHost.Frame();
             ResourceValueProducerSpeedBonus rush = Asset<ResourceValueProducerSpeedBonus>("Rush", ("_duration", 1.2f), ("_speedModifier", 4f),
-                ("_affectedLevelObjects", new List<AffectedLevelObject> { Affected(mine, "Work"), Affected(sawmill, "Rest") }));
+                ("_affectedLevelObjects", new List<AffectedLevelObject> { Affected(minePrefab, "Work"), Affected(sawmill, "Rest") }));
 
             rush.Activate();
             UnityHost.RunFor(1.2f);

@@ -32,5 +32,15 @@ namespace Belmera.Utils.Tags
 		{
 			return GetEnumerator();
 		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is TagCollection other && new HashSet<string>(_tags).SetEquals(other._tags);
+		}
+
+		public override int GetHashCode()
+		{
+			return _tags.Distinct().Aggregate(0, (hash, tag) => hash ^ tag.GetHashCode());
+		}
 	}
 }
