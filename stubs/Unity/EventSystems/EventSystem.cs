@@ -1,5 +1,8 @@
-// Stand-in for the Unity engine: the UI event system; its raycast finds the UI objects the host says are under the pointer.
+// Stand-in for the Unity engine: the UI event system; its raycast finds the UI objects the host says are under the pointer,
+// and it hands the host's pointer events to the first object up the hierarchy that handles them.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
@@ -21,6 +24,26 @@ namespace UnityEngine.EventSystems
                     raycastResults.Add(new RaycastResult { gameObject = hit });
                 }
             }
+        }
+
+        internal static bool ExecuteHierarchy<T>(GameObject target, Action<T, PointerEventData> execute) where T : IEventSystemHandler
+        {
+            for (Transform current = target.transform; current != null; current = current.parent)
+            {
+                T[] handlers = current.GetComponents<Component>().OfType<T>()
+                    .Where(handler => !(handler is Behaviour behaviour) || behaviour.isActiveAndEnabled).ToArray();
+                if (handlers.Length == 0)
+                {
+                    continue;
+                }
+                PointerEventData eventData = new PointerEventData(s_Current) { position = Input.mousePosition };
+                foreach (T handler in handlers)
+                {
+                    execute(handler, eventData);
+                }
+                return true;
+            }
+            return false;
         }
 
         private void OnEnable()

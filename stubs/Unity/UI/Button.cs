@@ -1,10 +1,11 @@
 // Stand-in for Unity UI: a button; a click invokes onClick.
 using System;
+using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         [SerializeField]
         private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -15,5 +16,13 @@ namespace UnityEngine.UI
         }
 
         public ButtonClickedEvent onClick => m_OnClick;
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable)
+            {
+                m_OnClick.Invoke();
+            }
+        }
     }
 }

@@ -1,8 +1,19 @@
-// Stand-in for Unity UI: an on/off control, optionally in a group of which one is on.
+// Stand-in for Unity UI: an on/off control, optionally in a group of which one is on; a click flips it.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        [SerializeField]
+        private ToggleEvent m_OnValueChanged = new ToggleEvent();
         [SerializeField]
         private ToggleGroup m_Group;
         [SerializeField]
@@ -26,6 +37,17 @@ namespace UnityEngine.UI
                         m_Group.NotifyToggleOn(this);
                     }
                 }
+                m_OnValueChanged.Invoke(m_IsOn);
+            }
+        }
+
+        public ToggleEvent onValueChanged => m_OnValueChanged;
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable)
+            {
+                isOn = !isOn;
             }
         }
 

@@ -11,6 +11,9 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
         private static Vector3 s_MousePosition;
+        private static string s_InputString = string.Empty;
+
+        public static string inputString => s_InputString;
 
         public static Vector3 mousePosition => s_MousePosition;
 
@@ -66,8 +69,14 @@ namespace UnityEngine
             s_KeysUp.Add(key);
         }
 
+        internal static void TypeText(string text)
+        {
+            s_InputString += text;
+        }
+
         internal static void EndFrame()
         {
+            s_InputString = string.Empty;
             s_ButtonsDown.Clear();
             s_ButtonsUp.Clear();
             s_KeysDown.Clear();

@@ -190,6 +190,34 @@ namespace UnityEngine
             EventSystems.EventSystem.UiUnderPointer.AddRange(objects ?? Array.Empty<GameObject>());
         }
 
+        /// Clicks a UI object as the pointer would: its first handler up the hierarchy gets the click; false if none handles it.
+        public static bool Click(GameObject target)
+        {
+            SetUiUnderPointer(target);
+            return EventSystems.EventSystem.ExecuteHierarchy<EventSystems.IPointerClickHandler>(target, (handler, data) => handler.OnPointerClick(data));
+        }
+
+        /// Moves the pointer onto a UI object (null: off every object): the previous one gets pointer exit, the new one pointer enter.
+        public static void PointerOver(GameObject target)
+        {
+            GameObject previous = EventSystems.EventSystem.UiUnderPointer.FirstOrDefault();
+            if (previous != null && previous != target)
+            {
+                EventSystems.EventSystem.ExecuteHierarchy<EventSystems.IPointerExitHandler>(previous, (handler, data) => handler.OnPointerExit(data));
+            }
+            SetUiUnderPointer(target);
+            if (target != null && previous != target)
+            {
+                EventSystems.EventSystem.ExecuteHierarchy<EventSystems.IPointerEnterHandler>(target, (handler, data) => handler.OnPointerEnter(data));
+            }
+        }
+
+        /// Types text on the keyboard for the next frame (Input.inputString).
+        public static void TypeText(string text)
+        {
+            Input.TypeText(text);
+        }
+
         /// Presses the GUILayout button or SelectionGrid entry with this label for the OnGUI calls of the next frame.
         public static void PressGuiButton(string label)
         {

@@ -33,9 +33,13 @@ namespace Belmera.Common.Profiles
 
 		public void SetActiveProfile<T>(string profileName) where T : PlayerProfile
 		{
-			_activeProfile = LoadProfile(profileName, typeof(T));
+			if (_activeProfile == null || _activeProfile.PlayerName != profileName)
+			{
+				_activeProfile = LoadProfile(profileName, typeof(T));
+			}
 			Directory.CreateDirectory(ProfilesPath);
 			File.WriteAllText(Path.Combine(ProfilesPath, ActiveProfileFile), profileName);
+			SaveActiveProfile();
 		}
 
 		public void SaveActiveProfile()

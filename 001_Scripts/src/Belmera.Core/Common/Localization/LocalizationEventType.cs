@@ -1,0 +1,7 @@
+namespace Belmera.Common.Localization
+{
+	public enum LocalizationEventType
+	{
+		RefreshDescription
+	}
+}
