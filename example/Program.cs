@@ -1,126 +1,232 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
+using Belmera.Common.Audio;
 using Belmera.Common.Profiles;
-using Belmera.Utils;
 using Profile;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Example
 {
-    // The Unity player's part for the game's start: the first scenes with what they hold, then frames in real time until the main menu is active.
+    // The Unity player's part: the scenes with what they hold, frames in real time, what changes on screen printed, and the player's
+    // typed input (a name clicks, over NAME, drag NAME NAME, <KEY>, wait SECONDS, ?, other text is typed; an empty line quits).
     public static class Program
     {
-        private const string SplashScene = "Splash";
-        private const string StartScene = "Start";
-        private const string MainMenuScene = "MainMenu";
+        private const float CommandPause = 0.5f;
+
+        private static readonly Dictionary<string, string> Shown = new Dictionary<string, string>();
+        private static readonly Stopwatch Clock = Stopwatch.StartNew();
+        private static int _frame;
 
         public static int Main()
         {
             UnityHost.Reset();
             UnityHost.EchoLogs = true;
-            UnityHost.SetBuildScenes(SplashScene, StartScene, MainMenuScene);
-            UnityHost.OnSceneLoad(SplashScene, PopulateSplashScene);
-            UnityHost.OnSceneLoad(StartScene, PopulateStartScene);
-            UnityHost.OnSceneLoad(MainMenuScene, () => new GameObject("MainMenu"));
-
+            Scenes.Register();
             UnityHost.RunInitializeOnLoadMethods(typeof(PiratesPlayerProfile).Assembly);
             Console.WriteLine($"Profiles: {ProfileManager.ProfilesPath}");
             UnityHost.LoadFirstScene();
 
-            Image logo = null;
-            Sprite shownSplash = null;
-            string loadedScenes = null;
-            float fill = -1f;
-            Stopwatch clock = Stopwatch.StartNew();
-            for (int frame = 0; frame < 60 * 30; frame++)
+            BlockingCollection<string> lines = new BlockingCollection<string>();
+            new Thread(() =>
             {
-                Thread.Sleep(Math.Max(0, (int)(frame * 1000f / 60f - clock.ElapsedMilliseconds)));
-                UnityHost.Frame();
+                string line;
+                while ((line = Console.In.ReadLine()) != null && line.Length > 0)
+                {
+                    lines.Add(line);
+                }
+                lines.CompleteAdding();
+            }) { IsBackground = true }.Start();
+
+            bool menuReached = false;
+            float nextCommand = 0f;
+            while (true)
+            {
+                Frame();
                 if (UnityHost.QuitCount > 0)
                 {
-                    Console.WriteLine("Another copy of the game is running: quit.");
+                    Console.WriteLine("The game quit (another copy holds the lock).");
                     return 1;
                 }
-                logo = logo != null ? logo : UnityEngine.Object.FindObjectOfType<Image>();
-                if (logo != null && logo.sprite != null && logo.sprite != shownSplash)
+                if (!menuReached)
                 {
-                    shownSplash = logo.sprite;
-                    Console.WriteLine($"{Time.time:F2}s splash image {shownSplash.texture.width}x{shownSplash.texture.height}");
-                }
-                string scenes = DescribeScenes();
-                if (scenes != loadedScenes)
-                {
-                    loadedScenes = scenes;
-                    Console.WriteLine($"{Time.time:F2}s scenes: {scenes}");
-                }
-                Preloader preloader = UnityEngine.Object.FindObjectOfType<Preloader>();
-                Image progress = preloader != null ? UnityHost.GetField<Image>(preloader, "progress") : null;
-                if (progress != null && !Mathf.Approximately(progress.fillAmount, fill))
-                {
-                    fill = progress.fillAmount;
-                    Console.WriteLine($"{Time.time:F2}s loading bar {fill:P0}");
-                }
-                if (SceneManager.GetActiveScene().name == MainMenuScene && SceneManager.sceneCount == 1 && preloader == null)
-                {
-                    Console.WriteLine($"{Time.time:F2}s main menu loaded and active, screen {Screen.width}x{Screen.height}; Enter quits");
-                    Task<string> quit = Task.Run(Console.In.ReadLine);
-                    while (!quit.IsCompleted)
+                    menuReached = SceneManager.GetActiveScene().name == Scenes.MainMenu && SceneManager.sceneCount == 1 &&
+                        UnityEngine.Object.FindObjectOfType<Preloader>() == null;
+                    if (menuReached)
                     {
-                        Thread.Sleep(1000 / 60);
-                        UnityHost.Frame();
+                        Console.WriteLine($"{Time.time:F2}s main menu active; type a name to click it, ? for the names, an empty line quits");
                     }
+                    else if (Time.time > 30f)
+                    {
+                        Console.WriteLine("The main menu was not reached.");
+                        return 1;
+                    }
+                    continue;
+                }
+                if ((float)Clock.Elapsed.TotalSeconds < nextCommand)
+                {
+                    continue;
+                }
+                if (lines.IsCompleted)
+                {
                     return UnityHost.Errors.Count == 0 ? 0 : 1;
                 }
+                if (lines.TryTake(out string command))
+                {
+                    Console.WriteLine("> " + command);
+                    nextCommand = (float)Clock.Elapsed.TotalSeconds + Run(command.Trim());
+                }
             }
-            Console.WriteLine("The main menu was not reached.");
-            return 1;
         }
 
-        private static void PopulateSplashScene()
+        private static void Frame()
         {
-            GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
-            Image logo = new GameObject("Logo", typeof(RectTransform)).AddComponent<Image>();
-            logo.transform.SetParent(canvas.transform, false);
-            SplashManager splashManager = canvas.AddComponent<SplashManager>();
-            UnityHost.SetField(splashManager, "logo", logo);
-            UnityHost.SetField(splashManager, "nextSceneToSplash", Scene(StartScene));
-        }
-
-        private static void PopulateStartScene()
-        {
-            GameObject screenSizeManager = new GameObject("ScreenSizeManager");
-            screenSizeManager.SetActive(false);
-            UnityHost.SetField(screenSizeManager.AddComponent<ScreenSizeManager>(), "sceneMainMenu", Scene(MainMenuScene));
-            screenSizeManager.SetActive(true);
-
-            GameObject preloader = new GameObject("Preloader", typeof(RectTransform));
-            preloader.SetActive(false);
-            Image progress = new GameObject("Progress", typeof(RectTransform)).AddComponent<Image>();
-            progress.transform.SetParent(preloader.transform, false);
-            UnityHost.SetField(preloader.AddComponent<Preloader>(), "progress", progress);
-            preloader.SetActive(true);
-        }
-
-        private static SceneField Scene(string sceneName)
-        {
-            SceneField sceneField = new SceneField();
-            UnityHost.SetField(sceneField, "_sceneName", sceneName);
-            return sceneField;
-        }
-
-        private static string DescribeScenes()
-        {
-            string scenes = "";
-            for (int i = 0; i < SceneManager.sceneCount; i++)
+            Thread.Sleep(Math.Max(0, (int)(_frame++ * 1000f / 60f - Clock.ElapsedMilliseconds)));
+            UnityHost.Frame();
+            foreach (KeyValuePair<string, string> state in Describe())
             {
-                Scene scene = SceneManager.GetSceneAt(i);
-                scenes += (i > 0 ? ", " : "") + scene.name + (scene == SceneManager.GetActiveScene() ? " (active)" : "");
+                if (!Shown.TryGetValue(state.Key, out string shown) || shown != state.Value)
+                {
+                    Shown[state.Key] = state.Value;
+                    Console.WriteLine($"{Time.time:F2}s {state.Key}: {state.Value}");
+                }
             }
-            return scenes;
         }
+
+        // Runs one line of input; returns how long to let the game run before the next one.
+        private static float Run(string command)
+        {
+            string[] words = command.Split(' ', 2);
+            if (command == "?")
+            {
+                Console.WriteLine("  " + string.Join(", ", Visible<Transform>().Where(IsClickable).Select(t => t.name).Distinct().OrderBy(name => name)));
+            }
+            else if (words[0] == "wait" && words.Length == 2 && float.TryParse(words[1], out float seconds))
+            {
+                return seconds;
+            }
+            else if (command.StartsWith("<") && command.EndsWith(">") && Enum.TryParse(command.Trim('<', '>'), true, out KeyCode key))
+            {
+                UnityHost.PressKey(key);
+                Frame();
+                UnityHost.ReleaseKey(key);
+            }
+            else if (words[0] == "over" && words.Length == 2 && Find(words[1]) is GameObject target)
+            {
+                if (target.transform is RectTransform)
+                {
+                    UnityHost.PointerOver(target);
+                }
+                else
+                {
+                    UnityHost.PointerOver(null);
+                    UnityHost.SetMousePosition(ScreenPoint(target));
+                }
+            }
+            else if (words[0] == "drag" && words.Length == 2 && words[1].Split(' ') is string[] ends && ends.Length == 2 &&
+                Find(ends[0]) is GameObject from && Find(ends[1]) is GameObject to)
+            {
+                UnityHost.SetMousePosition(ScreenPoint(from));
+                UnityHost.PressMouseButton(0);
+                Frame();
+                UnityHost.SetMousePosition(ScreenPoint(to));
+                Frame();
+                UnityHost.ReleaseMouseButton(0);
+            }
+            else if (Find(command) is GameObject clicked && IsClickable(clicked.transform))
+            {
+                Click(clicked);
+            }
+            else if (Visible<TMP_InputField>().Any(field => field.isFocused))
+            {
+                UnityHost.TypeText(command);
+            }
+            else
+            {
+                Console.WriteLine($"  nothing named '{command}' can be clicked now (? lists the names)");
+                return 0f;
+            }
+            return CommandPause;
+        }
+
+        private static void Click(GameObject target)
+        {
+            if (target.transform is RectTransform)
+            {
+                UnityHost.Click(target);
+                return;
+            }
+            UnityHost.PointerOver(null);
+            UnityHost.SetMousePosition(ScreenPoint(target));
+            Frame();
+            UnityHost.PressMouseButton(0);
+            Frame();
+            UnityHost.ReleaseMouseButton(0);
+        }
+
+        private static Vector3 ScreenPoint(GameObject target) =>
+            target.transform is RectTransform || Camera.main == null ? target.transform.position : Camera.main.WorldToScreenPoint(target.transform.position);
+
+        private static GameObject Find(string name) => Visible<Transform>().FirstOrDefault(t => t.name == name)?.gameObject;
+
+        private static bool IsClickable(Transform target) =>
+            target.GetComponent<Collider2D>() != null || target.GetComponents<Component>().Any(component => component is IPointerClickHandler);
+
+        // The active objects not inside a window scaled to nothing: what the player can see.
+        private static IEnumerable<T> Visible<T>() where T : Component =>
+            UnityEngine.Object.FindObjectsOfType<T>().Where(component =>
+            {
+                for (Transform t = component.transform; t != null; t = t.parent)
+                {
+                    if (t.localScale == Vector3.zero)
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            });
+
+        private static IEnumerable<KeyValuePair<string, string>> Describe()
+        {
+            yield return Pair("scenes", string.Join(", ", Enumerable.Range(0, SceneManager.sceneCount).Select(SceneManager.GetSceneAt)
+                .Select(scene => scene.name + (scene == SceneManager.GetActiveScene() ? " (active)" : ""))));
+            yield return Pair("window", Window.CurrentWindow != null ? Window.CurrentWindow.name : "none");
+            yield return Pair("screen", $"{Screen.width}x{Screen.height}" + (Screen.fullScreen ? " fullscreen" : " windowed"));
+            yield return Pair("cursor", UnityHost.CursorTexture != null ? UnityHost.CursorTexture.name : "system");
+            foreach (Image image in Visible<Image>().Where(image => image.fillAmount < 1f || image.sprite != null))
+            {
+                yield return Pair("image " + image.name, image.sprite == null ? $"{image.fillAmount:P0}" :
+                    string.IsNullOrEmpty(image.sprite.name) ? $"{image.sprite.texture.width}x{image.sprite.texture.height}" : image.sprite.name);
+            }
+            foreach (TMP_Text text in Visible<TMP_Text>())
+            {
+                yield return Pair("text " + text.transform.parent?.name + "/" + text.name, text.text);
+            }
+            foreach (Toggle toggle in Visible<Toggle>())
+            {
+                yield return Pair("toggle " + toggle.name, (toggle.isOn ? "on" : "off") + (toggle.interactable ? "" : " (locked)"));
+            }
+            foreach (Selectable selectable in Visible<Selectable>().Where(selectable => !(selectable is Toggle)))
+            {
+                yield return Pair(selectable.GetType().Name.ToLower() + " " + selectable.name, selectable is Slider slider ? $"{slider.value:F2}" :
+                    selectable.interactable ? "enabled" : "disabled");
+            }
+            AudioManager audioManager = UnityEngine.Object.FindObjectOfType<AudioManager>();
+            if (audioManager != null)
+            {
+                AudioSource[] sources = audioManager.GetComponents<AudioSource>();
+                yield return Pair("music", sources.Length > 0 && sources[0].clip != null ? $"{sources[0].clip.name} at {sources[0].volume:F2}" : "none");
+                yield return Pair("sounds played", sources.Skip(1).Count().ToString());
+            }
+        }
+
+        private static KeyValuePair<string, string> Pair(string key, string value) => new KeyValuePair<string, string>(key, value);
     }
 }

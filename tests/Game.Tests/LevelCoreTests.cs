@@ -33,6 +33,7 @@ using Profile;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Example.Scenes;
 using static Game.Tests.LevelScene;
 
 namespace Game.Tests

@@ -9,42 +9,13 @@ using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using static Example.Scenes;
 
 namespace Game.Tests
 {
     // Builds what a level scene and its assets hold: the level with its config, the nav graph, level objects and their states.
     internal static class LevelScene
     {
-        public static T Asset<T>(string name, params (string field, object value)[] fields) where T : ScriptableObject, new()
-        {
-            T asset = new T();
-            UnityHost.SetField(asset, "m_Name", name);
-            Set(asset, fields);
-            return asset;
-        }
-
-        public static T Data<T>(params (string field, object value)[] fields)
-        {
-            T data = UnityHost.New<T>();
-            Set(data, fields);
-            return data;
-        }
-
-        public static T Add<T>(GameObject gameObject, params (string field, object value)[] fields) where T : Component
-        {
-            T component = gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
-            Set(component, fields);
-            return component;
-        }
-
-        private static void Set(object target, (string field, object value)[] fields)
-        {
-            foreach ((string field, object value) in fields)
-            {
-                UnityHost.SetField(target, field, value);
-            }
-        }
-
         public static Resource Resource(string name, bool persistent = false) => Asset<Resource>(name, ("_persistent", persistent));
 
         public static WorkerResource Worker(string name, params WorkerResource[] alsoCanActAs) =>

@@ -4,12 +4,20 @@ using System;
 namespace UnityEngine
 {
     [Serializable]
-    internal struct Keyframe
+    public struct Keyframe
     {
         private float m_Time;
         private float m_Value;
         private float m_InTangent;
         private float m_OutTangent;
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            m_Time = time;
+            m_Value = value;
+            m_InTangent = inTangent;
+            m_OutTangent = outTangent;
+        }
 
         internal float time => m_Time;
 

@@ -27,6 +27,9 @@ namespace UnityEngine
         /// How many times Application.Quit was called.
         public static int QuitCount => Application.s_QuitCount;
 
+        /// The cursor texture last set (null: the system cursor).
+        public static Texture2D CursorTexture => Cursor.LastTexture;
+
         /// Destroys every object and puts the engine back to its state at start.
         public static void Reset()
         {

@@ -1,0 +1,92 @@
+using System.Linq;
+using Belmera.Utils;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Example
+{
+    // The game's scenes in build order, and what scene and asset files hold, written the plainest way: objects, components, serialized fields.
+    public static class Scenes
+    {
+        public const string Splash = "Splash";
+        public const string Start = "Start";
+        public const string MainMenu = "MainMenu";
+        public const string Comics = "Comics";
+        public const string LevelMap = "LevelMap";
+
+        private static readonly string[] BuildOrder = { Splash, Start, MainMenu, Comics, LevelMap };
+
+        // Puts the scenes from the first one on into the build list, with what each holds; the first one is loaded first.
+        public static void Register(string firstScene = Splash)
+        {
+            UnityHost.SetBuildScenes(BuildOrder.SkipWhile(scene => scene != firstScene).ToArray());
+            UnityHost.OnSceneLoad(Splash, SplashScene.Populate);
+            UnityHost.OnSceneLoad(Start, StartScene.Populate);
+            UnityHost.OnSceneLoad(MainMenu, MainMenuScene.Populate);
+        }
+
+        public static T Asset<T>(string name, params (string field, object value)[] fields) where T : ScriptableObject, new()
+        {
+            T asset = new T();
+            UnityHost.SetField(asset, "m_Name", name);
+            Set(asset, fields);
+            return asset;
+        }
+
+        public static T Data<T>(params (string field, object value)[] fields)
+        {
+            T data = UnityHost.New<T>();
+            Set(data, fields);
+            return data;
+        }
+
+        public static T Add<T>(GameObject gameObject, params (string field, object value)[] fields) where T : Component
+        {
+            T component = gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
+            Set(component, fields);
+            return component;
+        }
+
+        public static GameObject Child(string name, Transform parent)
+        {
+            GameObject child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent, false);
+            return child;
+        }
+
+        public static Button Button(string name, Transform parent, UnityAction onClick)
+        {
+            Button button = Child(name, parent).AddComponent<Button>();
+            button.onClick.AddListener(onClick);
+            return button;
+        }
+
+        public static SceneField Scene(string sceneName) => Data<SceneField>(("_sceneName", sceneName));
+
+        public static AudioClip Clip(string name)
+        {
+            AudioClip clip = UnityHost.New<AudioClip>();
+            UnityHost.SetField(clip, "m_Name", name);
+            return clip;
+        }
+
+        public static Sprite Sprite(string name)
+        {
+            Sprite sprite = UnityEngine.Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+            UnityHost.SetField(sprite, "m_Name", name);
+            return sprite;
+        }
+
+        public static AnimationCurve Linear() =>
+            Data<AnimationCurve>(("m_Keys", new[] { new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f) }));
+
+        private static void Set(object target, (string field, object value)[] fields)
+        {
+            foreach ((string field, object value) in fields)
+            {
+                UnityHost.SetField(target, field, value);
+            }
+        }
+    }
+}
