@@ -53,3 +53,7 @@ namespace Belmera.Game.LevelObject.Turret
 namespace Belmera.Game.LevelObject.Turret.Capture
 {
 }
+
+namespace Belmera.Game.LevelObject.Components.TextComponent
+{
+}

@@ -15,7 +15,7 @@ namespace Belmera.Game.Level
 		public BaseTrigger Trigger => _trigger;
 		public bool IsComplete { get; protected set; }
 		public virtual int CurrentCount => _triggerHandler.CurrentCount;
-		public virtual int NeededCount => _triggerHandler.NeededCount;
+		public virtual int NeededCount => (_triggerHandler ??= _trigger.GetHandler()).NeededCount;
 
 		public virtual void StartListen()
 		{

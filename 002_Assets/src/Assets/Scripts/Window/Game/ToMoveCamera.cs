@@ -81,7 +81,7 @@ namespace MoveCamera
             if (triggerHandlerEvents.Target != _triggerHandler)
                 return;
 
-            if (triggerHandlerEvents.EventSubtype != TriggerHandlerEventType.Activate)
+            if (triggerHandlerEvents.EventSubtype != TriggerHandlerEventType.TriggerHandlerComplete)
                 return;
 
             MoveCameraObject(GameObject.FindWithTag("Epics_lvl_23").transform);

@@ -1,3 +1,4 @@
+using Profile;
 using System.Collections.Generic;
 using Belmera.Common.Profiles;
 using Belmera.Game.Level;

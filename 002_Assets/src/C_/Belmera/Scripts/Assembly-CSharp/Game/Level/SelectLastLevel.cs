@@ -1,3 +1,4 @@
+using Profile;
 using System.Collections.Generic;
 using System.Linq;
 using LevelMap;

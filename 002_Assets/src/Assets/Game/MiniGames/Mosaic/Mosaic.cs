@@ -1,0 +1,10 @@
+namespace Mosaic
+{
+    public enum Mosaic
+    {
+        Part1,
+        Part2,
+        Part3,
+        Part4
+    }
+}
