@@ -33,6 +33,7 @@ namespace Example
             UnityHost.RunInitializeOnLoadMethods(typeof(PiratesPlayerProfile).Assembly);
             Console.WriteLine($"Profiles: {ProfileManager.ProfilesPath}");
             UnityHost.LoadFirstScene();
+            UnityHost.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
 
             BlockingCollection<string> lines = new BlockingCollection<string>();
             new Thread(() =>

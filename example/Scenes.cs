@@ -14,8 +14,14 @@ namespace Example
         public const string MainMenu = "MainMenu";
         public const string Comics = "Comics";
         public const string LevelMap = "LevelMap";
+        public const string Level1 = "Level_1";
+        public const string Level2 = "Level_2";
+        public const string Collector1 = "Collector_1";
+        public const string SeaBattle1 = "SeaBattle_1";
+        public const string Expedition1 = "Expedition_1";
+        public const string Mosaic = "Mosaic";
 
-        private static readonly string[] BuildOrder = { Splash, Start, MainMenu, Comics, LevelMap };
+        private static readonly string[] BuildOrder = { Splash, Start, MainMenu, Comics, LevelMap, Level1, Level2, Collector1, SeaBattle1, Expedition1, Mosaic };
 
         // Puts the scenes from the first one on into the build list, with what each holds; the first one is loaded first.
         public static void Register(string firstScene = Splash)
@@ -24,6 +30,10 @@ namespace Example
             UnityHost.OnSceneLoad(Splash, SplashScene.Populate);
             UnityHost.OnSceneLoad(Start, StartScene.Populate);
             UnityHost.OnSceneLoad(MainMenu, MainMenuScene.Populate);
+            UnityHost.OnSceneLoad(Comics, ComicsScene.Populate);
+            UnityHost.OnSceneLoad(LevelMap, LevelMapScene.Populate);
+            UnityHost.OnSceneLoad(Level2, Level2Scene.Populate);
+            UnityHost.OnSceneLoad(Mosaic, MosaicScene.Populate);
         }
 
         public static T Asset<T>(string name, params (string field, object value)[] fields) where T : ScriptableObject, new()

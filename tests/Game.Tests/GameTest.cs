@@ -2,9 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Belmera.Common.SceneManagement;
 using Belmera.Utils;
+using Example;
 using Profile;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -31,6 +34,29 @@ namespace Game.Tests
             UnityHost.Reset();
             Directory.Delete(AppDataPath, true);
             Assert.True(errors.Length == 0, string.Join("\n", errors));
+        }
+
+        // Starts the game as the player does, through the splash and start scenes, until the main menu is active.
+        protected static void StartGame()
+        {
+            Scenes.Register();
+            UnityHost.LoadFirstScene();
+            UnityHost.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+            Assert.True(UnityHost.RunUntil(() => SceneManager.sceneCount == 1 && SceneManager.GetActiveScene().name == Scenes.MainMenu, 10f));
+            UnityHost.RunFor(0.1f);
+        }
+
+        protected static void SwitchTo(string sceneName)
+        {
+            SceneSwitcher.Instance.SwitchScene(sceneName);
+            Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == sceneName, 2f));
+            UnityHost.RunFor(0.5f);
+        }
+
+        protected static void Click(string name)
+        {
+            Assert.True(UnityHost.Click(GameObject.Find(name)), name);
+            UnityHost.RunFor(0.5f);
         }
 
         protected static SceneField SceneField(string sceneName)

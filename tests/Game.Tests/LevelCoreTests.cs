@@ -1347,8 +1347,7 @@ namespace Game.Tests
 
             GameObject mask = Inactive("Mask", Vector2.zero);
             SpriteMask spriteMask = mask.AddComponent<SpriteMask>();
-            Type generatorMask = typeof(LevelObject).Assembly.GetType("Belmera.Game.LevelObject.GeneratorMask");
-            typeof(GameObject).GetMethod(nameof(GameObject.AddComponent)).MakeGenericMethod(generatorMask).Invoke(mask, null);
+            mask.AddComponent(typeof(LevelObject).Assembly.GetType("Belmera.Game.LevelObject.GeneratorMask"));
             mask.SetActive(true);
             Assert.Equal((300, 300), (spriteMask.sprite.texture.width, spriteMask.sprite.texture.height));
             Assert.All(UnityHost.GetField<Color[]>(spriteMask.sprite.texture, "m_Pixels"), color => Assert.Equal(Color.white, color));

@@ -18,25 +18,11 @@ namespace Game.Tests
     {
         private static PiratesPlayerProfile Profile => ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
 
-        private static void LoadMainMenu()
-        {
-            Scenes.Register();
-            UnityHost.LoadFirstScene();
-            Assert.True(UnityHost.RunUntil(() => SceneManager.sceneCount == 1 && SceneManager.GetActiveScene().name == Scenes.MainMenu, 10f));
-            UnityHost.RunFor(0.1f);
-        }
-
         private string UseDocumentsFolder()
         {
             string documents = Directory.CreateDirectory(Path.Combine(AppDataPath, "Documents")).FullName;
             System.Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", documents);
             return documents;
-        }
-
-        private static void Click(string name)
-        {
-            Assert.True(UnityHost.Click(GameObject.Find(name)), name);
-            UnityHost.RunFor(0.5f);
         }
 
         private static void Key(KeyCode key)
@@ -64,7 +50,7 @@ namespace Game.Tests
         [Fact]
         public void J20_CaptainsAreCreatedSelectedGreetedAndDeleted()
         {
-            LoadMainMenu();
+            StartGame();
             Assert.Equal("Hello, captain!", Text("Greeting"));
             Click("ProfilesButton");
             CreatePlayer("Jack");
@@ -87,7 +73,7 @@ namespace Game.Tests
         [Fact]
         public void AnEmptyOrTakenNameMakesNoCaptainAndDeletingTheActiveOneSelectsTheNext()
         {
-            LoadMainMenu();
+            StartGame();
             Click("ProfilesButton");
             CreatePlayer("Jack");
             CreatePlayer("  ");
@@ -108,7 +94,7 @@ namespace Game.Tests
         {
             File.WriteAllText(Path.Combine(ProfileManager.ProfilesPath, "Jack.profile"), "not a profile");
             ProfileManager.Instance.SetActiveProfile<PiratesPlayerProfile>("Jack");
-            LoadMainMenu();
+            StartGame();
 
             Assert.Equal("ProfileError", Shown);
             Assert.Equal("The log of captain Jack is damaged and cannot be read. Enter a new name.", Text("ProfileErrorText"));
@@ -121,12 +107,11 @@ namespace Game.Tests
         [Fact]
         public void J21_PlayOpensTheComicsTheFirstTimeAndTheLevelMapAfter()
         {
-            LoadMainMenu();
+            StartGame();
             Click("Play");
             Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Comics, 1f));
 
-            SceneSwitcher.Instance.SwitchScene(Scenes.MainMenu);
-            UnityHost.RunFor(0.5f);
+            SwitchTo(Scenes.MainMenu);
             Click("Play");
             Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelMap, 1f));
         }
@@ -135,7 +120,7 @@ namespace Game.Tests
         public void J22_ATrackPlaysInsteadOfTheMainThemeAndIsSavedToDocuments()
         {
             string documents = UseDocumentsFolder();
-            LoadMainMenu();
+            StartGame();
             Click("SoundtracksButton");
             Click("PlayTrack2");
             AudioSource music = Object.FindObjectOfType<AudioManager>().GetComponent<AudioSource>();
@@ -157,7 +142,7 @@ namespace Game.Tests
         public void J23_WallpapersAreBrowsedRoundAndTheShownOneIsSaved()
         {
             string documents = UseDocumentsFolder();
-            LoadMainMenu();
+            StartGame();
             Click("WallpapersButton");
             Image wallpaper = GameObject.Find("Wallpaper").GetComponent<Image>();
             Sprite first = wallpaper.sprite;
@@ -177,7 +162,7 @@ namespace Game.Tests
         public void J24_TheWalkthroughOpensOnTheLastUnlockedLevelAndShowsItsTips()
         {
             Profile.SavePersistentResourceCount("Resource_Level_2", 1);
-            LoadMainMenu();
+            StartGame();
             Click("WalkthroughButton");
             Assert.Equal("Level 2", Text("GuideTitle"));
             Assert.True(GameObject.Find("GuideLevel2").GetComponent<Toggle>().isOn);
@@ -194,10 +179,9 @@ namespace Game.Tests
         [Fact]
         public void J25_SettingsChangeAndSaveTheProfileAndDiscardRestoresThem()
         {
-            LoadMainMenu();
+            StartGame();
             Assert.Null(GameObject.Find("HardMode"));
-            SceneSwitcher.Instance.SwitchScene(Scenes.MainMenu);
-            UnityHost.RunFor(0.5f);
+            SwitchTo(Scenes.MainMenu);
             Click("SettingsButton");
             GameObject.Find("SoundVolume").GetComponent<Slider>().value = 0.25f;
             Click("CursorSwitch");
@@ -221,7 +205,7 @@ namespace Game.Tests
         [Fact]
         public void J26_WindowsOpenOverEachOtherAndEscapeClosesTheTopOne()
         {
-            LoadMainMenu();
+            StartGame();
             Click("ProfilesButton");
             Click("AddPlayer");
             Assert.Equal("NewPlayer", Shown);
@@ -238,7 +222,7 @@ namespace Game.Tests
         [Fact]
         public void J27_TheGameCursorLightsUpOverButtonsUnlessTheSystemCursorIsChosen()
         {
-            LoadMainMenu();
+            StartGame();
             Assert.Equal("normal", UnityHost.CursorTexture.name);
             UnityHost.PointerOver(GameObject.Find("Play"));
             Assert.Equal("active", UnityHost.CursorTexture.name);
@@ -249,7 +233,7 @@ namespace Game.Tests
         [Fact]
         public void J28_J29_LabelsShowTheTableStringsAndEnabledButtonsClick()
         {
-            LoadMainMenu();
+            StartGame();
             Assert.Equal("Change captain", GameObject.Find("ProfilesButton").GetComponentInChildren<TextMeshProUGUI>().text);
             Click("ProfilesButton");
             Click("DeletePlayer");

@@ -74,7 +74,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        internal Component AddComponent(Type componentType)
+        public Component AddComponent(Type componentType)
         {
             if (componentType == null)
             {

@@ -9,6 +9,10 @@ namespace UnityEngine
         private readonly Dictionary<int, Color> m_Colors = new Dictionary<int, Color>();
         private readonly Dictionary<int, Vector4> m_Vectors = new Dictionary<int, Vector4>();
 
+        private Material()
+        {
+        }
+
         internal Material(Material source)
         {
             name = source.name;
