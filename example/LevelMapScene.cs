@@ -37,7 +37,7 @@ namespace Example
 
             MapLevel level1 = Node<MapLevel>("Level1", new Vector2(-6, 0), "UI_map_level", "1", "Resource_Level_1", null, Scenes.Level1);
             MapLevel level2 = Node<MapLevel>("Level2", new Vector2(-2, 1), "UI_map_level", "2", "Resource_Level_2", "Resource_Level_1", Scenes.Level2);
-            Node<SeaBattleLevel>("SeaBattle1", new Vector2(2, -1), "UI_map_battle", "1", "Resource_SeaBattle_1", "Resource_Level_1", Scenes.SeaBattle1);
+            SeaBattleLevel battle = Node<SeaBattleLevel>("SeaBattle1", new Vector2(2, -1), "UI_map_battle", "1", "Resource_SeaBattle_1", "Resource_Level_1", Scenes.SeaBattle1);
             ExpeditionLevel expedition = CreateExpedition(prefabs);
             Node<Comics>("Comics1", new Vector2(-4, -3), "UI_map_comics", "", "Resource_Comics_1", "Resource_Level_1", Scenes.Comics);
             Node<BaseLevel>("MosaicNode", new Vector2(6, -3), "UI_map_mosaic", "", "Resource_Mosaic", null, Scenes.Mosaic);
@@ -53,7 +53,7 @@ namespace Example
             Add<BoxCollider2D>(background, ("m_Size", new Vector2(30, 16)));
             background.AddComponent<Background>();
 
-            CreateInterface(canvas, prefabs, new List<BaseLevel> { level1, level2 });
+            CreateInterface(canvas, prefabs, new List<BaseLevel> { level1, level2, battle, expedition, collector });
             CreateShipyard(canvas);
             CreateTrophyRoom(canvas);
         }
@@ -218,7 +218,7 @@ namespace Example
                 ("textDescription", Child("TrophyDescription", tooltipPanel.transform).AddComponent<TextMeshProUGUI>()),
                 ("textCount", Child("TrophyCount", tooltipPanel.transform).AddComponent<TextMeshProUGUI>()));
 
-            GameObject room = WorldObject("TrophyRoom", null, new Vector2(0, -20));
+            GameObject room = WorldObject("TrophyRoom", null, new Vector2(0, -6));
             string[] levels = { "Resource_Level_1", "Resource_Level_2" };
             string[] battles = { "Resource_SeaBattle_1" };
             (Type type, string[] watched, int count, int complete)[] trophies =

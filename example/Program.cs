@@ -201,6 +201,13 @@ namespace Example
             yield return Pair("window", Window.CurrentWindow != null ? Window.CurrentWindow.name : "none");
             yield return Pair("screen", $"{Screen.width}x{Screen.height}" + (Screen.fullScreen ? " fullscreen" : " windowed"));
             yield return Pair("cursor", UnityHost.CursorTexture != null ? UnityHost.CursorTexture.name : "system");
+            foreach (Collider2D collider in Visible<Collider2D>())
+            {
+                Vector3 position = collider.transform.position;
+                float angle = collider.transform.eulerAngles.z;
+                yield return Pair("object " + collider.name, $"at ({position.x:F1}, {position.y:F1})" + (angle != 0f ? $" turned {angle:F0}" : "") +
+                    (collider.enabled ? "" : " (not clickable)"));
+            }
             foreach (Image image in Visible<Image>().Where(image => image.fillAmount < 1f || image.sprite != null))
             {
                 yield return Pair("image " + image.name, image.sprite == null ? $"{image.fillAmount:P0}" :

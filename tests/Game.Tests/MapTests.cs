@@ -120,7 +120,7 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("NavigatorTrophy"));
             Assert.Equal(100, Profile.GetPersistentResourceCount("Achieve_Seaman"));
 
-            Camera.main.transform.position = new Vector3(0, -20, -10);
+            Camera.main.transform.position = new Vector3(0, -6, -10);
             MouseTo("Admiral");
             Assert.Equal(("Admiral", "1 / 2"), (Text("TrophyName"), Text("TrophyCount")));
             MouseTo("Scout");
