@@ -57,3 +57,7 @@ namespace Belmera.Game.LevelObject.Turret.Capture
 namespace Belmera.Game.LevelObject.Components.TextComponent
 {
 }
+
+namespace UI
+{
+}

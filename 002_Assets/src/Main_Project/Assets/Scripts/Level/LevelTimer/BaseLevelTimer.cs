@@ -48,7 +48,7 @@ namespace  Level
 
         private void OnLevelEvent(Belmera.Game.Level.LevelEvent levelEvent)
         {
-            if (levelEvent.EventSubtype != global::Belmera.Game.Level.LevelEventType.LevelLost)
+            if (levelEvent.EventSubtype != global::Belmera.Game.Level.LevelEventType.LevelFailed)
                 return;
             OnDestroy();
         }
