@@ -29,7 +29,7 @@ namespace Level.Tutorial
             SceneSingleton<Belmera.Game.Level.Level>.Instance.Started = true;
         }
 
-        protected override void ShowTutorial(global::Tutorial tutorial)
+        protected override void ShowTutorial(Tutorial tutorial)
         {
             base.ShowTutorial(tutorial);
 

@@ -98,9 +98,9 @@ namespace Level.Dialogs
             {
                 if (levelConditionEvent.Target == dialog && !_showedDialogs.Contains(dialog) && !_dialogsQueue.Contains(dialog))
                 {
-                    _dialogIndex = SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig.Dialogs.ToList().IndexOf(dialog);
+                    int dialogIndex = SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig.Dialogs.ToList().IndexOf(dialog);
                     
-                    if (_dialogIndex == 0)
+                    if (dialogIndex == 0)
                     {
                         StartCoroutine(Show(dialog));
                     }
@@ -128,9 +128,12 @@ namespace Level.Dialogs
                 return;
             }
 
-            _dialogsQueue.Enqueue(dialog);
+            if (!_dialogsQueue.Contains(dialog))
+            {
+                _dialogsQueue.Enqueue(dialog);
+            }
 
-            if (_dialogsQueue.Count > 1)
+            if (_dialogsQueue.Peek() != dialog)
             {
                 return;
             }
@@ -189,7 +192,7 @@ namespace Level.Dialogs
 
             if (_dialogsQueue.Count > 0)
             {
-                ShowDialog(_dialogsQueue.Dequeue());
+                ShowDialog(_dialogsQueue.Peek());
             }
             else
             {

@@ -14,7 +14,7 @@ namespace Level.Tutorial
         [SerializeField]
         private Resource resourceGold;
 
-        protected override void ShowTutorial(global::Tutorial tutorial)
+        protected override void ShowTutorial(Tutorial tutorial)
         {
             base.ShowTutorial(tutorial);
 

@@ -1,0 +1,8 @@
+namespace Level.Dialogs
+{
+    public enum DialogEventType
+    {
+        Show,
+        Hide
+    }
+}
