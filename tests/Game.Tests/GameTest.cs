@@ -58,25 +58,5 @@ namespace Game.Tests
             Assert.True(UnityHost.Click(GameObject.Find(name)), name);
             UnityHost.RunFor(0.5f);
         }
-
-        protected static SceneField SceneField(string sceneName)
-        {
-            SceneField sceneField = new SceneField();
-            UnityHost.SetField(sceneField, "_sceneName", sceneName);
-            return sceneField;
-        }
-
-        protected static T AddConfigured<T>(GameObject gameObject, params (string field, object value)[] fields) where T : Component
-        {
-            bool active = gameObject.activeSelf;
-            gameObject.SetActive(false);
-            T component = gameObject.AddComponent<T>();
-            foreach ((string field, object value) in fields)
-            {
-                UnityHost.SetField(component, field, value);
-            }
-            gameObject.SetActive(active);
-            return component;
-        }
     }
 }

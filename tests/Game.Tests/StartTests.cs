@@ -6,6 +6,7 @@ using System.Text;
 using Belmera.Common.Events;
 using Belmera.Common.Profiles;
 using Belmera.Common.SceneManagement;
+using Example;
 using Profile;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -27,23 +28,10 @@ namespace Game.Tests
         private void BuildStartScenes(params string[] sceneNames)
         {
             UnityHost.SetBuildScenes(sceneNames);
-            UnityHost.OnSceneLoad("Splash", () =>
-            {
-                GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
-                ((RectTransform)canvas.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 800);
-                ((RectTransform)canvas.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 600);
-                _logo = new GameObject("Logo", typeof(RectTransform)).AddComponent<Image>();
-                _logo.transform.SetParent(canvas.transform, false);
-                AddConfigured<SplashManager>(canvas, ("logo", _logo), ("nextSceneToSplash", SceneField("Start")));
-            });
-            UnityHost.OnSceneLoad("Start", () =>
-            {
-                AddConfigured<ScreenSizeManager>(new GameObject("ScreenSizeManager"), ("sceneMainMenu", SceneField("MainMenu")));
-                GameObject preloader = new GameObject("Preloader", typeof(RectTransform));
-                _progress = new GameObject("Progress", typeof(RectTransform)).AddComponent<Image>();
-                _progress.transform.SetParent(preloader.transform, false);
-                AddConfigured<Preloader>(preloader, ("progress", _progress));
-            });
+            UnityHost.OnSceneLoad("Splash", SplashScene.Populate);
+            UnityHost.OnSceneLoad("Splash", () => _logo = GameObject.Find("Logo").GetComponent<Image>());
+            UnityHost.OnSceneLoad("Start", StartScene.Populate);
+            UnityHost.OnSceneLoad("Start", () => _progress = GameObject.Find("Progress").GetComponent<Image>());
             UnityHost.OnSceneLoad("MainMenu", () => new GameObject("Menu"));
             UnityHost.OnSceneLoad("Level", () => new GameObject("Level"));
         }
