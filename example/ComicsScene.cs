@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Belmera.Game.Resources;
 using Level;
 using TMPro;
 using UnityEngine;
@@ -9,10 +10,19 @@ using static Example.Scenes;
 
 namespace Example
 {
-    // The comics scene: the reader with its pages and buttons; its exit leads on to the level map.
+    // The comics scenes: the reader with its pages and buttons; its exit leads on to the level map.
     public static class ComicsScene
     {
-        public static void Populate()
+        public static void Populate() => Populate("Comics_1");
+
+        // The warfare comics, shown once before a late level: the scene marks itself as seen.
+        public static void PopulateWarfare()
+        {
+            Populate("Comics_2");
+            Add<PersistenResourceFilling>(new GameObject("ComicsSeen"), ("resourceCheckComics", Asset<Resource>("Comics_Warfare")));
+        }
+
+        private static void Populate(string comics)
         {
             new GameObject("EventSystem").AddComponent<EventSystem>();
             Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
@@ -26,7 +36,7 @@ namespace Example
             Add<DialogManager>(reader, ("buttNext", Button("ComicsNext", reader.transform, () => manager.Buttons(1))),
                 ("buttBack", Button("ComicsBack", reader.transform, () => manager.Buttons(-1))), ("buttExit", exitButton),
                 ("butLastTextComics", Button("ComicsSkip", reader.transform, () => { })),
-                ("listComicsContainer", Enumerable.Range(1, 3).Select(page => Data<ComicsContainer>(("keyLocalization", "Comics_1_page_" + page))).ToList()));
+                ("listComicsContainer", Enumerable.Range(1, 3).Select(page => Data<ComicsContainer>(("keyLocalization", comics + "_page_" + page))).ToList()));
         }
     }
 }

@@ -44,6 +44,10 @@ namespace Example
             MapLevel collector = Node<MapLevel>("Collector1", new Vector2(0, 5), "UI_map_collector", "1", "Resource_Collector_1", "Resource_Level_2", Scenes.Collector1);
             collector.gameObject.SetActive(false);
             Add<CheckToCollect>(Child("CollectorPath", null), ("resourceOpen", Resource("Resource_Level_2")), ("listGameObject", new List<GameObject> { collector.gameObject }));
+            Add<ComicsManager>(new GameObject("ComicsManager"), ("listResource", new List<ComicsResource>
+            {
+                Data<ComicsResource>(("resourcePersisten", Resource("allGold")), ("loadingScene", Scene(Scenes.Comics)), ("countResourceToLoading", 1000f))
+            }));
             Add<SelectLastLevel>(new GameObject("SelectLastLevel"), ("listLevel", new List<BaseLevel> { level1, level2 }),
                 ("listExpeditionLevel", new List<ExpeditionLevel> { expedition }));
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using Belmera.Game.Resources;
 using Belmera.Utils;
 using UnityEngine;
 using UnityEngine.Events;
@@ -20,8 +21,9 @@ namespace Example
         public const string SeaBattle1 = "SeaBattle_1";
         public const string Expedition1 = "Expedition_1";
         public const string Mosaic = "Mosaic";
+        public const string Comics2 = "Comics_2";
 
-        private static readonly string[] BuildOrder = { Splash, Start, MainMenu, Comics, LevelMap, Level1, Level2, Collector1, SeaBattle1, Expedition1, Mosaic };
+        private static readonly string[] BuildOrder = { Splash, Start, MainMenu, Comics, LevelMap, Level1, Level2, Collector1, SeaBattle1, Expedition1, Mosaic, Comics2 };
 
         // Puts the scenes from the first one on into the build list, with what each holds; the first one is loaded first.
         public static void Register(string firstScene = Splash)
@@ -34,6 +36,9 @@ namespace Example
             UnityHost.OnSceneLoad(LevelMap, LevelMapScene.Populate);
             UnityHost.OnSceneLoad(Level2, Level2Scene.Populate);
             UnityHost.OnSceneLoad(Mosaic, MosaicScene.Populate);
+            UnityHost.OnSceneLoad(Comics2, ComicsScene.PopulateWarfare);
+            UnityHost.OnSceneLoad(Collector1, () => Add<ComicsCheck_lvl_27>(new GameObject("ComicsCheck"),
+                ("resourceCheckComics", Asset<Resource>("Comics_Warfare")), ("sceneComics", Scene(Comics2))));
         }
 
         public static T Asset<T>(string name, params (string field, object value)[] fields) where T : ScriptableObject, new()

@@ -10,10 +10,14 @@ namespace Belmera.Common.SceneManagement
 	{
 		public static bool IsSwitching { get; private set; }
 
+		private string _switchingTo;
+		private string _nextScene;
+
 		public void SwitchScene(string sceneName)
 		{
 			if (IsSwitching)
 			{
+				_nextScene = sceneName != _switchingTo ? sceneName : _nextScene;
 				return;
 			}
 			StartCoroutine(DoSwitchScene(sceneName));
@@ -22,6 +26,7 @@ namespace Belmera.Common.SceneManagement
 		private IEnumerator DoSwitchScene(string sceneName)
 		{
 			IsSwitching = true;
+			_switchingTo = sceneName;
 			SceneSingleton<EventManager>.Instance.DispatchEvent(new SceneSwitcherEvent(SceneSwitcherEventType.SCENE_SWITCH, this, 0f));
 			AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName);
 			while (!operation.isDone)
@@ -31,6 +36,12 @@ namespace Belmera.Common.SceneManagement
 			}
 			IsSwitching = false;
 			SceneSingleton<EventManager>.Instance.DispatchEvent(new SceneSwitcherEvent(SceneSwitcherEventType.SWITCH_COMPLETE, this, 1f));
+			if (_nextScene != null)
+			{
+				string nextScene = _nextScene;
+				_nextScene = null;
+				SwitchScene(nextScene);
+			}
 		}
 	}
 }
