@@ -53,3 +53,47 @@ namespace Belmera.Game.LevelObject.Turret
 namespace Belmera.Game.LevelObject.Turret.Capture
 {
 }
+
+namespace Belmera.Common.View
+{
+}
+
+namespace Belmera.Common.Json
+{
+}
+
+namespace Belmera.Common.Resource
+{
+}
+
+namespace Belmera.Utils.Debug
+{
+}
+
+namespace Belmera.Game.Selecting.SelectedTarget
+{
+}
+
+namespace Belmera.Game.Players.CurrentPlayer
+{
+}
+
+namespace Belmera.Game.LevelObject.Components.ResourseStorage
+{
+}
+
+namespace Belmera.Game.LevelObject.Components.ResourceValueWorker
+{
+}
+
+namespace Belmera.Platform
+{
+}
+
+namespace Belmera.Constants
+{
+}
+
+namespace Context
+{
+}

@@ -123,13 +123,13 @@ public class ProducerResourceProgresBar : MonoBehaviour
 
                 break;
 
-            case ResourceValueProducerComponentEventType.CompliteProducResources:       
+            case ResourceValueProducerComponentEventType.Produced:       
                 var  resource = resourceValueProducerComponentEvent.Target.ResourceValues.First().Resource;
                 flyResource.CreateCoinsResourceIndicator(resource, transform);
                 filling.fillAmount = 0f;
                 break;
 
-            case ResourceValueProducerComponentEventType.Update:
+            case ResourceValueProducerComponentEventType.Filling:
                 FillingImage(resourceValueProducerComponentEvent.Target.Progress);
                 break;
         }

@@ -90,7 +90,7 @@ public class ManadgerItem_UI : MonoBehaviour, IPointerClickHandler
         }
         
 
-        if (levelMouseEvent.EventSubtype == LevelMouseEventType.LeftMouseClick && _isDown)
+        if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseDown && _isDown)
         {
             _animationButtonBuildings.Close();
             _isDown = false;
@@ -110,7 +110,7 @@ public class ManadgerItem_UI : MonoBehaviour, IPointerClickHandler
             return;
         }
 
-        if (levelMouseEvent.EventSubtype == LevelMouseEventType.LeftMouseClick && _isDown == false && _levelObject.CurrentState.Tasks.Count == countTaskToOpenButton)
+        if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseDown && _isDown == false && _levelObject.CurrentState.Tasks.Count == countTaskToOpenButton)
         {
             if (_workComponent != null)
             {

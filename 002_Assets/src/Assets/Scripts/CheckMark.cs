@@ -77,7 +77,7 @@ public class CheckMark : MonoBehaviour
             return;
         }
 
-        if (taskInQueueEvent.EventSubtype == TaskManagerEventType.Add)
+        if (taskInQueueEvent.EventSubtype == TaskManagerEventType.TaskQueued)
         {
             if(audioDataAddTask != null)
             {
@@ -91,7 +91,7 @@ public class CheckMark : MonoBehaviour
         {
             EnableToDisable(false);
 
-            if (taskInQueueEvent.EventSubtype == TaskManagerEventType.StateComplet)
+            if (taskInQueueEvent.EventSubtype == TaskManagerEventType.TaskComplete)
             {
                 if(resourceAchieves == null)
                 {

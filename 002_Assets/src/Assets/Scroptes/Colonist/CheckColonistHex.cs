@@ -58,7 +58,7 @@ public class CheckColonistHex : MonoBehaviour
     {
         if (taskInQueueEvent.Target.Workers.Contains(_workerComponent))
         {
-            if (taskInQueueEvent.EventSubtype == TaskManagerEventType.Created)
+            if (taskInQueueEvent.EventSubtype == TaskManagerEventType.TaskStarted)
             {
                 _listTaskInQueue.Add(taskInQueueEvent.Target);
                 return;

@@ -20,7 +20,7 @@ public class Magical_Orientation_Animation : MonoBehaviour
     private void OnCurrentTask(TaskInQueueEvent taskInQueueEvent)
     {
         if(taskInQueueEvent.Target.Task != task) return;
-        if (taskInQueueEvent.EventSubtype != TaskManagerEventType.QUEUE_REMOVED) return;
+        if (taskInQueueEvent.EventSubtype != TaskManagerEventType.TaskComplete) return;
         
         Vector3 vector3 = taskInQueueEvent.Target.Workers.First().transform.position - transform.position;
         vector3.Normalize();

@@ -41,7 +41,7 @@ public class StartStopProducer : MonoBehaviour
             return;
         }
 
-        if (obj.EventSubtype == TaskManagerEventType.CreationStarted)
+        if (obj.EventSubtype == TaskManagerEventType.TaskStarted)
         {
             _levelObject.CurrentStateName = saveNameState;
         }

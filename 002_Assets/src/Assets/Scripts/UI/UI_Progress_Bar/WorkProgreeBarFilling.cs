@@ -69,7 +69,7 @@ public class WorkProgreeBarFilling : MonoBehaviour
 
         if (workComponentEvent.Target.WorkTime <= 0.3f)
         {
-            if (workComponentEvent.EventSubtype == WorkComponentEventType.End && flyResource != null)
+            if (workComponentEvent.EventSubtype == WorkComponentEventType.WorkComplete && flyResource != null)
             {
                 var resources = workComponentEvent.Target.GetResourcesForWorker(workComponentEvent.Target.LevelObject.CurrentStateName);
 
@@ -95,11 +95,11 @@ public class WorkProgreeBarFilling : MonoBehaviour
 
         switch (workComponentEvent.EventSubtype)
         {
-            case WorkComponentEventType.Start:
+            case WorkComponentEventType.WorkStart:
                 listWorkers.AddRange(workComponentEvent.Target.GetWorkers().ToList());
                 EnableToDisableWorkProgressBar(true);
                 break;
-            case WorkComponentEventType.Process:
+            case WorkComponentEventType.WorkProgress:
 
                 if (_backGroundFilling.enabled == false)
                 {
@@ -114,7 +114,7 @@ public class WorkProgreeBarFilling : MonoBehaviour
                 }
 
                 break;
-            case WorkComponentEventType.End:
+            case WorkComponentEventType.WorkComplete:
 
                 var resourceValueEvent = workComponentEvent.Target.GetResourcesForWorker(
                     workComponentEvent.Target.LevelObject.CurrentStateName);

@@ -29,11 +29,11 @@ namespace Level
             if ((levelMouseEvent.Target as LevelObject) != _levelObject)
                 return;
 
-            if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseEnter)
+            if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseOver)
             {
                 SceneSingleton<Tooltip>.Instance.ShowComponent(SceneSingleton<LocalizationManager>.Instance.GetString(nameKey), transform);
             }
-            else if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseExit)
+            else if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseOut)
             {
                 SceneSingleton<Tooltip>.Instance.Hide();
             }

@@ -63,7 +63,7 @@ namespace ContextMenu
 
         public bool IsDownToWorkers(LevelMouseEvent levelMouseEvent = null)
         {
-            if (levelMouseEvent.EventSubtype != LevelMouseEventType.MouseButtonDown)
+            if (levelMouseEvent.EventSubtype != LevelMouseEventType.MouseDown)
             {
                 return false;
             }
@@ -143,7 +143,7 @@ namespace ContextMenu
 
         private void OnTaskQueue(TaskInQueueEvent taskInQueueEvent)
         {
-            if (taskInQueueEvent.EventSubtype != TaskManagerEventType.TaskCompete)
+            if (taskInQueueEvent.EventSubtype != TaskManagerEventType.TaskComplete)
             {
                 return;
             }

@@ -28,7 +28,7 @@ namespace Colonial
 
         private IEnumerator CheckStartlvl()
         {
-            while (!SceneSingleton<Level>.Instance.Started)
+            while (!SceneSingleton<Belmera.Game.Level.Level>.Instance.Started)
             {
                 yield return new WaitForSeconds(0.1f);
             }

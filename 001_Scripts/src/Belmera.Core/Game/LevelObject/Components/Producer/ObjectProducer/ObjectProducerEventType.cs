@@ -1,0 +1,8 @@
+namespace Belmera.Game.LevelObject.Components.Producer.ObjectProducer
+{
+	public enum ObjectProducerEventType
+	{
+		StartProgress,
+		CurrentProgress
+	}
+}

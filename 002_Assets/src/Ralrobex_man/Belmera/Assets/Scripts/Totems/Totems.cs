@@ -1,0 +1,10 @@
+namespace Totems
+{
+    public enum Totems
+    {
+        TotemDeceleration,
+        TotemBan,
+        TotemDarkness,
+        TotemFear
+    }
+}
