@@ -26,6 +26,7 @@ public class ObjectProducerProgresBar : MonoBehaviour
         {
             return;
         }
+        filling.fillAmount = objectProducerEvent.Target.Progress;
     }
 
     private void OnDestroy()

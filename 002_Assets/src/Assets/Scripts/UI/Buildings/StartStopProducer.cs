@@ -75,6 +75,7 @@ public class StartStopProducer : MonoBehaviour
         {
             StopProducer();
         }
+        else StartProducer();
     }
 
     private void OnDestroy()

@@ -39,7 +39,6 @@ namespace Totems
 
         protected override void OnInaction(Impact impact)
         {
-            StopAllCoroutines();
             impact.BanTask(false);
         }
 

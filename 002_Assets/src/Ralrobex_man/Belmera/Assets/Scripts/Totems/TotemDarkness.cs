@@ -43,7 +43,6 @@ namespace Totems
 
         protected override void OnInaction(Impact impact)
         {
-            StopAllCoroutines();
             impact.DarknessTotem(false);
         }
 
