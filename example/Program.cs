@@ -200,14 +200,14 @@ namespace Example
             yield return Pair("window", Window.CurrentWindow != null ? Window.CurrentWindow.name : "none");
             yield return Pair("screen", $"{Screen.width}x{Screen.height}" + (Screen.fullScreen ? " fullscreen" : " windowed"));
             yield return Pair("cursor", UnityHost.CursorTexture != null ? UnityHost.CursorTexture.name : "system");
-            foreach (Image image in Visible<Image>().Where(image => image.fillAmount < 1f || image.sprite != null))
+            foreach (IGrouping<string, Image> images in Visible<Image>().Where(image => image.fillAmount < 1f || image.sprite != null).GroupBy(image => image.name))
             {
-                yield return Pair("image " + image.name, image.sprite == null ? $"{image.fillAmount:P0}" :
-                    string.IsNullOrEmpty(image.sprite.name) ? $"{image.sprite.texture.width}x{image.sprite.texture.height}" : image.sprite.name);
+                yield return Pair("image " + images.Key, string.Join(" ", images.Select(image => image.sprite == null ? $"{image.fillAmount:P0}" :
+                    string.IsNullOrEmpty(image.sprite.name) ? $"{image.sprite.texture.width}x{image.sprite.texture.height}" : image.sprite.name)));
             }
-            foreach (TMP_Text text in Visible<TMP_Text>())
+            foreach (IGrouping<string, TMP_Text> texts in Visible<TMP_Text>().GroupBy(text => text.transform.parent?.name + "/" + text.name))
             {
-                yield return Pair("text " + text.transform.parent?.name + "/" + text.name, text.text);
+                yield return Pair("text " + texts.Key, string.Join(" ", texts.Select(text => text.text.Trim())));
             }
             foreach (Toggle toggle in Visible<Toggle>())
             {
@@ -217,6 +217,13 @@ namespace Example
             {
                 yield return Pair(selectable.GetType().Name.ToLower() + " " + selectable.name, selectable is Slider slider ? $"{slider.value:F2}" :
                     selectable.interactable ? "enabled" : "disabled");
+            }
+            Belmera.Game.Level.Level level = UnityEngine.Object.FindObjectOfType<Belmera.Game.Level.Level>();
+            if (level != null)
+            {
+                yield return Pair("level", (level.Started ? "started; " : "not started; ") + string.Join(", ",
+                    level.LevelConfig.OnLevelResources.Select(resource => $"{resource.Resource.name} {level.GetResourceCount(resource.Resource):F0}")));
+                yield return Pair("level objects", string.Join(", ", level.LevelObjects.Select(levelObject => $"{levelObject.name} {levelObject.CurrentStateName}")));
             }
             AudioManager audioManager = UnityEngine.Object.FindObjectOfType<AudioManager>();
             if (audioManager != null)

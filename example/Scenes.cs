@@ -14,8 +14,9 @@ namespace Example
         public const string MainMenu = "MainMenu";
         public const string Comics = "Comics";
         public const string LevelMap = "LevelMap";
+        public const string Level1 = "Level_1";
 
-        private static readonly string[] BuildOrder = { Splash, Start, MainMenu, Comics, LevelMap };
+        private static readonly string[] BuildOrder = { Splash, Start, MainMenu, Comics, LevelMap, Level1 };
 
         // Puts the scenes from the first one on into the build list, with what each holds; the first one is loaded first.
         public static void Register(string firstScene = Splash)
@@ -24,6 +25,7 @@ namespace Example
             UnityHost.OnSceneLoad(Splash, SplashScene.Populate);
             UnityHost.OnSceneLoad(Start, StartScene.Populate);
             UnityHost.OnSceneLoad(MainMenu, MainMenuScene.Populate);
+            UnityHost.OnSceneLoad(Level1, Level1Scene.Populate);
         }
 
         public static T Asset<T>(string name, params (string field, object value)[] fields) where T : ScriptableObject, new()

@@ -34,7 +34,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Example.Scenes;
-using static Game.Tests.LevelScene;
+using static Example.LevelScene;
+using LevelScene = Example.LevelScene;
 
 namespace Game.Tests
 {
@@ -78,14 +79,9 @@ namespace Game.Tests
         {
             GameObject gameObject = Inactive(name, position);
             LevelObject levelObject = Object(gameObject, "Idle", State("Idle", new List<Task> { task }));
-            System.Type resourcesForWorkerType = typeof(WorkComponentState).GetNestedType("ResourcesForWorker", System.Reflection.BindingFlags.NonPublic);
-            object forWorker = UnityHost.New(resourcesForWorkerType);
-            UnityHost.SetField(forWorker, "_resourceValues", resourcesForWorker.ToList());
-            System.Collections.IList forWorkers = (System.Collections.IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(resourcesForWorkerType));
-            forWorkers.Add(forWorker);
             Add<WorkComponent>(gameObject, ("_componentStates", new List<WorkComponentState>
             {
-                ComponentState<WorkComponentState>(workStateType, new[] { "Idle" }, ("_workTime", workTime), ("_resourceValuesForWorkers", forWorkers))
+                ComponentState<WorkComponentState>(workStateType, new[] { "Idle" }, ("_workTime", workTime), ("_resourceValuesForWorkers", ForWorkers(resourcesForWorker)))
             }));
             Point(gameObject, new Vector2(0, -2), 1);
             gameObject.SetActive(true);

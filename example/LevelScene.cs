@@ -11,10 +11,10 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using static Example.Scenes;
 
-namespace Game.Tests
+namespace Example
 {
     // Builds what a level scene and its assets hold: the level with its config, the nav graph, level objects and their states.
-    internal static class LevelScene
+    public static class LevelScene
     {
         public static Resource Resource(string name, bool persistent = false) => Asset<Resource>(name, ("_persistent", persistent));
 
@@ -109,6 +109,17 @@ namespace Game.Tests
             UnityHost.SetField(state, "_levelObjectStatesList", StatesList(levelObjectStates));
             UnityHost.SetField(state, "_stateType", stateType);
             return state;
+        }
+
+        // What a work state gives each of its workers: one list of resource values a worker.
+        public static object ForWorkers(params ResourceValue[] values)
+        {
+            Type type = typeof(Belmera.Game.LevelObject.Components.Work.WorkComponentState).GetNestedType("ResourcesForWorker", System.Reflection.BindingFlags.NonPublic);
+            System.Collections.IList forWorkers = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
+            object forWorker = UnityHost.New(type);
+            UnityHost.SetField(forWorker, "_resourceValues", values.ToList());
+            forWorkers.Add(forWorker);
+            return forWorkers;
         }
 
         public static TTrigger Trigger<TTrigger>(object eventType, TriggerWithLevelObjectType targetType, params (string field, object value)[] fields)

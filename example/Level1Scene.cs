@@ -1,0 +1,377 @@
+using System.Collections.Generic;
+using System.Linq;
+using Ability;
+using Belmera.Game.Bonuses;
+using Belmera.Game.Bonuses.LevelObjectBonuses;
+using Belmera.Game.Bonuses.LevelObjectBonuses.Speed;
+using Belmera.Game.Level;
+using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Producer;
+using Belmera.Game.LevelObject.Components.Producer.ObjectProducer;
+using Belmera.Game.LevelObject.Components.Producer.ResourceValueProducer;
+using Belmera.Game.LevelObject.Components.Runner;
+using Belmera.Game.LevelObject.Components.Work;
+using Belmera.Game.LevelObject.Components.Worker;
+using Belmera.Game.NavGraph;
+using Belmera.Game.Resources;
+using Belmera.Game.TaskManagement;
+using Belmera.Utils.Tags;
+using Colonial;
+using ContextMenu;
+using Level;
+using TMPro;
+using Totems;
+using UnityEngine;
+using UnityEngine.UI;
+using static Example.LevelScene;
+using static Example.Scenes;
+
+namespace Example
+{
+    // The map's first level: a camp that hires colonists, a sawmill, a gold mine behind rubble, a plantation with a task menu, a distillery
+    // with a start/stop button, a tavern short of rum, a hut under the ban and darkness totems, the slowing and fear totems, the ability
+    // buttons, tooltips and the briefing that starts the level. Colonists walk a road along the bottom with a branch up to the mine.
+    public static class Level1Scene
+    {
+        private static Resource _gold;
+        private static Resource _sugar;
+        private static Resource _rum;
+        private static FlyResource _flyResource;
+        private static Transform _prefabs;
+
+        public static void Populate()
+        {
+            _gold = Resource("Gold");
+            Resource wood = Resource("Wood");
+            _sugar = Resource("Sugar");
+            _rum = Resource("Rum");
+            WorkerResource colonist = Worker("Colonist");
+            Task chop = Task("Chop", "Task_chop", Cost(_gold, 5), Cost(colonist, 1));
+            Task clear = Task("Clear", "Task_clear", Cost(_gold, 10), Cost(colonist, 1));
+            Task harvest = Task("Harvest", "Task_harvest", Cost(colonist, 1), Cost(_gold, 10));
+            Task replant = Task("Replant", "Task_replant", Cost(colonist, 1), Cost(_gold, 20));
+            Task hire = Task("Hire", "Task_hire", Cost(_gold, 20));
+            PiratesLevelConfig config = Asset<PiratesLevelConfig>("Level_1", ("_levelPrefixKey", "UI_level"), ("_levelNum", "1"),
+                ("_onLevelResources", new[] { _gold, wood, _sugar, _rum, colonist }.Select(resource => Limited(resource, resource == _gold ? 60 : 0, 1000)).ToList()),
+                ("_restrictedTasks", new List<Task> { harvest, replant }));
+            CreateLevel(config);
+            Camera.main.orthographicSize = 6f;
+            CreateGraph(new[] { new Vector2(-8, -2), new Vector2(0, -2), new Vector2(8, -2), new Vector2(8, 4) }, (0, 1), (1, 2), (2, 3));
+            _prefabs = Inactive("Prefabs", Vector2.zero).transform;
+            UnityHost.SetField(new GameObject("ParentPath"), "m_Tag", "ParentPath");
+            Add<BlockedPathDrawer>(new GameObject("BlockedPathDrawer"), ("_blockedIcon", Prefab("BlockedStep")), ("_crossIcon", Prefab("Cross")), ("_freeIcon", Prefab("FreeStep")));
+            _flyResource = new GameObject("FlyResource").AddComponent<FlyResource>();
+            Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
+
+            LevelObject colonistPrefab = CreateColonist(colonist);
+            LevelObject camp = CreateCamp(colonist, colonistPrefab.gameObject, hire, canvas);
+            Add<ContextMenu.ContextMenu>(new GameObject("ContextMenu"), ("baseTag", "Base"), ("countTaskNotPath", 0));
+            LevelObject sawmill = Building("Sawmill", new Vector2(-5, 1.5f), -3.5f, "Idle", State("Idle", new List<Task> { chop }));
+            Work(sawmill, new[] { "Idle" }, 3f, Value(wood, 5));
+            Add<ResourceToWork>(sawmill.gameObject, ("resourceValue", Value(_gold, 1)), ("timeToResource", 1f));
+            Add<WorkProgreeBarFilling>(Bar("SawmillBar", sawmill.transform, out Image sawmillFill), ("filling", sawmillFill), ("flyResource", _flyResource));
+            Add<AddLevelObjectCaskBack>(sawmill.gameObject, ("flyResource", _flyResource));
+            sawmill.gameObject.SetActive(true);
+            CreateRubbleAndMine(clear, colonist);
+            LevelObject hut = Building("Hut", new Vector2(-6, -4.5f), 2.5f, "Idle", State("Idle", new List<Task> { Task("Repair", "Task_repair", Cost(colonist, 1)) }));
+            Work(hut, new[] { "Idle" }, 2f);
+            Add<Impact>(hut.gameObject, ("totemsImpact", new List<Totems.Totems> { Totems.Totems.TotemBan, Totems.Totems.TotemDarkness }));
+            hut.gameObject.SetActive(true);
+            LevelObject plantation = CreatePlantation(harvest, replant, colonist);
+            LevelObject distillery = CreateDistillery(colonist);
+            CreateTavern();
+            Totem<TotemBan>("BanTotem", new Vector2(-7.5f, -4.5f), 2, "Totem_ban");
+            Totem<TotemDarkness>("DarknessTotem", new Vector2(-4.5f, -4.5f), 2, "Totem_darkness");
+            Totem<TotemDeceleration>("DecelerationTotem", new Vector2(-1, -3.6f), 1.6f, "Totem_deceleration");
+            Totem<TotemFear>("FearTotem", new Vector2(9.5f, 3), 2, "Totem_fear");
+
+            CreateTooltips(canvas, new[] { harvest, replant, hire });
+            Add<UIFollowManager>(Child("Arrows", canvas).gameObject, ("uiFollow", CreateFollowArrow()));
+            CreateAbilities(canvas, colonistPrefab, camp, sawmill, plantation, distillery);
+            CreateBriefing(canvas);
+        }
+
+        private static Task Task(string name, string description, params TaskCost[] costs) =>
+            Asset<Task>(name, ("_taskCostsNew", costs.ToList()), ("_taskDescription", description));
+
+        private static GameObject Prefab(string name)
+        {
+            GameObject prefab = new GameObject(name);
+            prefab.transform.SetParent(_prefabs, false);
+            return prefab;
+        }
+
+        private static WorkerComponentTrigger WorkerTrigger(WorkerComponentEventType eventType) =>
+            Trigger<WorkerComponentTrigger>(eventType, TriggerWithLevelObjectType.TriggerOwner);
+
+        private static TagCollection Tags(params string[] tags) => Data<TagCollection>(("_tags", tags.ToList()));
+
+        // A colonist: idle, running to and working at its task, fleeing to the camp when scared, or hexed; it works only when idle or on a task.
+        private static LevelObject CreateColonist(WorkerResource colonist)
+        {
+            GameObject prefab = Prefab("Colonist");
+            LevelObject levelObject = Object(prefab, "Idle",
+                State("Idle", Transition(WorkerTrigger(WorkerComponentEventType.TaskRecieved), To("Run_To_Task"))),
+                State("Run_To_Task", Transition(WorkerTrigger(WorkerComponentEventType.TaskComplete), To("Idle")),
+                    Transition(WorkerTrigger(WorkerComponentEventType.TaskCancelled), To("Idle"))),
+                State("Run_To_Base_Fear", Transition(Trigger<RunnerComponentTrigger>(RunnerComponentEventType.CompleteRunning, TriggerWithLevelObjectType.TriggerOwner), To("Idle"))),
+                State("Hex", Transition(WorkerTrigger(WorkerComponentEventType.TaskCancelled), To("Idle"))));
+            Add<LevelObject>(prefab, ("_tagCollection", Tags("Colonist")), ("countPriority", 0));
+            prefab.AddComponent<CircleCollider2D>().radius = 0.2f;
+            Add<RunnerComponent>(prefab, ("_speedParameters", new List<RunnerComponentStateSpeedParameter> { Data<RunnerComponentStateSpeedParameter>(("_speed", 4f)) }),
+                ("_componentStates", new List<RunnerComponentState>
+                {
+                    ComponentState<RunnerComponentState>(RunnerStateType.Idle, new[] { "Idle", "Hex" }),
+                    ComponentState<RunnerComponentState>(RunnerStateType.Task, new[] { "Run_To_Task" }),
+                    ComponentState<RunnerComponentState>(RunnerStateType.TaggedWaypoint, new[] { "Run_To_Base_Fear" }, ("_targetWaypointTag", "Base"))
+                }));
+            Add<WorkerComponent>(prefab, ("_componentStates", new List<WorkerComponentState>
+            {
+                ComponentState<WorkerComponentState>(WorkerComponentStateType.Active, new[] { "Idle", "Run_To_Task" }, ("_resource", colonist))
+            }));
+            Add<Impact>(prefab, ("totemsImpact", new List<Totems.Totems> { Totems.Totems.TotemDeceleration, Totems.Totems.TotemFear }));
+            Add<CheckColonistHex>(prefab, ("nameState", "Hex"));
+            GameObject fearIcon = Child("FearIcon", prefab.transform);
+            Add<CheckToFear_Colonist>(prefab, ("nameState", "Run_To_Base_Fear"), ("imageIconFear", fearIcon.AddComponent<Image>()));
+            fearIcon.SetActive(false);
+            return levelObject;
+        }
+
+        // An inactive level object tagged with its name, with a box collider, a work point at the given height below it and, if a state
+        // has one task, the click that queues it.
+        private static LevelObject Building(string name, Vector2 position, float pointY, string currentState, params LevelObjectState[] states)
+        {
+            GameObject gameObject = Inactive(name, position);
+            LevelObject levelObject = Object(gameObject, currentState, states);
+            Add<LevelObject>(gameObject, ("_tagCollection", Tags(name)));
+            gameObject.AddComponent<BoxCollider2D>();
+            if (!float.IsNaN(pointY))
+            {
+                Point(gameObject, new Vector2(0, pointY), 0.5f);
+            }
+            if (states.Any(state => state.Tasks.Count == 1))
+            {
+                Add<ContextMenuObject>(gameObject, ("countTask", 2));
+            }
+            return levelObject;
+        }
+
+        private static void Work(LevelObject levelObject, string[] states, float workTime, params ResourceValue[] forWorker) =>
+            Add<WorkComponent>(levelObject.gameObject, ("_componentStates", new List<WorkComponentState>
+            {
+                ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker, states, ("_workTime", workTime), ("_resourceValuesForWorkers", ForWorkers(forWorker)))
+            }));
+
+        private static GameObject Bar(string name, Transform parent, out Image filling)
+        {
+            GameObject bar = Child(name, parent);
+            bar.AddComponent<Image>().enabled = false;
+            filling = Child(name.Replace("Bar", "Fill"), bar.transform).AddComponent<Image>();
+            filling.enabled = false;
+            return bar;
+        }
+
+        private static TextMeshProUGUI Text(string name, Transform parent) => Child(name, parent).AddComponent<TextMeshProUGUI>();
+
+        private static Button ImageButton(string name, Transform parent, Sprite sprite)
+        {
+            Button button = Button(name, parent, () => { });
+            Image image = button.gameObject.AddComponent<Image>();
+            image.sprite = sprite;
+            return Add<Button>(button.gameObject, ("m_TargetGraphic", image));
+        }
+
+        // The ring of task buttons that opens over a building: the ring image, then the buttons, placed at their points when it opens.
+        private static void Menu(LevelObject building, int tasks, params Button[] buttons)
+        {
+            GameObject menu = Child(building.name + "Menu", building.transform);
+            GameObject buttonsObject = Child(building.name + "Buttons", menu.transform);
+            Transform[] points = buttons.Select((button, i) =>
+            {
+                button.transform.SetParent(buttonsObject.transform, false);
+                button.transform.localScale = Vector3.zero;
+                Transform point = Child(button.name + "Point", menu.transform).transform;
+                point.localPosition = new Vector3(i - (buttons.Length - 1) * 0.5f, 1, 0);
+                return point;
+            }).ToArray();
+            buttonsObject.SetActive(false);
+            Add<AnimationButtonBuildings>(menu, ("openCurve", Linear()), ("taskBuildings", buttonsObject), ("points", points),
+                ("listGameObjectButton", buttons.Select(button => button.gameObject).ToList()),
+                ("imageCircle", Child(building.name + "Ring", menu.transform).AddComponent<Image>()));
+            Add<ManadgerItem_UI>(building.gameObject, ("countTaskToOpenButton", tasks));
+        }
+
+        // The camp: it spawns a colonist in state Spawn_Colonist and goes back to Idle once the colonist is out; its menu hires one for gold.
+        private static LevelObject CreateCamp(WorkerResource colonist, GameObject colonistPrefab, Task hire, Transform canvas)
+        {
+            LevelObjectTrigger colonistOut = Trigger<LevelObjectTrigger>(LevelObjectEventType.Enabled, TriggerWithLevelObjectType.LevelObjectWithTags,
+                ("_targetTags", Tags("Colonist")));
+            LevelObject camp = Building("ColonialCamp", new Vector2(-8, 0), float.NaN, "Idle", State("Idle", new List<Task> { hire }),
+                State("Spawn_Colonist", Transition(colonistOut, To("Idle"))));
+            UnityHost.SetField(Point(camp.gameObject, new Vector2(0, -2), 0.5f).gameObject, "m_Tag", "Base");
+            Add<ObjectProducerComponent>(camp.gameObject, ("_componentStates", new List<ObjectProducerComponentState>
+            {
+                ComponentState<ObjectProducerComponentState>(BaseProducerComponentStateType.OneTimeProducing, new[] { "Spawn_Colonist" }, ("_time", 2f), ("_prefab", colonistPrefab))
+            }));
+            Add<ColonialManager>(camp.gameObject, ("countStartColonist", 2));
+            Button hireButton = ImageButton("HireColonist", camp.transform, null);
+            Add<ColonialButton_UI>(hireButton.gameObject, ("resourceGold_lvl_Value", Cost(_gold, -20)), ("textMeshPro", Text("HirePrice", hireButton.transform)),
+                ("countColonist", 1), ("task", hire));
+            Menu(camp, 1, hireButton);
+            GameObject panel = Bar("CampPanel", camp.transform, out Image campFill);
+            Add<ColonialCamp_ObjectProducer_UI>(panel, ("resourceColonist", colonist), ("filling", campFill),
+                ("textCountColonist", Text("ColonistCount", panel.transform)), ("textCountColonist_Plus", Text("ColonistsComing", panel.transform)));
+            Add<ObjectProducerProgresBar>(Bar("ColonistBar", camp.transform, out Image colonistFill), ("filling", colonistFill));
+            camp.gameObject.SetActive(true);
+            return camp;
+        }
+
+        // Rubble lies on the mine's branch: an obstacle until a colonist clears it, which removes it from the level.
+        private static void CreateRubbleAndMine(Task clear, WorkerResource colonist)
+        {
+            TaskTrigger cleared = Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.TriggerOwner,
+                ("_possibleTasks", new List<Task> { clear }));
+            LevelObject rubble = Building("Rubble", new Vector2(8, 0.5f), float.NaN, "Idle", State("Idle", new List<Task> { clear }, Transition(cleared, To(""))));
+            Point(rubble.gameObject, new Vector2(0, 0.5f), 0.5f, true);
+            Work(rubble, new[] { "Idle" }, 2f);
+            Add<WorkComponent>(rubble.gameObject, ("_workPoints", new[] { Point(rubble.gameObject, new Vector2(0, -1), 0.5f) }));
+            rubble.gameObject.SetActive(true);
+            LevelObject mine = Building("GoldMine", new Vector2(8, 4.5f), -1f, "Idle",
+                State("Idle", new List<Task> { Task("Dig", "Task_dig", Cost(_gold, 5), Cost(colonist, 1)) }));
+            Work(mine, new[] { "Idle" }, 3f, Value(_gold, 30));
+            mine.gameObject.SetActive(true);
+        }
+
+        // The plantation opens a menu of two tasks with their prices; a check mark shows while one of them is queued.
+        private static LevelObject CreatePlantation(Task harvest, Task replant, WorkerResource colonist)
+        {
+            LevelObject plantation = Building("Plantation", new Vector2(2, 1.5f), -3.5f, "Idle", State("Idle", new List<Task> { harvest, replant }));
+            Work(plantation, new[] { "Idle" }, 3f, Value(_sugar, 4));
+            Button[] buttons = new[] { harvest, replant }.Select(task =>
+            {
+                Button button = ImageButton(task.name + "Button", plantation.transform, Sprite(task.name));
+                Text(task.name + "Price", button.transform);
+                Add<ItemTasksBuildings>(button.gameObject, ("task", task));
+                return button;
+            }).ToArray();
+            buttons[0].gameObject.AddComponent<TutorialButtonBuildings>();
+            Menu(plantation, 2, buttons);
+            Image checkMark = Child("PlantationCheck", plantation.transform).AddComponent<Image>();
+            checkMark.enabled = false;
+            Add<CheckMark>(checkMark.gameObject, ("checkMark", checkMark), ("tasksToCheckMark", new[] { harvest, replant }),
+                ("countToAchieves", 10), ("resourceAchieves", Resource("Plantation_tasks", true)));
+            Add<AddLevelObjectCaskBack>(plantation.gameObject, ("flyResource", _flyResource));
+            plantation.gameObject.SetActive(true);
+            return plantation;
+        }
+
+        // The distillery turns sugar into rum while Working; its button stops it, and restarts it by sending a colonist to tend the still.
+        private static LevelObject CreateDistillery(WorkerResource colonist)
+        {
+            LevelObject distillery = Building("Distillery", new Vector2(5, 1.5f), -3.5f, "Stop", State("Stop"), State("Working"));
+            Work(distillery, new[] { "Stop", "Working" }, 1f);
+            Producer(distillery, 3f, Value(_sugar, -1), Value(_rum, 1));
+            Add<StartStopProducer>(ImageButton("DistilleryStartStop", distillery.transform, Sprite("Start")).gameObject,
+                ("task", Task("Tend", "Task_tend", Cost(colonist, 1))), ("saveNameState", "Working"), ("spriteStart", Sprite("Start")), ("spriteStop", Sprite("Stop")));
+            ProducerBar(distillery, _rum);
+            distillery.gameObject.SetActive(true);
+            return distillery;
+        }
+
+        // The tavern sells rum for gold every quarter of a second; with no rum it stalls and an arrow points to it.
+        private static void CreateTavern()
+        {
+            LevelObject tavern = Building("Tavern", new Vector2(5, -4.5f), float.NaN, "Working", State("Working"));
+            Producer(tavern, 0.25f, Value(_rum, -1), Value(_gold, 2));
+            ProducerBar(tavern, _rum);
+            tavern.gameObject.SetActive(true);
+        }
+
+        private static void Producer(LevelObject building, float time, params ResourceValue[] values) =>
+            Add<ResourceValueProducerComponent>(building.gameObject, ("_componentStates", new List<ResourceValueProducerComponentState>
+            {
+                ComponentState<ResourceValueProducerComponentState>(BaseProducerComponentStateType.Continuous, new[] { "Working" }, ("_time", time), ("_resourceValues", values.ToList()))
+            }));
+
+        private static void ProducerBar(LevelObject building, Resource icon)
+        {
+            GameObject bar = Bar(building.name + "Bar", building.transform, out Image filling);
+            Image imageIcon = Child(building.name + "Icon", bar.transform).AddComponent<Image>();
+            imageIcon.sprite = Sprite(icon.name);
+            Add<ProducerResourceProgresBar>(bar, ("flyResource", _flyResource), ("imageIcon", imageIcon), ("startSprite", Sprite("Producing")),
+                ("stopSprite", Sprite("Stalled")), ("filling", filling));
+        }
+
+        private static void Totem<T>(string name, Vector2 position, float radius, string nameKey) where T : BaseTotem
+        {
+            LevelObject totem = Building(name, position, float.NaN, "Idle", State("Idle"), State("Sleep"));
+            Add<T>(totem.gameObject, ("radiusImpact", radius), ("galaxy", Child(name + "Glow", totem.transform).AddComponent<ParticleSystem>()));
+            Add<ToolTipComponent_Object>(totem.gameObject, ("nameKey", nameKey));
+            totem.gameObject.SetActive(true);
+        }
+
+        // The object tooltip (task, costs and income, or no path / no resources) and the task buttons' tooltip, with their rows.
+        private static void CreateTooltips(Transform canvas, Task[] tasks)
+        {
+            GameObject row = Prefab("ToolTipRow");
+            TextMeshProUGUI text = Text("RowText", row.transform);
+            Image image = Child("RowImage", row.transform).AddComponent<Image>();
+            ToolTipContainer container = Add<ToolTipContainer>(row, ("text", text), ("image", image));
+            Image back = Child("Tooltip", canvas).AddComponent<Image>();
+            back.gameObject.SetActive(false);
+            Add<Tooltip>(new GameObject("Tooltips"), ("toolTipContainer", container), ("imageBack", back), ("normalBack", Sprite("TooltipBack")),
+                ("noResourceBack", Sprite("NoResourceBack")), ("colorNormal", Color.white), ("colorGreen", Color.green),
+                ("keyLocalizationNotPath", "Tooltip_no_path"), ("keyLocalizationNotResource", "Tooltip_no_resources"));
+            BuildingToolTip config = Asset<BuildingToolTip>("BuildingToolTip", ("listContainer", tasks.Select(task => Data<Container>(("task", task),
+                ("listAddResource", new List<ContainerResource> { Data<ContainerResource>(("sprite", Sprite("Sugar")), ("count", 4)) }),
+                ("resourceDemand", "Tooltip_costs"), ("resourceIncome", "Tooltip_income"))).ToList()));
+            Image buildingBack = Child("TaskTooltip", canvas).AddComponent<Image>();
+            Add<ToolTipBuildings>(buildingBack.gameObject, ("keyLocalizationNotResource", "Tooltip_no_resources"), ("spriteNormal", Sprite("TooltipBack")),
+                ("spriteNoResource", Sprite("NoResourceBack")), ("colorNormal", Color.white), ("colorGreen", Color.green), ("configBuilding", config),
+                ("toolTipContainer", container), ("targetName", Text("TaskTooltipName", buildingBack.transform)), ("parentNormal", buildingBack),
+                ("animationCurveOpen", Linear()), ("animationCurveClose", Linear()));
+        }
+
+        private static UIFollow CreateFollowArrow()
+        {
+            GameObject arrow = Prefab("FollowArrow");
+            arrow.AddComponent<RectTransform>();
+            Image back = Child("FollowBack", arrow.transform).AddComponent<Image>();
+            return Add<UIFollow>(arrow, ("percentMax", 0.9f), ("percentMin", 0.1f), ("distance", 50f), ("imageCursor", arrow.AddComponent<Image>()),
+                ("imageBackIcon", back), ("imageIcon", Child("FollowIcon", back.transform).AddComponent<Image>()));
+        }
+
+        // Three ability buttons: colonists run faster, gold back for each worked building, faster production and hiring.
+        private static void CreateAbilities(Transform canvas, params LevelObject[] targets)
+        {
+            GameObject abilities = Child("Abilities", canvas);
+            abilities.AddComponent<ManagerAbility>();
+            Ability<InFullSail>("FullSail", abilities.transform, Boost<RunnerSpeedBonus>("FullSailBonus", 2f, (targets[0], "Run_To_Task")));
+            Add<CashBack>(Ability<CashBack>("CashBack", abilities.transform, Boost<WorkSpeedBonus>("CashBackBonus", 1.5f, (targets[2], "Idle"), (targets[3], "Idle"))).gameObject,
+                ("resourceGoldLevel", _gold));
+            Ability<PlanOverfulfilment>("PlanOverfulfilment", abilities.transform, Boost<ResourceValueProducerSpeedBonus>("ProductionBonus", 2f, (targets[4], "Working")),
+                Boost<ObjectProducerSpeedBonus>("HiringBonus", 2f, (targets[1], "Spawn_Colonist")));
+        }
+
+        private static T Boost<T>(string name, float speed, params (LevelObject target, string state)[] targets) where T : SpeedBonus, new() =>
+            Asset<T>(name, ("_duration", 10f), ("_speedModifier", speed), ("_affectedLevelObjects", targets.Select(target => Data<AffectedLevelObject>(
+                ("_targetGameObject", target.target.gameObject), ("_levelObjectStatesList", StatesList(target.state)))).ToList()));
+
+        private static T Ability<T>(string name, Transform parent, params Bonus[] bonuses) where T : BaseAbility
+        {
+            Button button = ImageButton(name, parent, Sprite(name));
+            Image filling = Child(name + "Fill", button.transform).AddComponent<Image>();
+            return Add<T>(button.gameObject, ("bonus", bonuses.ToList()), ("activateBonus", Sprite(name + "Active")), ("filling", filling));
+        }
+
+        // The briefing shows the level's title; closing it starts the level.
+        private static void CreateBriefing(Transform canvas)
+        {
+            GameObject window = Child("Briefing", canvas);
+            Transform panel = Child("BriefingPanel", window.transform).transform;
+            Briefing briefing = Add<Briefing>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()),
+                ("textNamePanel", Text("LevelTitle", panel)), ("textNamePanelShad", Text("LevelTitleShadow", panel)));
+            Button("BriefingGo", panel, briefing.Close);
+        }
+    }
+}
