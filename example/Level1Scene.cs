@@ -156,11 +156,10 @@ namespace Example
             return levelObject;
         }
 
+        // One work state a level object state: a work state works once each time it is entered.
         private static void Work(LevelObject levelObject, string[] states, float workTime, params ResourceValue[] forWorker) =>
-            Add<WorkComponent>(levelObject.gameObject, ("_componentStates", new List<WorkComponentState>
-            {
-                ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker, states, ("_workTime", workTime), ("_resourceValuesForWorkers", ForWorkers(forWorker)))
-            }));
+            Add<WorkComponent>(levelObject.gameObject, ("_componentStates", states.Select(state => ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker,
+                new[] { state }, ("_workTime", workTime), ("_resourceValuesForWorkers", ForWorkers(forWorker)))).ToList()));
 
         private static GameObject Bar(string name, Transform parent, out Image filling)
         {
