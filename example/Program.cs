@@ -201,21 +201,21 @@ namespace Example
             yield return Pair("window", Window.CurrentWindow != null ? Window.CurrentWindow.name : "none");
             yield return Pair("screen", $"{Screen.width}x{Screen.height}" + (Screen.fullScreen ? " fullscreen" : " windowed"));
             yield return Pair("cursor", UnityHost.CursorTexture != null ? UnityHost.CursorTexture.name : "system");
-            foreach (Collider2D collider in Visible<Collider2D>())
+            foreach (Collider2D collider in Visible<Collider2D>().Where(collider => collider.GetComponent<Belmera.Game.LevelObject.LevelObject>() == null))
             {
                 Vector3 position = collider.transform.position;
                 float angle = collider.transform.eulerAngles.z;
                 yield return Pair("object " + collider.name, $"at ({position.x:F1}, {position.y:F1})" + (angle != 0f ? $" turned {angle:F0}" : "") +
                     (collider.enabled ? "" : " (not clickable)"));
             }
-            foreach (Image image in Visible<Image>().Where(image => image.fillAmount < 1f || image.sprite != null))
+            foreach (IGrouping<string, Image> images in Visible<Image>().Where(image => image.fillAmount < 1f || image.sprite != null).GroupBy(image => image.name))
             {
-                yield return Pair("image " + image.name, image.sprite == null ? $"{image.fillAmount:P0}" :
-                    string.IsNullOrEmpty(image.sprite.name) ? $"{image.sprite.texture.width}x{image.sprite.texture.height}" : image.sprite.name);
+                yield return Pair("image " + images.Key, string.Join(" ", images.Select(image => image.sprite == null ? $"{image.fillAmount:P0}" :
+                    string.IsNullOrEmpty(image.sprite.name) ? $"{image.sprite.texture.width}x{image.sprite.texture.height}" : image.sprite.name)));
             }
-            foreach (TMP_Text text in Visible<TMP_Text>())
+            foreach (IGrouping<string, TMP_Text> texts in Visible<TMP_Text>().GroupBy(text => text.transform.parent?.name + "/" + text.name))
             {
-                yield return Pair("text " + text.transform.parent?.name + "/" + text.name, text.text);
+                yield return Pair("text " + texts.Key, string.Join(" ", texts.Select(text => text.text.Trim())));
             }
             foreach (Toggle toggle in Visible<Toggle>())
             {
@@ -225,6 +225,13 @@ namespace Example
             {
                 yield return Pair(selectable.GetType().Name.ToLower() + " " + selectable.name, selectable is Slider slider ? $"{slider.value:F2}" :
                     selectable.interactable ? "enabled" : "disabled");
+            }
+            Belmera.Game.Level.Level level = UnityEngine.Object.FindObjectOfType<Belmera.Game.Level.Level>();
+            if (level != null)
+            {
+                yield return Pair("level", (level.Started ? "started; " : "not started; ") + string.Join(", ",
+                    level.LevelConfig.OnLevelResources.Select(resource => $"{resource.Resource.name} {level.GetResourceCount(resource.Resource):F0}")));
+                yield return Pair("level objects", string.Join(", ", level.LevelObjects.Select(levelObject => $"{levelObject.name} {levelObject.CurrentStateName}")));
             }
             AudioManager audioManager = UnityEngine.Object.FindObjectOfType<AudioManager>();
             if (audioManager != null)

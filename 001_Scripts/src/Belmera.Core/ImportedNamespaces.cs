@@ -61,3 +61,47 @@ namespace Belmera.Game.LevelObject.Components.TextComponent
 namespace UI
 {
 }
+
+namespace Belmera.Common.View
+{
+}
+
+namespace Belmera.Common.Json
+{
+}
+
+namespace Belmera.Common.Resource
+{
+}
+
+namespace Belmera.Utils.Debug
+{
+}
+
+namespace Belmera.Game.Selecting.SelectedTarget
+{
+}
+
+namespace Belmera.Game.Players.CurrentPlayer
+{
+}
+
+namespace Belmera.Game.LevelObject.Components.ResourseStorage
+{
+}
+
+namespace Belmera.Game.LevelObject.Components.ResourceValueWorker
+{
+}
+
+namespace Belmera.Platform
+{
+}
+
+namespace Belmera.Constants
+{
+}
+
+namespace Context
+{
+}
