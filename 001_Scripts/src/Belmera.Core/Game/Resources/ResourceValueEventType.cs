@@ -4,6 +4,7 @@ namespace Belmera.Game.Resources
 	{
 		ResourceValueChanged,
 		ResourceLimitChanged,
-		ResourceToWork
+		ResourceToWork,
+		AddFlyResource
 	}
 }

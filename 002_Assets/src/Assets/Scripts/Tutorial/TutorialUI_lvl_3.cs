@@ -349,7 +349,7 @@ namespace Level.Tutorial
 
         private void OnTaskManagerEvent(TaskInQueueEvent taskInQueueEvent)
         {
-            if (taskInQueueEvent.EventSubtype != TaskManagerEventType.Remove || _arrowsByObjects.Count == 0) return;
+            if (taskInQueueEvent.EventSubtype != TaskManagerEventType.TaskComplete || _arrowsByObjects.Count == 0) return;
             
             if (!_arrowsByObjects.ContainsKey(taskInQueueEvent.Target.Target)) return;
 
@@ -367,7 +367,7 @@ namespace Level.Tutorial
         {
             if (_triggerHandler == null) return;
             if (_triggerHandler != triggerHandlerEvent.Target) return;
-            if (triggerHandlerEvent.EventSubtype != TriggerHandlerEventType.TriggerOccur) return;
+            if (triggerHandlerEvent.EventSubtype != TriggerHandlerEventType.TriggerHandlerComplete) return;
             
             HideTutorial();
         }

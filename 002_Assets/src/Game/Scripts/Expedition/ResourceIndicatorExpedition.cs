@@ -15,7 +15,7 @@ namespace Expedition
                 return;
             }
 
-            if (resourceValueEvent.EventSubtype == ResourceValueEventType.AddWorkResource)
+            if (resourceValueEvent.EventSubtype == ResourceValueEventType.ResourceToWork)
             {
                 _isWorkResource = true;
             }
