@@ -51,7 +51,7 @@ namespace SeaBattle
         
         private void OnTriggerHandlerEvent(TriggerHandlerEvent triggerHandlerEvent)
         {
-            if (triggerHandlerEvent.EventSubtype == TriggerHandlerEventType.Activated)
+            if (triggerHandlerEvent.EventSubtype == TriggerHandlerEventType.TriggerHandlerComplete)
             {
                 if (triggerHandlerEvent.Target == _startLevelHandler)
                 {

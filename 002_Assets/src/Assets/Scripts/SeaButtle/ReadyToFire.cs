@@ -31,7 +31,7 @@ namespace SeaBattle
             else
             {
                 if(_particle != null)
-                    Destroy(_particle);
+                    Destroy(_particle.gameObject);
             }
         }
         

@@ -17,7 +17,7 @@ namespace SeaBattle
             
             FindObjectOfType<WinPanel_SeaBattle>().SetResource();
 
-            var achieves = FindObjectsOfType<Achieves.BattleShip>();
+            var achieves = FindObjectsOfType<BattleShipMeta>();
 
             foreach (var item in achieves)
             {

@@ -47,8 +47,8 @@ public class StartToFigures : SceneSingleton<StartToFigures>
         while (time < timeAnimation / 2)
         {
             time += Time.deltaTime;
-            _imageFigures.color = Color.Lerp(Color.white, Color.clear ,openCurve.Evaluate(time/timeAnimation/2));
-            transform.localScale = Vector3.LerpUnclamped(Vector3.one, new Vector3(2,2,2), openCurve.Evaluate(time/timeAnimation/2));
+            _imageFigures.color = Color.Lerp(Color.white, Color.clear ,openCurve.Evaluate(time/(timeAnimation/2)));
+            transform.localScale = Vector3.LerpUnclamped(Vector3.one, new Vector3(2,2,2), openCurve.Evaluate(time/(timeAnimation/2)));
             yield return null;
         }
         

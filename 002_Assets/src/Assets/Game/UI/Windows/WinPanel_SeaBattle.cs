@@ -32,22 +32,21 @@ namespace SeaBattle
             if(audioToWinPanel!=null)
                 AudioManager.Instance.PlaySound(null,audioToWinPanel);
             restartButton.onClick.AddListener(Restart);
-            float currentResource = Level.Instance.GetResourceCount(resourceHpPlayer);
+            float currentResource = Belmera.Game.Level.Level.Instance.GetResourceCount(resourceHpPlayer);
             textPercent.text = currentResource.ToString("f0")+" %";
 
       
             
-            Resource resourceLevel =(Level.Instance as PiratesLevel).ResourceLevel;
+            Resource resourceLevel =(Belmera.Game.Level.Level.Instance as PiratesLevel).ResourceLevel;
             
             var playerProfile = ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
             
             if (resourceLevel != null)
             {
-                if (currentResource < playerProfile.GetPersistentResourceCount(resourceLevel.name))
+                if (currentResource >= playerProfile.GetPersistentResourceCount(resourceLevel.name))
                 {
-                    return;
+                    playerProfile.SavePersistentResourceCount(resourceLevel.name, currentResource);
                 }
-                playerProfile.SavePersistentResourceCount(resourceLevel.name, currentResource);
             }
             foreach (var portHpDestroy in FindObjectsOfType<ActionSeaBattle>())
             {
@@ -59,9 +58,9 @@ namespace SeaBattle
 
         public void SetResource()
         {
-            float currentResource = Level.Instance.GetResourceCount(resourceHpPlayer);
+            float currentResource = Belmera.Game.Level.Level.Instance.GetResourceCount(resourceHpPlayer);
             
-            Resource resourceLevel =(Level.Instance as PiratesLevel).ResourceLevel;
+            Resource resourceLevel =(Belmera.Game.Level.Level.Instance as PiratesLevel).ResourceLevel;
             
             var playerProfile = ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
             

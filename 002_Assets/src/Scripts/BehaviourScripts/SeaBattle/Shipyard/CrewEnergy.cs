@@ -24,7 +24,7 @@ public class CrewEnergy : SeaBattle.Indicator
             
             var needToAdd = (countUnits-countRes);
             if(needToAdd < addResourceToTime) SceneSingleton<Belmera.Game.Level.Level>.Instance.ModifyResourceCount(resource,needToAdd, false);
-            else if(needToAdd > addResourceToTime) SceneSingleton<Belmera.Game.Level.Level>.Instance.ModifyResourceCount(resource,addResourceToTime, false);
+            else SceneSingleton<Belmera.Game.Level.Level>.Instance.ModifyResourceCount(resource,addResourceToTime, false);
         }
     }
 }

@@ -13,9 +13,14 @@ namespace Achieves
 
         protected override void Start()
         {
+            CheckAchieves();
+            base.Start();
+        }
+
+        public void CheckAchieves()
+        {
             var profile = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<PiratesPlayerProfile>();
             if (IsCheckUnloced()) profile.SavePersistentResourceCount(resourceUnloc.name, 100);
-            base.Start();
         }
         protected override bool IsCheckUnloced()
         {
