@@ -91,12 +91,13 @@ namespace Example
         {
             Thread.Sleep(Math.Max(0, (int)(_frame++ * 1000f / 60f - Clock.ElapsedMilliseconds)));
             UnityHost.Frame();
-            foreach (KeyValuePair<string, string> state in Describe())
+            foreach (IGrouping<string, string> state in Describe().GroupBy(pair => pair.Key, pair => pair.Value))
             {
-                if (!Shown.TryGetValue(state.Key, out string shown) || shown != state.Value)
+                string value = string.Join("; ", state.OrderBy(text => text));
+                if (!Shown.TryGetValue(state.Key, out string shown) || shown != value)
                 {
-                    Shown[state.Key] = state.Value;
-                    Console.WriteLine($"{Time.time:F2}s {state.Key}: {state.Value}");
+                    Shown[state.Key] = value;
+                    Console.WriteLine($"{Time.time:F2}s {state.Key}: {value}");
                 }
             }
         }

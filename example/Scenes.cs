@@ -33,6 +33,7 @@ namespace Example
             UnityHost.OnSceneLoad(Comics, ComicsScene.Populate);
             UnityHost.OnSceneLoad(LevelMap, LevelMapScene.Populate);
             UnityHost.OnSceneLoad(Level2, Level2Scene.Populate);
+            UnityHost.OnSceneLoad(SeaBattle1, SeaBattleScene.Populate);
             UnityHost.OnSceneLoad(Mosaic, MosaicScene.Populate);
         }
 

@@ -1,0 +1,221 @@
+using System.Collections.Generic;
+using System.Linq;
+using Achieves;
+using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Producer;
+using Belmera.Game.LevelObject.Components.Producer.ResourceValueProducer;
+using Belmera.Game.NavGraph;
+using Belmera.Game.Resources;
+using Belmera.Utils;
+using Level;
+using SeaBattle;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using static Example.Scenes;
+
+namespace Example
+{
+    // The first sea battle: the briefing and countdown; the player's ship with its incident spawn points (the crew's work points)
+    // and its cannon; the enemy ship that sets sail when the briefing closes, fires with each incident and sinks when its hull is
+    // gone; the incident, grapnel, pirate and bomb prefabs; the HUD indicators with the crew's energy; the win and lose panels; a
+    // battle trophy.
+    public static class SeaBattleScene
+    {
+        private static ResourceValueProducerComponentTrigger _produced;
+
+        public static void Populate()
+        {
+            GameObject camera = new GameObject("Main Camera");
+            UnityHost.SetField(camera, "m_Tag", "MainCamera");
+            camera.transform.position = new Vector3(0, 0, -10);
+            camera.AddComponent<Camera>();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
+            _produced = Asset<ResourceValueProducerComponentTrigger>("Produced", ("_eventType", ResourceValueProducerComponentEventType.Produced),
+                ("_targetType", TriggerWithLevelObjectType.TriggerOwner));
+
+            Resource hp = Asset<Resource>("Hp"), enemyHp = Asset<Resource>("EnemyHp"), timber = Asset<Resource>("Timber"), crew = Asset<Resource>("Crew");
+            Resource record = Asset<Resource>("Resource_SeaBattle_1");
+            GameObject manager = Inactive("SeaBattleManager"), level = Inactive("Level"), ship = Inactive("PlayerShip"), enemy = Inactive("EnemyShip");
+            Transform prefabs = Inactive("Prefabs").transform;
+            Add<PiratesLevel>(level, ("resourceLevel", record), ("_levelConfig", Asset<PiratesLevelConfig>("SeaBattle_1", ("_onLevelResources",
+                new[] { (hp, 100), (enemyHp, 100), (timber, 20), (crew, 10) }.Select(r => Data<LimitedResourceValue>(("_resource", r.Item1), ("_amount", (float)r.Item2))).ToList()))));
+            level.SetActive(true);
+
+            ship.transform.position = new Vector2(-4, -2);
+            Add<LevelObject>(ship, ("_currentStateName", "Afloat"), ("_states", new List<LevelObjectState> { State("Afloat", Transition(Gone(hp), "Wrecked")), State("Wrecked") }));
+            Add<LoseBattleShip>(ship, ("state", "Wrecked"));
+            List<GameObject> spawns = new List<GameObject>
+            {
+                Spawn("Deck1", "DeckSpawn", ship.transform, new Vector2(-2, 0)), Spawn("Deck2", "DeckSpawn", ship.transform, new Vector2(0, 0)),
+                Spawn("Deck3", "DeckSpawn", ship.transform, new Vector2(2, 0)), Spawn("Sail", "SailSpawn", ship.transform, new Vector2(0, 2)),
+                Spawn("Hold", "HoldSpawn", ship.transform, new Vector2(0, -1.5f)), Spawn("Board", "BoardSpawn", ship.transform, new Vector2(3, 1))
+            };
+            GameObject cannon = WorldObject("Cannon", ship.transform, new Vector2(3, 0.5f));
+            Timed(cannon, "Loaded", ("Loaded", 3f, "Fire", null), ("Fire", 0.1f, "Loaded", Value(enemyHp, -20)));
+            Add<ReadyToFire>(cannon, ("currentStateName", "Loaded"), ("readyToFire", WorldObject("CannonSmoke", prefabs, Vector2.zero).AddComponent<ParticleSystem>()));
+            GameObject shot = WorldObject("CannonShot", cannon.transform, Vector2.zero);
+            shot.SetActive(false);
+            Add<GumShot>(cannon, ("currentStateName", "Fire"), ("shot", shot.AddComponent<ParticleSystem>()));
+            ship.SetActive(true);
+
+            enemy.transform.position = new Vector2(5, 2);
+            Add<LevelObject>(enemy, ("_currentStateName", "Idle"),
+                ("_states", new List<LevelObjectState> { State("Idle"), State("RunToPoint", Transition(Gone(enemyHp), "Sunk")), State("Sunk") }));
+            WorldObject("EnemyGun1", enemy.transform, new Vector2(-1, 0)).AddComponent<Animator>();
+            WorldObject("EnemyGun2", enemy.transform, new Vector2(1, 0)).AddComponent<Animator>();
+            enemy.AddComponent<ShotEnemy>();
+            Add<WinBattleShip>(enemy, ("state", "Sunk"));
+            Add<ClosedWorkPointState>(enemy, ("state", "Sunk"), ("listGameObject", spawns));
+            List<GameObject> cursedPirates = Enumerable.Range(1, 2).Select(i => WorldObject("CursedPirate" + i, enemy.transform, Vector2.zero)).ToList();
+            cursedPirates.ForEach(cursed => cursed.SetActive(false));
+            Add<EnemyShip_Upgrade>(enemy, ("listSpriteRender", new List<SpriteRenderer> { WorldObject("EnemyHull", enemy.transform, Vector2.zero).AddComponent<SpriteRenderer>() }),
+                ("listSprite_lvl_1", new List<Sprite> { Sprite("EnemyHull1") }), ("listSprite_lvl_2", new List<Sprite> { Sprite("EnemyHull2") }),
+                ("listSprite_lvl_3", new List<Sprite> { Sprite("EnemyHull3") }), ("listCursedPirate", cursedPirates));
+            enemy.SetActive(true);
+
+            GameObject bomb = WorldObject("Bomb", prefabs, Vector2.zero);
+            Timed(bomb, "Ticking", ("Ticking", 0f, null, null), ("Boom", 0.2f, "", Value(hp, -20)));
+            Add<BombTimer>(Child("BombTimer", bomb.transform), ("timeTimer", 3f)).gameObject.AddComponent<TextMeshProUGUI>();
+            GameObject pirate = WorldObject("Pirate", prefabs, Vector2.zero);
+            Add<BoxCollider2D>(pirate, ("m_Size", new Vector2(1, 1)));
+            Timed(pirate, "Boarding", ("Boarding", 2f, "PlantBomb", null), ("PlantBomb", 0.5f, "Fight", null), ("Fight", 5f, "PlantBomb", null));
+            Add<Pirate>(pirate, ("nameStateBomb", "PlantBomb"), ("nameStateRepeat", "Fight"), ("hpPirate", 30f), ("damageToClick", 10f),
+                ("fillingHp", Child("PirateHp", pirate.transform).AddComponent<Image>()));
+            ActionSeaBattle grapnel = Incident<ActionSeaBattle>("Grapnel", prefabs, EnumActionSeaButtle.Grapnel, "BoardSpawn", null);
+            Timed(grapnel.gameObject, "Hooked", ("Hooked", 0f, null, null));
+            Add<FourGeneration>(grapnel.gameObject, ("pointCreatePirate", WorldObject("PirateSpawn", grapnel.transform, new Vector2(0, -2)).transform),
+                ("pointCreateBomb", WorldObject("BombSpawn", grapnel.transform, new Vector2(-2, -2)).transform), ("pirate", pirate.GetComponent<Pirate>()), ("bomb", bomb));
+
+            GameObject generators = new GameObject("IncidentGenerators");
+            Add<OneGeneration>(generators, ("listActionSeaButtle", new List<ActionSeaBattle>
+            {
+                Incident<ActionSeaBattle>("ShotHole", prefabs, EnumActionSeaButtle.Shot_Hole, "DeckSpawn", Value(hp, -10)),
+                Incident<ShipFire>("ShipFire", prefabs, EnumActionSeaButtle.Ship_Fire, "SailSpawn", Value(hp, -5)),
+                Incident<ActionSeaBattle>("Blocage", prefabs, EnumActionSeaButtle.Blocage, "DeckSpawn", Value(crew, -4))
+            }));
+            Add<TwoGeneration>(generators, ("listActionSeaButtle", new List<ActionSeaBattle>
+            {
+                Incident<ActionSeaBattle>("ShipboardHole", prefabs, EnumActionSeaButtle.Shipboard_Hole, "DeckSpawn", Value(hp, -15)),
+                Incident<ActionSeaBattle>("Flood", prefabs, EnumActionSeaButtle.Flood, "HoldSpawn", Value(hp, -10))
+            }));
+            Add<ThreeGeneration>(generators, ("listActionSeaButtle", new List<ActionSeaBattle> { grapnel }));
+            Add<ParticalWin>(new GameObject("WinFireworks"), ("partical", WorldObject("Fireworks", prefabs, Vector2.zero).AddComponent<ParticleSystem>()));
+
+            Add<SeaButtleManadger>(manager, ("startLevel", Reached("RunToPoint")), ("winLvl", Reached("Sunk")), ("loseLvl", Reached("Wrecked")),
+                ("config_BattleShip", Asset<PirateSeaButtle>("SeaBattle_1", ("generation_1_Time", 4f), ("shot_Hole", 40f), ("ship_Fire", 30f), ("blocage", 30f),
+                    ("generation_2_Time", 9f), ("shipboard_Hole", 50f), ("flood", 50f), ("generation_3_Time", 5f), ("grapnel", 100f), ("generation_4_Time", 3f))));
+            manager.SetActive(true);
+
+            CreateInterface(canvas, hp, enemyHp, timber, crew);
+            GameObject trophy = WorldObject("BattleShipTrophy", null, new Vector2(8, 4));
+            WorldObject("BattleShipTrophyIcon", trophy.transform, Vector2.zero).AddComponent<SpriteRenderer>().sprite = Sprite("BattleShipTrophy");
+            Add<BattleShipMeta>(trophy, ("countResource", 1), ("countComplete", 1), ("resourceUnloc", Asset<Resource>("Achieve_BattleShip")),
+                ("listPersistenResource", new List<Resource> { record }));
+        }
+
+        private static void CreateInterface(Transform canvas, Resource hp, Resource enemyHp, Resource timber, Resource crew)
+        {
+            GameObject briefing = Child("Briefing", canvas);
+            GameObject briefingPanel = Child("BriefingPanel", briefing.transform);
+            Add<BlendSpriteBriefing>(Child("BriefingPicture", briefingPanel.transform).AddComponent<Image>().gameObject, ("timeBlend", 1f), ("material", Data<Material>()));
+            Add<SeaButtleBriefing>(briefing, ("_window", briefingPanel), ("curveOpen", Linear()), ("curveClose", Linear()),
+                ("buttStartGame", Child("StartBattle", briefingPanel.transform).AddComponent<Button>()));
+            GameObject countdown = Child("Countdown", canvas);
+            countdown.AddComponent<Image>();
+            Add<StartToFigures>(countdown, ("listFigures", new List<Sprite> { Sprite("3"), Sprite("2"), Sprite("1") }), ("openCurve", Linear()));
+
+            Indicator<HpFriendly>("HpIndicator", canvas, hp, 100);
+            Indicator<HpEnemy>("EnemyHpIndicator", canvas, enemyHp, 100);
+            Indicator<TimberStore>("TimberIndicator", canvas, timber, 20);
+            Add<CrewEnergy>(Indicator<CrewEnergy>("CrewIndicator", canvas, crew, 10).gameObject, ("addResourceToTime", 2f));
+
+            ExitToScenePanel exit = Add<ExitToScenePanel>(Child("ExitToMap", canvas), ("sceneLoading", Scene(Scenes.LevelMap)), ("curveOpen", Linear()), ("curveClose", Linear()));
+            Add<ExitToScenePanel>(exit.gameObject, ("_window", Child("ExitToMapPanel", exit.transform)));
+            GameObject winWindow = Panel<WinPanel_SeaBattle>("WinPanel", canvas, exit);
+            Add<WinPanel_SeaBattle>(winWindow.transform.parent.gameObject, ("resourceHpPlayer", hp), ("textPercent", Child("WinPercent", winWindow.transform).AddComponent<TextMeshProUGUI>()),
+                ("restartButton", Child("WinRestart", winWindow.transform).AddComponent<Button>()));
+            GameObject loseWindow = Panel<LosePanel_SeaBattle>("LosePanel", canvas, exit);
+            Add<LosePanel_SeaBattle>(loseWindow.transform.parent.gameObject, ("buttonRestart", Child("LoseRestart", loseWindow.transform).AddComponent<Button>()));
+        }
+
+        private static GameObject Panel<T>(string name, Transform canvas, ExitToScenePanel exit) where T : Window
+        {
+            T panel = Add<T>(Child(name, canvas), ("curveOpen", Linear()), ("curveClose", Linear()));
+            GameObject window = Child(name + "Window", panel.transform);
+            Add<T>(panel.gameObject, ("_window", window));
+            Button(name + "ToMap", window.transform, exit.LoadingScene);
+            return window;
+        }
+
+        private static T Indicator<T>(string name, Transform canvas, Resource resource, int units) where T : SeaBattle.Indicator
+        {
+            GameObject indicator = Child(name, canvas);
+            Child(name + "Text", indicator.transform).AddComponent<TextMeshProUGUI>();
+            return Add<T>(indicator, ("filling", Child(name + "Fill", indicator.transform).AddComponent<Image>()), ("countUnits", units), ("resource", resource));
+        }
+
+        private static GameObject WorldObject(string name, Transform parent, Vector2 position)
+        {
+            GameObject gameObject = new GameObject(name);
+            gameObject.transform.SetParent(parent, false);
+            gameObject.transform.localPosition = position;
+            return gameObject;
+        }
+
+        // Roots are made first, inactive, in the order the scene's unloading destroys them: the manager before the ships, whose last
+        // state events it would otherwise still answer, and the ships before the prefabs they instantiate from.
+        private static GameObject Inactive(string name)
+        {
+            GameObject gameObject = new GameObject(name);
+            gameObject.SetActive(false);
+            return gameObject;
+        }
+
+        private static GameObject Spawn(string name, string tag, Transform ship, Vector2 position)
+        {
+            GameObject spawn = WorldObject(name, ship, position);
+            UnityHost.SetField(spawn, "m_Tag", tag);
+            Add<NavGraphPoint>(WorldObject(name + "Point", spawn.transform, Vector2.zero), ("_radius", 0.3f));
+            return spawn;
+        }
+
+        private static T Incident<T>(string name, Transform prefabs, EnumActionSeaButtle kind, string spawnTag, ResourceValue value) where T : ActionSeaBattle
+        {
+            GameObject incident = WorldObject(name, prefabs, Vector2.zero);
+            Add<BoxCollider2D>(incident, ("m_Size", new Vector2(1, 1)));
+            return Add<T>(incident, ("tagSpawnAction", spawnTag), ("enumActionSeaButtle", kind), ("resourceValue", value ?? Data<ResourceValue>()));
+        }
+
+        private static ResourceValue Value(Resource resource, float amount) => Data<ResourceValue>(("_resource", resource), ("_amount", amount));
+
+        private static LevelObjectStatesList States(params string[] names) => Data<LevelObjectStatesList>(("_levelObjectStateNames", names.ToList()));
+
+        private static LevelObjectState State(string name, params TriggeredStateTransition[] transitions) =>
+            Data<LevelObjectState>(("_name", name), ("_stateTransitions", transitions.ToList()));
+
+        private static TriggeredStateTransition Transition(Belmera.Common.Triggers.BaseTrigger trigger, string target) =>
+            Data<TriggeredStateTransition>(("_trigger", trigger), ("_states", new List<StateTransitionDescription> { Data<StateTransitionDescription>(("_targetStateName", target)) }));
+
+        private static ResourceValueTrigger Gone(Resource resource) => Asset<ResourceValueTrigger>(resource.name + "Gone", ("_resource", resource),
+            ("_eventType", ResourceValueEventType.ResourceValueChanged), ("_resourceCount", Data<ValueComparer>(("_comparison", 3), ("_value", 0f))));
+
+        private static LevelObjectStateTrigger Reached(string state) => Asset<LevelObjectStateTrigger>(state, ("_eventType", LevelObjectEventType.StateChanged),
+            ("_targetType", TriggerWithLevelObjectType.Any), ("_targetLevelObjectState", States(state)));
+
+        // A level object whose states with seconds last that long (a one-time producer), give their resources, then turn into the next ("" destroys it).
+        private static void Timed(GameObject owner, string first, params (string state, float seconds, string next, ResourceValue value)[] stages)
+        {
+            Add<LevelObject>(owner, ("_currentStateName", first),
+                ("_states", stages.Select(stage => stage.seconds > 0 ? State(stage.state, Transition(_produced, stage.next)) : State(stage.state)).ToList()));
+            if (stages.Any(stage => stage.seconds > 0))
+            {
+                Add<ResourceValueProducerComponent>(owner, ("_componentStates", stages.Where(stage => stage.seconds > 0).Select(stage =>
+                    Data<ResourceValueProducerComponentState>(("_levelObjectStatesList", States(stage.state)), ("_stateType", BaseProducerComponentStateType.OneTimeProducing),
+                        ("_time", stage.seconds), ("_resourceValues", stage.value == null ? new List<ResourceValue>() : new List<ResourceValue> { stage.value }))).ToList()));
+            }
+        }
+    }
+}
