@@ -1,0 +1,186 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Belmera.Common.Profiles;
+using Belmera.Game.LevelObject;
+using Example;
+using Profile;
+using SeaBattle;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using BattleLevel = Belmera.Game.Level.Level;
+
+namespace Game.Tests
+{
+    // The first sea battle, reached from the main menu by the game's own switches, played by clicks and by letting time pass.
+    public class SeaBattleTests : GameTest
+    {
+        private static PiratesPlayerProfile Profile => ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
+
+        private static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
+
+        private static int Count(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
+
+        // Opens the battle with the incidents' chances in percent changed from the scene's, and starts it from the briefing.
+        private static void StartBattle(params (string chance, float percent)[] chances)
+        {
+            StartGame();
+            SwitchTo(Scenes.SeaBattle1);
+            foreach ((string chance, float percent) in chances)
+            {
+                UnityHost.SetField(SeaButtleManadger.Instance.GetPirateSeaBattle(), chance, percent);
+            }
+            Click("StartBattle");
+            UnityHost.RunFor(2f);
+        }
+
+        private static void Damage(string indicator, float amount) =>
+            BattleLevel.Instance.ModifyResourceCount(GameObject.Find(indicator).GetComponent<SeaBattle.Indicator>().Resource, -amount);
+
+        private static void MouseClick(string name)
+        {
+            UnityHost.SetMousePosition(Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position));
+            UnityHost.Frame();
+            UnityHost.PressMouseButton(0);
+            UnityHost.Frame();
+            UnityHost.ReleaseMouseButton(0);
+            UnityHost.Frame();
+        }
+
+        [Fact]
+        public void J53_TheBriefingSendsTheEnemyOffAndTheCountdownStartsTheBattle()
+        {
+            StartGame();
+            SwitchTo(Scenes.SeaBattle1);
+            LevelObject enemy = GameObject.Find("EnemyShip").GetComponent<LevelObject>();
+            Assert.Equal(Vector3.one, GameObject.Find("BriefingPanel").transform.localScale);
+            Assert.Equal("Idle", enemy.CurrentStateName);
+
+            Click("StartBattle");
+            Assert.Equal(Vector3.zero, GameObject.Find("BriefingPanel").transform.localScale);
+            Assert.Equal("RunToPoint", enemy.CurrentStateName);
+            Image countdown = GameObject.Find("Countdown").GetComponent<Image>();
+            Assert.Equal("3", countdown.sprite.name);
+            Assert.False(BattleLevel.Instance.Started);
+            Assert.True(UnityHost.RunUntil(() => BattleLevel.Instance.Started, 2f));
+            Assert.Equal(("1", 0f), (countdown.sprite.name, countdown.color.a));
+            Assert.Equal(Vector3.zero, countdown.transform.localScale);
+        }
+
+        [Fact]
+        public void J54_AnIncidentTakesASpawnPointAndTheEnemyFiresWhileTheCannonShootsBack()
+        {
+            StartBattle(("shot_Hole", 100f), ("ship_Fire", 0f), ("blocage", 0f), ("grapnel", 0f));
+            int smokes = Count("CannonSmoke(Clone)");
+            UnityHost.RunFor(4f);
+
+            Transform hole = Object.FindObjectOfType<ActionSeaBattle>().transform;
+            Assert.Equal("ShotHole(Clone)", hole.name);
+            Assert.Contains(new[] { "Deck1", "Deck2", "Deck3" }, deck => GameObject.Find(deck).transform.position == hole.position &&
+                GameObject.Find(deck + "Point") == null);
+            Assert.Equal("90 / 100", Text("HpIndicatorText"));
+            Assert.Contains(Object.FindObjectsOfType<Animator>(), gun => UnityHost.GetField<Dictionary<int, bool>>(gun, "_bools").ContainsKey(Animator.StringToHash("Shot")));
+            Assert.NotNull(GameObject.Find("CannonShot"));
+            Assert.Equal("80 / 100", Text("EnemyHpIndicatorText"));
+            UnityHost.RunFor(3.2f);
+            Assert.Equal(smokes, Count("CannonSmoke(Clone)"));
+        }
+
+        [Fact]
+        public void J55_APirateBoardsFromTheGrapnelFallsAfterThreeClicksAndHisBombGoesOff()
+        {
+            StartBattle(("shot_Hole", 0f), ("ship_Fire", 0f), ("blocage", 0f), ("shipboard_Hole", 0f), ("flood", 0f));
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("Pirate(Clone)") != null, 9f));
+            Assert.NotNull(GameObject.Find("Grapnel(Clone)"));
+            MouseClick("Pirate(Clone)");
+            MouseClick("Pirate(Clone)");
+            Assert.Equal(1f / 3f, GameObject.Find("PirateHp").GetComponent<Image>().fillAmount, 3);
+
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("Bomb(Clone)") != null, 3f));
+            string hp = Text("HpIndicatorText");
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("Bomb(Clone)") == null, 4f));
+            UnityHost.RunFor(0.2f);
+            Assert.Equal(int.Parse(hp.Split(' ')[0]) - 20 + " / 100", Text("HpIndicatorText"));
+            MouseClick("Pirate(Clone)");
+            Assert.Null(GameObject.Find("Pirate(Clone)"));
+        }
+
+        [Fact]
+        public void J56_IndicatorsFollowTheShipsAndABlockedCrewsEnergyRefillsToTheFull()
+        {
+            StartBattle(("shot_Hole", 0f), ("ship_Fire", 0f), ("blocage", 100f), ("grapnel", 0f));
+            Assert.Equal(("100 / 100", "20 / 20"), (Text("HpIndicatorText"), Text("TimberIndicatorText")));
+            Assert.True(UnityHost.RunUntil(() => Text("CrewIndicatorText") == "6 / 10", 4.5f));
+            Assert.Equal("80 / 100", Text("EnemyHpIndicatorText"));
+            Assert.True(UnityHost.RunUntil(() => Text("CrewIndicatorText") == "8 / 10", 1.1f));
+            Assert.True(UnityHost.RunUntil(() => Text("CrewIndicatorText") == "10 / 10", 1.1f));
+        }
+
+        [Fact]
+        public void J57_SinkingTheEnemyWinsSavesTheRecordForTheMapAndUnlocksTheBattleTrophy()
+        {
+            StartBattle(("shot_Hole", 0f), ("ship_Fire", 0f), ("blocage", 0f), ("grapnel", 0f));
+            Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow?.name == "WinPanel", 20f));
+            float record = Profile.GetPersistentResourceCount("Resource_SeaBattle_1");
+            Assert.True(record >= 70);
+            Assert.Equal(record + " %", Text("WinPercent"));
+            Assert.Equal(100, Profile.GetPersistentResourceCount("Achieve_BattleShip"));
+
+            Click("WinPanelToMap");
+            Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelMap, 2f));
+            Assert.Equal(record + "%", Text("SeaBattle1Record"));
+        }
+
+        [Fact]
+        public void J57_AWreckedShipLosesStopsTheIncidentsAndRestartReplaysTheBattle()
+        {
+            StartBattle(("grapnel", 0f));
+            Damage("HpIndicator", 100);
+            UnityHost.RunFor(0.5f);
+            Assert.Equal("LosePanel", Window.CurrentWindow.name);
+            UnityHost.RunFor(10f);
+            Assert.Empty(Object.FindObjectsOfType<ActionSeaBattle>());
+
+            Click("LoseRestart");
+            Assert.True(UnityHost.RunUntil(() => Text("HpIndicatorText") == "100 / 100", 2f));
+            Assert.Equal(Vector3.one, GameObject.Find("BriefingPanel").transform.localScale);
+        }
+
+        [Fact]
+        public void ChancesPickTheIncidentATakenPointIsNotUsedTwiceAndTheSecondGenerationFallsBackToRandom()
+        {
+            StartBattle(("shot_Hole", 0f), ("ship_Fire", 100f), ("blocage", 0f), ("shipboard_Hole", 0f), ("flood", 0f), ("grapnel", 0f));
+            UnityHost.RunFor(13f);
+            ActionSeaBattle[] incidents = Object.FindObjectsOfType<ActionSeaBattle>();
+            Assert.Equal(1, incidents.Count(incident => incident.name == "ShipFire(Clone)"));
+            Assert.Contains(incidents, incident => incident.name == "ShipboardHole(Clone)" || incident.name == "Flood(Clone)");
+            Assert.DoesNotContain(incidents, incident => incident.name == "ShotHole(Clone)" || incident.name == "Blocage(Clone)");
+        }
+
+        [Fact]
+        public void AWinBelowTheRecordKeepsItButClearsTheIncidentsAndSavesABetterOneReplacesIt()
+        {
+            StartBattle(("shot_Hole", 100f), ("ship_Fire", 0f), ("blocage", 0f), ("grapnel", 0f));
+            Profile.SavePersistentResourceCount("Resource_SeaBattle_1", 95);
+            UnityHost.RunFor(4f);
+            Damage("EnemyHpIndicator", 100);
+            UnityHost.RunFor(0.5f);
+            Assert.Equal("90 %", Text("WinPercent"));
+            Assert.Equal(95, Profile.GetPersistentResourceCount("Resource_SeaBattle_1"));
+            Assert.Empty(Object.FindObjectsOfType<ActionSeaBattle>());
+            Assert.Contains(Directory.GetFiles(ProfileManager.ProfilesPath), file => File.ReadAllText(file).Contains("Resource_SeaBattle_1"));
+
+            Click("WinRestart");
+            Assert.True(UnityHost.RunUntil(() => Text("HpIndicatorText") == "100 / 100", 2f));
+            UnityHost.RunFor(0.5f);
+            Click("StartBattle");
+            UnityHost.RunFor(2f);
+            Damage("EnemyHpIndicator", 100);
+            UnityHost.RunFor(0.5f);
+            Assert.Equal(100, Profile.GetPersistentResourceCount("Resource_SeaBattle_1"));
+        }
+    }
+}
