@@ -35,6 +35,7 @@ namespace Example
             UnityHost.OnSceneLoad(Comics, ComicsScene.Populate);
             UnityHost.OnSceneLoad(LevelMap, LevelMapScene.Populate);
             UnityHost.OnSceneLoad(Level2, Level2Scene.Populate);
+            UnityHost.OnSceneLoad(SeaBattle1, SeaBattleScene.Populate);
             UnityHost.OnSceneLoad(Mosaic, MosaicScene.Populate);
             UnityHost.OnSceneLoad(Comics2, ComicsScene.PopulateWarfare);
             UnityHost.OnSceneLoad(Collector1, () => Add<ComicsCheck_lvl_27>(new GameObject("ComicsCheck"),
