@@ -2,10 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Belmera.Common.Profiles;
 using Belmera.Common.SceneManagement;
 using Belmera.Utils;
 using Example;
 using Profile;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -51,6 +53,22 @@ namespace Game.Tests
             SceneSwitcher.Instance.SwitchScene(sceneName);
             Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == sceneName, 2f));
             UnityHost.RunFor(0.5f);
+        }
+
+        protected static PiratesPlayerProfile Profile => ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
+
+        protected static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
+
+        // Clicks a level object as the player does: the mouse over it, pressed and released.
+        protected static void ClickOn(string name)
+        {
+            UnityHost.PointerOver(null);
+            UnityHost.SetMousePosition(Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position));
+            UnityHost.Frame();
+            UnityHost.PressMouseButton(0);
+            UnityHost.Frame();
+            UnityHost.ReleaseMouseButton(0);
+            UnityHost.Frame();
         }
 
         protected static void Click(string name)

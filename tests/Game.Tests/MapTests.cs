@@ -13,8 +13,6 @@ namespace Game.Tests
     // The level map, its meta screens and the mosaic, reached from the main menu by the game's own switches.
     public class MapTests : GameTest
     {
-        private static PiratesPlayerProfile Profile => ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
-
         private static void OpenMap(params (string resource, float count)[] counters)
         {
             StartGame();
@@ -25,23 +23,12 @@ namespace Game.Tests
             SwitchTo(Scenes.LevelMap);
         }
 
-        private static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
-
         private static Vector3 ScreenPoint(string name) => Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position);
 
         private static void MouseTo(string name)
         {
             UnityHost.SetMousePosition(ScreenPoint(name));
             UnityHost.Frame();
-        }
-
-        private static void MouseClick(string name)
-        {
-            MouseTo(name);
-            UnityHost.PressMouseButton(0);
-            UnityHost.Frame();
-            UnityHost.ReleaseMouseButton(0);
-            UnityHost.RunFor(0.3f);
         }
 
         [Fact]
@@ -66,7 +53,7 @@ namespace Game.Tests
             Assert.Equal("Level 1", Text("MapTooltipText"));
             Assert.Equal("The hidden object is found", Text("HiddenObjectText"));
 
-            MouseClick("SeaBattle1");
+            ClickOn("SeaBattle1");
             Assert.Equal("Sea battle 1", Text("SelectedLevel"));
             Assert.NotNull(GameObject.Find("SeaBattle1Selected"));
             Assert.Null(GameObject.Find("Level2Selected"));
@@ -78,7 +65,7 @@ namespace Game.Tests
         public void ALockedNodeCannotBeChosen()
         {
             OpenMap();
-            MouseClick("Level2");
+            ClickOn("Level2");
             Assert.Equal("Level 1", Text("SelectedLevel"));
             Assert.False(GameObject.Find("Level2").GetComponent<BoxCollider2D>().enabled);
         }
@@ -162,7 +149,7 @@ namespace Game.Tests
             Assert.NotEqual(GameObject.Find("Slot4").transform.position, piece.transform.position);
             for (int clicks = 0; clicks < 4 && piece.transform.eulerAngles.z != 180f; clicks++)
             {
-                MouseClick("Piece4");
+                ClickOn("Piece4");
             }
 
             Drag("Piece4", "Slot3");

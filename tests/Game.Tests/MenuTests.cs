@@ -16,8 +16,6 @@ namespace Game.Tests
     // The main menu scene of the example, clicked as the player would.
     public class MenuTests : GameTest
     {
-        private static PiratesPlayerProfile Profile => ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
-
         private string UseDocumentsFolder()
         {
             string documents = Directory.CreateDirectory(Path.Combine(AppDataPath, "Documents")).FullName;
@@ -40,8 +38,6 @@ namespace Game.Tests
             UnityHost.Frame();
             Click("CreatePlayer");
         }
-
-        private static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
 
         private static string Shown => Window.CurrentWindow != null ? Window.CurrentWindow.name : null;
 

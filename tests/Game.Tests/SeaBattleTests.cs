@@ -18,10 +18,6 @@ namespace Game.Tests
     // The first sea battle, reached from the main menu by the game's own switches, played by clicks and by letting time pass.
     public class SeaBattleTests : GameTest
     {
-        private static PiratesPlayerProfile Profile => ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
-
-        private static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
-
         private static int Count(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
 
         // Opens the battle with the incidents' chances in percent changed from the scene's, and starts it from the briefing.
@@ -39,16 +35,6 @@ namespace Game.Tests
 
         private static void Damage(string indicator, float amount) =>
             BattleLevel.Instance.ModifyResourceCount(GameObject.Find(indicator).GetComponent<SeaBattle.Indicator>().Resource, -amount);
-
-        private static void MouseClick(string name)
-        {
-            UnityHost.SetMousePosition(Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position));
-            UnityHost.Frame();
-            UnityHost.PressMouseButton(0);
-            UnityHost.Frame();
-            UnityHost.ReleaseMouseButton(0);
-            UnityHost.Frame();
-        }
 
         [Fact]
         public void J53_TheBriefingSendsTheEnemyOffAndTheCountdownStartsTheBattle()
@@ -95,8 +81,8 @@ namespace Game.Tests
             StartBattle(("shot_Hole", 0f), ("ship_Fire", 0f), ("blocage", 0f), ("shipboard_Hole", 0f), ("flood", 0f));
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("Pirate(Clone)") != null, 9f));
             Assert.NotNull(GameObject.Find("Grapnel(Clone)"));
-            MouseClick("Pirate(Clone)");
-            MouseClick("Pirate(Clone)");
+            ClickOn("Pirate(Clone)");
+            ClickOn("Pirate(Clone)");
             Assert.Equal(1f / 3f, GameObject.Find("PirateHp").GetComponent<Image>().fillAmount, 3);
 
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("Bomb(Clone)") != null, 3f));
@@ -104,7 +90,7 @@ namespace Game.Tests
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("Bomb(Clone)") == null, 4f));
             UnityHost.RunFor(0.2f);
             Assert.Equal(int.Parse(hp.Split(' ')[0]) - 20 + " / 100", Text("HpIndicatorText"));
-            MouseClick("Pirate(Clone)");
+            ClickOn("Pirate(Clone)");
             Assert.Null(GameObject.Find("Pirate(Clone)"));
         }
 
