@@ -1,21 +1,54 @@
 using System.Collections.Generic;
 using Achieves;
+using Belmera.Game.Level;
 using Belmera.Game.Resources;
+using Belmera.Game.TaskManagement;
+using ContextMenu;
+using Level.Dialogs;
+using Level.Tutorial;
+using MoveCamera;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Example.LevelScene;
 using static Example.Scenes;
 
 namespace Example
 {
-    // The second level's scene, as far as its areas have come in: the collector levels' unlock and an achievement that pops up
-    // when the buildings completed over all levels reach its goal.
+    // The map's second level: two colonists, a sawmill and a fishing hut on a road, the briefing, a talk of three dialogs (the
+    // governor at the start, his mate's and his own reply queued behind him), then the tutorial that leaves only the sawmill
+    // clickable until its task is done; also the collector levels' unlock and an achievement that pops up when the buildings
+    // completed over all levels reach its goal.
     public static class Level2Scene
     {
         public static void Populate()
         {
+            Resource gold = Resource("Gold");
+            Resource wood = Resource("Wood");
+            WorkerResource colonist = Worker("Colonist");
+            DialogTrigger firstShown = Asset<DialogTrigger>("FirstDialogShown", ("_eventType", DialogEventType.Show), ("_dialogIndex", 0));
+            PiratesLevelConfig config = Asset<PiratesLevelConfig>("Level_2", ("_levelPrefixKey", "UI_level"), ("_levelNum", "2"),
+                ("_onLevelResources", new List<LimitedResourceValue> { Limited(gold, 40, 1000), Limited(wood, 0, 1000), Limited(colonist, 0, 1000) }),
+                ("_dialogs", new List<Dialog> { Dialog("Dialog_governor", null), Dialog("Dialog_mate", firstShown), Dialog("Dialog_governor_reply", firstShown) }),
+                ("_tutorials", new List<Level.Tutorial.Tutorial> { Data<Level.Tutorial.Tutorial>(("_trigger", Asset<DialogTrigger>("LastDialogClosed",
+                    ("_eventType", DialogEventType.Hide), ("_dialogIndex", 2))), ("positionTextPanel", PositionTextPanel.Down), ("_text", "Tutorial_sawmill"),
+                    ("_tagCollection", Tags("Sawmill")), ("positionAnimationArrow", PositionAnimationArrow.Down)) }));
+            CreateLevel(config);
+            UnityHost.SetField(Add<Background>(new GameObject("Background")).BoxCollider2D, "m_Size", new Vector2(20, 12));
+            Camp(new Vector2(-6, 0));
+            Add<ToMoveCamera>(Camera.main.gameObject, ("percentScreen", 0.02f), ("speedMove", 4f), ("moveToBaseCurve", Linear()));
+            CreateGraph(new[] { new Vector2(-6, -2), new Vector2(0, -2), new Vector2(6, -2) }, (0, 1), (1, 2));
+            Add<ContextMenu.ContextMenu>(new GameObject("ContextMenu"), ("baseTag", "Base"), ("countTaskNotPath", 0));
+            Building("Sawmill", new Vector2(0, -0.5f), Task("Chop", Cost(gold, 5), Cost(colonist, 1)), 2f, Value(wood, 5)).gameObject.SetActive(true);
+            Building("FishingHut", new Vector2(5, -0.5f), Task("Fish", Cost(colonist, 1)), 2f, Value(gold, 10)).gameObject.SetActive(true);
+            Colonist("Colonist1", new Vector2(-6, -2), colonist).gameObject.SetActive(true);
+            Colonist("Colonist2", new Vector2(-5, -2), colonist).gameObject.SetActive(true);
+
             new GameObject("CollectorUnlock").AddComponent<ResourceUnloced_lvl>();
             Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
+            CreateDialogs(canvas);
+            CreateTutorial(canvas);
+            CreateBriefing(canvas);
             GameObject popup = Child("AchievementPopup", canvas);
             Child("AchievementAnimation", popup.transform).AddComponent<Animator>();
             Add<AchievesUnloced>(popup, ("icon", Child("AchievementIcon", popup.transform).AddComponent<Image>()),
@@ -25,6 +58,39 @@ namespace Example
                 ("listResourceAchieves", new List<Resource> { Asset<Resource>("Buildings_Built") }), ("spriteAchieves", Sprite("EnterpriserTrophy")),
                 ("resourceUnlocked", Asset<Resource>("Achieve_Enterpriser")), ("keyLocalizationHeading", "Achieve_Enterpriser"),
                 ("keyLocalizationDescription", "Achieve_Enterpriser_desc"));
+        }
+
+        private static Dialog Dialog(string text, DialogTrigger trigger) =>
+            Data<Dialog>(("_text", text), ("_image", Sprite(text)), ("_trigger", trigger));
+
+        // The dialog window: the speaker's picture, the text and the button that closes it.
+        private static void CreateDialogs(Transform canvas)
+        {
+            GameObject dialogs = Child("Dialogs", canvas);
+            GameObject window = Child("DialogWindow", dialogs.transform);
+            Child("DialogText", window.transform).AddComponent<TextMeshProUGUI>();
+            Add<DialogsUI>(dialogs, ("dialogImages", Child("DialogImage", window.transform).AddComponent<Image>()), ("window", window),
+                ("hideButton", Button("DialogNext", window.transform, () => { })), ("curveOpenClose", Linear()));
+        }
+
+        // The tutorial's text panels above and below, their buttons, and two arrows.
+        private static void CreateTutorial(Transform canvas)
+        {
+            GameObject tutorial = Child("Tutorial", canvas);
+            Image down = Child("TutorialDown", tutorial.transform).AddComponent<Image>();
+            Child("TutorialDownText", down.transform).AddComponent<TextMeshProUGUI>();
+            Image up = Child("TutorialUp", tutorial.transform).AddComponent<Image>();
+            Child("TutorialUpText", up.transform).AddComponent<TextMeshProUGUI>();
+            for (int i = 1; i <= 2; i++)
+            {
+                GameObject arrow = Child("TutorialArrow" + i, tutorial.transform);
+                arrow.AddComponent<Animator>();
+                arrow.AddComponent<Arrow>();
+            }
+            TutorialUI_lvl_13 tutorialUI = tutorial.AddComponent<TutorialUI_lvl_13>();
+            Add<TutorialUI_lvl_13>(tutorial, ("panelTextDown", down), ("panelTextUp", up),
+                ("buttonPanelTextDown", Button("TutorialDownOk", down.transform, tutorialUI.HideTutorial)),
+                ("buttonPanelTextUp", Button("TutorialUpOk", up.transform, tutorialUI.HideTutorial)));
         }
     }
 }

@@ -4,9 +4,14 @@ using System.Linq;
 using Belmera.Common.Triggers;
 using Belmera.Game.Level;
 using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Runner;
+using Belmera.Game.LevelObject.Components.Work;
+using Belmera.Game.LevelObject.Components.Worker;
 using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
+using Belmera.Utils.Tags;
+using ContextMenu;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using static Example.Scenes;
@@ -120,6 +125,68 @@ namespace Example
             UnityHost.SetField(forWorker, "_resourceValues", values.ToList());
             forWorkers.Add(forWorker);
             return forWorkers;
+        }
+
+        public static TagCollection Tags(params string[] tags) => Data<TagCollection>(("_tags", tags.ToList()));
+
+        // The colonists' camp, with the waypoint tagged Base below it that they come home to.
+        public static GameObject Camp(Vector2 position)
+        {
+            GameObject camp = Inactive("Camp", position);
+            UnityHost.SetField(camp, "m_Tag", "ColonialCamp");
+            UnityHost.SetField(Point(camp, new Vector2(0, -2), 0.5f).gameObject, "m_Tag", "Base");
+            camp.SetActive(true);
+            return camp;
+        }
+
+        // An inactive building tagged with its name, clicked to queue its one task, worked by one colonist at a point below it.
+        public static LevelObject Building(string name, Vector2 position, Task task, float workTime, params ResourceValue[] forWorker)
+        {
+            GameObject gameObject = Inactive(name, position);
+            LevelObject building = Object(gameObject, "Idle", State("Idle", new List<Task> { task }));
+            Add<LevelObject>(gameObject, ("_tagCollection", Tags(name)));
+            gameObject.AddComponent<BoxCollider2D>();
+            Point(gameObject, new Vector2(0, -1.5f), 0.5f);
+            Add<ContextMenuObject>(gameObject, ("countTask", 2));
+            Add<WorkComponent>(gameObject, ("_componentStates", new List<WorkComponentState> { ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker,
+                new[] { "Idle" }, ("_workTime", workTime), ("_resourceValuesForWorkers", ForWorkers(forWorker))) }));
+            return building;
+        }
+
+        // An inactive colonist: idle, running to and working at a task, then idle again or, given a home waypoint's tag, running home first.
+        public static LevelObject Colonist(string name, Vector2 position, WorkerResource resource, string homeTag = null)
+        {
+            GameObject gameObject = Inactive(name, position);
+            WorkerComponentTrigger worker(WorkerComponentEventType eventType) => Trigger<WorkerComponentTrigger>(eventType, TriggerWithLevelObjectType.TriggerOwner);
+            LevelObject colonist = Object(gameObject, "Idle",
+                State("Idle", Transition(worker(WorkerComponentEventType.TaskRecieved), To("Run_To_Task"))),
+                State("Run_To_Task", Transition(worker(WorkerComponentEventType.TaskComplete), To(homeTag == null ? "Idle" : "Run_To_Base")),
+                    Transition(worker(WorkerComponentEventType.TaskCancelled), To("Idle"))),
+                State("Run_To_Base", Transition(Trigger<RunnerComponentTrigger>(RunnerComponentEventType.CompleteRunning, TriggerWithLevelObjectType.TriggerOwner), To("Idle"))));
+            Add<LevelObject>(gameObject, ("_tagCollection", Tags("Colonist")));
+            gameObject.AddComponent<CircleCollider2D>().radius = 0.2f;
+            Add<RunnerComponent>(gameObject, ("_speedParameters", new List<RunnerComponentStateSpeedParameter> { Data<RunnerComponentStateSpeedParameter>(("_speed", 4f)) }),
+                ("_componentStates", new List<RunnerComponentState>
+                {
+                    ComponentState<RunnerComponentState>(RunnerStateType.Idle, new[] { "Idle" }),
+                    ComponentState<RunnerComponentState>(RunnerStateType.Task, new[] { "Run_To_Task" }),
+                    ComponentState<RunnerComponentState>(RunnerStateType.TaggedWaypoint, new[] { "Run_To_Base" }, ("_targetWaypointTag", homeTag))
+                }));
+            Add<WorkerComponent>(gameObject, ("_componentStates", new List<WorkerComponentState>
+            {
+                ComponentState<WorkerComponentState>(WorkerComponentStateType.Active, new[] { "Idle", "Run_To_Task" }, ("_resource", resource))
+            }));
+            return colonist;
+        }
+
+        // The briefing shows the level's title; its Go closes it and starts the level.
+        public static void CreateBriefing(Transform canvas)
+        {
+            GameObject window = Child("Briefing", canvas);
+            Transform panel = Child("BriefingPanel", window.transform).transform;
+            Briefing briefing = Add<Briefing>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()),
+                ("textNamePanel", Child("LevelTitle", panel).AddComponent<TMPro.TextMeshProUGUI>()), ("textNamePanelShad", Child("LevelTitleShadow", panel).AddComponent<TMPro.TextMeshProUGUI>()));
+            Button("BriefingGo", panel, briefing.Close);
         }
 
         public static TTrigger Trigger<TTrigger>(object eventType, TriggerWithLevelObjectType targetType, params (string field, object value)[] fields)

@@ -14,6 +14,8 @@ namespace Game.Tests
     {
         private static PiratesPlayerProfile Profile => ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
 
+        private static Belmera.Game.Level.Level Level => Belmera.Game.Level.Level.Instance;
+
         private static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
 
         private static bool Interactable(string name) => GameObject.Find(name).GetComponent<Button>().interactable;
@@ -54,6 +56,75 @@ namespace Game.Tests
             SwitchTo(Scenes.LevelMap);
             UnityHost.RunFor(1f);
             Assert.Equal(Scenes.LevelMap, SceneManager.GetActiveScene().name);
+        }
+
+        private static bool Shown(string name) => GameObject.Find(name) != null;
+
+        private static void OpenLevel2(bool tutorial)
+        {
+            StartGame();
+            if (tutorial)
+            {
+                Click("SettingsButton");
+                Click("TutorialSwitch");
+                Click("CloseOptions");
+            }
+            SwitchTo(Scenes.Level2);
+            Click("BriefingGo");
+        }
+
+        [Fact]
+        public void J44_DialogsShowOneAfterAnotherWhenTheirConditionsAreMetAndTheLevelGoesOnAfterThem()
+        {
+            OpenLevel2(false);
+            Assert.Equal("Welcome to the bay, captain. The colony needs timber before the rains.", Text("DialogText"));
+            Assert.False(Level.Started);
+            Click("DialogNext");
+            Assert.Equal("Aye, and the lads are idle. Point them at the woods!", Text("DialogText"));
+            Assert.Equal("Dialog_mate", GameObject.Find("DialogImage").GetComponent<Image>().sprite.name);
+            Click("DialogNext");
+            Assert.Equal("Then see to the sawmill first.", Text("DialogText"));
+            Click("DialogNext");
+            Assert.False(Shown("DialogWindow"));
+            Assert.True(Level.Started);
+        }
+
+        private static void CloseDialogs(int count = 3)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Click("DialogNext");
+            }
+        }
+
+        private static bool Clickable(string name) => GameObject.Find(name).GetComponent<Collider2D>().enabled;
+
+        [Fact]
+        public void J46_ATutorialShowsItsPanelAndArrowRestrictsTheObjectsAndHidesWhenItsTaskIsDone()
+        {
+            OpenLevel2(true);
+            CloseDialogs(2);
+            Assert.False(Shown("TutorialDown"));
+            Click("DialogNext");
+            Assert.Equal("Click the sawmill: a colonist will chop wood there.", Text("TutorialDownText"));
+            Assert.True(Shown("TutorialArrow1") && !Shown("TutorialArrow2") && Clickable("Sawmill"));
+            Assert.False(Clickable("FishingHut") || Clickable("Colonist1"));
+            Assert.True(Level.Started);
+
+            ClickOn("Sawmill");
+            Assert.True(UnityHost.RunUntil(() => !Shown("TutorialDown"), 10f));
+            Assert.Equal(5, Level.GetResourceCount(Level.LevelConfig.OnLevelResources[1].Resource));
+            Assert.False(Shown("TutorialArrow1"));
+            Assert.True(Clickable("FishingHut") && Clickable("Colonist1"));
+        }
+
+        [Fact]
+        public void WithTheTutorialSwitchOffNoTutorialShowsAndEveryObjectStaysClickable()
+        {
+            OpenLevel2(false);
+            CloseDialogs();
+            Assert.False(Shown("TutorialDown") || Shown("TutorialArrow1"));
+            Assert.True(Clickable("FishingHut") && Level.Started);
         }
 
         private static void SceneSwitcher(string sceneName) => Belmera.Common.SceneManagement.SceneSwitcher.Instance.SwitchScene(sceneName);
