@@ -139,17 +139,21 @@ namespace Example
             return camp;
         }
 
-        // An inactive building tagged with its name, clicked to queue its one task, worked by one colonist at a point below it.
+        // An inactive building tagged with its name, clicked to queue its one task, worked by one colonist at a point below it; once
+        // the task is done the building goes from Idle to Worked or back, where the task can be worked again.
         public static LevelObject Building(string name, Vector2 position, Task task, float workTime, params ResourceValue[] forWorker)
         {
             GameObject gameObject = Inactive(name, position);
-            LevelObject building = Object(gameObject, "Idle", State("Idle", new List<Task> { task }));
+            TaskTrigger done = Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.TriggerOwner, ("_possibleTasks", new List<Task> { task }));
+            string[] states = { "Idle", "Worked" };
+            LevelObject building = Object(gameObject, "Idle", states.Select(state => State(state, new List<Task> { task },
+                Transition(done, To(state == "Idle" ? "Worked" : "Idle")))).ToArray());
             Add<LevelObject>(gameObject, ("_tagCollection", Tags(name)));
             gameObject.AddComponent<BoxCollider2D>();
             Point(gameObject, new Vector2(0, -1.5f), 0.5f);
             Add<ContextMenuObject>(gameObject, ("countTask", 2));
-            Add<WorkComponent>(gameObject, ("_componentStates", new List<WorkComponentState> { ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker,
-                new[] { "Idle" }, ("_workTime", workTime), ("_resourceValuesForWorkers", ForWorkers(forWorker))) }));
+            Add<WorkComponent>(gameObject, ("_componentStates", states.Select(state => ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker,
+                new[] { state }, ("_workTime", workTime), ("_resourceValuesForWorkers", ForWorkers(forWorker)))).ToList()));
             return building;
         }
 

@@ -40,6 +40,7 @@ namespace Example
             UnityHost.OnSceneLoad(Collector1, () => Add<ComicsCheck_lvl_27>(new GameObject("ComicsCheck"),
                 ("resourceCheckComics", Asset<Resource>("Comics_Warfare")), ("sceneComics", Scene(Comics2))));
             UnityHost.OnSceneLoad(Level1, Level1Scene.Populate);
+            UnityHost.OnSceneLoad(Expedition1, ExpeditionScene.Populate);
         }
 
         public static T Asset<T>(string name, params (string field, object value)[] fields) where T : ScriptableObject, new()

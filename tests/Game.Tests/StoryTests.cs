@@ -1,3 +1,4 @@
+using System.Linq;
 using Belmera.Common.Profiles;
 using Example;
 using Profile;
@@ -125,6 +126,29 @@ namespace Game.Tests
             CloseDialogs();
             Assert.False(Shown("TutorialDown") || Shown("TutorialArrow1"));
             Assert.True(Clickable("FishingHut") && Level.Started);
+        }
+
+        [Fact]
+        public void J47_ColonistsCarryTheirFindsHomeToThePanelAndTheTimerEndsTheExpedition()
+        {
+            StartGame();
+            SwitchTo(Scenes.Expedition1);
+            Click("BriefingGo");
+            for (int trip = 0; trip < 2; trip++)
+            {
+                ClickOn("Ruins");
+                Assert.True(UnityHost.RunUntil(() => Level.LevelObjects.Any(o => o.CurrentStateName == "Run_To_Base"), 10f), "trip " + trip);
+                Assert.Null(GameObject.Find("Coin(Clone)"));
+                Assert.True(UnityHost.RunUntil(() => GameObject.Find("Coin(Clone)") != null, 10f));
+                Assert.Single(Object.FindObjectsOfType<Coin>(), coin => coin.name == "Coin(Clone)");
+                Assert.True(UnityHost.RunUntil(() => Text("GoldCount") == (10 + trip * 10).ToString(), 2f));
+            }
+
+            Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow != null, 40f));
+            Assert.Equal("WinMenu", Window.CurrentWindow.name);
+            Assert.Equal(2, Profile.GetPersistentResourceCount("Expedition_1_Collected"));
+            Click("WinToMap");
+            Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelMap, 2f));
         }
 
         private static void SceneSwitcher(string sceneName) => Belmera.Common.SceneManagement.SceneSwitcher.Instance.SwitchScene(sceneName);

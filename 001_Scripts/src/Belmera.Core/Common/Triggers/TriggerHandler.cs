@@ -23,6 +23,7 @@ namespace Belmera.Common.Triggers
 		public virtual void Start()
 		{
 			CurrentCount = 0;
+			EventManager.Instance.RemoveEventListener<TEvent>(OnEvent);
 			EventManager.Instance.AddEventListener<TEvent>(OnEvent);
 		}
 

@@ -96,7 +96,7 @@ public class WorkProgreeBarFilling : MonoBehaviour
         switch (workComponentEvent.EventSubtype)
         {
             case WorkComponentEventType.WorkStart:
-                listWorkers.AddRange(workComponentEvent.Target.GetWorkers().ToList());
+                listWorkers = workComponentEvent.Target.GetWorkers().ToList();
                 EnableToDisableWorkProgressBar(true);
                 break;
             case WorkComponentEventType.WorkProgress:
