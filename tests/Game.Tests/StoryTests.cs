@@ -1,3 +1,4 @@
+using System.Linq;
 using Belmera.Common.Profiles;
 using Example;
 using Profile;
@@ -12,9 +13,7 @@ namespace Game.Tests
     // Comics, dialogs, tutorials and the expedition, reached by the game's own switches.
     public class StoryTests : GameTest
     {
-        private static PiratesPlayerProfile Profile => ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
-
-        private static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
+        private static Belmera.Game.Level.Level Level => Belmera.Game.Level.Level.Instance;
 
         private static bool Interactable(string name) => GameObject.Find(name).GetComponent<Button>().interactable;
 
@@ -54,6 +53,98 @@ namespace Game.Tests
             SwitchTo(Scenes.LevelMap);
             UnityHost.RunFor(1f);
             Assert.Equal(Scenes.LevelMap, SceneManager.GetActiveScene().name);
+        }
+
+        private static bool Shown(string name) => GameObject.Find(name) != null;
+
+        private static void OpenLevel2(bool tutorial)
+        {
+            StartGame();
+            if (tutorial)
+            {
+                Click("SettingsButton");
+                Click("TutorialSwitch");
+                Click("CloseOptions");
+            }
+            SwitchTo(Scenes.Level2);
+            Click("BriefingGo");
+        }
+
+        [Fact]
+        public void J44_DialogsShowOneAfterAnotherWhenTheirConditionsAreMetAndTheLevelGoesOnAfterThem()
+        {
+            OpenLevel2(false);
+            Assert.Equal("Welcome to the bay, captain. The colony needs timber before the rains.", Text("DialogText"));
+            Assert.False(Level.Started);
+            Click("DialogNext");
+            Assert.Equal("Aye, and the lads are idle. Point them at the woods!", Text("DialogText"));
+            Assert.Equal("Dialog_mate", GameObject.Find("DialogImage").GetComponent<Image>().sprite.name);
+            Click("DialogNext");
+            Assert.Equal("Then see to the sawmill first.", Text("DialogText"));
+            Click("DialogNext");
+            Assert.False(Shown("DialogWindow"));
+            Assert.True(Level.Started);
+        }
+
+        private static void CloseDialogs(int count = 3)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Click("DialogNext");
+            }
+        }
+
+        private static bool Clickable(string name) => GameObject.Find(name).GetComponent<Collider2D>().enabled;
+
+        [Fact]
+        public void J46_ATutorialShowsItsPanelAndArrowRestrictsTheObjectsAndHidesWhenItsTaskIsDone()
+        {
+            OpenLevel2(true);
+            CloseDialogs(2);
+            Assert.False(Shown("TutorialDown"));
+            Click("DialogNext");
+            Assert.Equal("Click the sawmill: a colonist will chop wood there.", Text("TutorialDownText"));
+            Assert.True(Shown("TutorialArrow1") && !Shown("TutorialArrow2") && Clickable("Sawmill"));
+            Assert.False(Clickable("FishingHut") || Clickable("Colonist1"));
+            Assert.True(Level.Started);
+
+            ClickOn("Sawmill");
+            Assert.True(UnityHost.RunUntil(() => !Shown("TutorialDown"), 10f));
+            Assert.Equal(5, Level.GetResourceCount(Level.LevelConfig.OnLevelResources[1].Resource));
+            Assert.False(Shown("TutorialArrow1"));
+            Assert.True(Clickable("FishingHut") && Clickable("Colonist1"));
+        }
+
+        [Fact]
+        public void WithTheTutorialSwitchOffNoTutorialShowsAndEveryObjectStaysClickable()
+        {
+            OpenLevel2(false);
+            CloseDialogs();
+            Assert.False(Shown("TutorialDown") || Shown("TutorialArrow1"));
+            Assert.True(Clickable("FishingHut") && Level.Started);
+        }
+
+        [Fact]
+        public void J47_ColonistsCarryTheirFindsHomeToThePanelAndTheTimerEndsTheExpedition()
+        {
+            StartGame();
+            SwitchTo(Scenes.Expedition1);
+            Click("BriefingGo");
+            for (int trip = 0; trip < 2; trip++)
+            {
+                ClickOn("Ruins");
+                Assert.True(UnityHost.RunUntil(() => Level.LevelObjects.Any(o => o.CurrentStateName == "Run_To_Base"), 10f), "trip " + trip);
+                Assert.Null(GameObject.Find("Coin(Clone)"));
+                Assert.True(UnityHost.RunUntil(() => GameObject.Find("Coin(Clone)") != null, 10f));
+                Assert.Single(Object.FindObjectsOfType<Coin>(), coin => coin.name == "Coin(Clone)");
+                Assert.True(UnityHost.RunUntil(() => Text("GoldCount") == (10 + trip * 10).ToString(), 2f));
+            }
+
+            Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow != null, 40f));
+            Assert.Equal("WinMenu", Window.CurrentWindow.name);
+            Assert.Equal(2, Profile.GetPersistentResourceCount("Expedition_1_Collected"));
+            Click("WinToMap");
+            Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelMap, 2f));
         }
 
         private static void SceneSwitcher(string sceneName) => Belmera.Common.SceneManagement.SceneSwitcher.Instance.SwitchScene(sceneName);
