@@ -47,7 +47,7 @@ namespace Example
             new GameObject("CollectorUnlock").AddComponent<ResourceUnloced_lvl>();
             Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
             CreateDialogs(canvas);
-            CreateTutorial(canvas);
+            TutorialPanels<TutorialUI_lvl_13>(canvas);
             CreateBriefing(canvas);
             GameObject popup = Child("AchievementPopup", canvas);
             Child("AchievementAnimation", popup.transform).AddComponent<Animator>();
@@ -71,26 +71,6 @@ namespace Example
             Child("DialogText", window.transform).AddComponent<TextMeshProUGUI>();
             Add<DialogsUI>(dialogs, ("dialogImages", Child("DialogImage", window.transform).AddComponent<Image>()), ("window", window),
                 ("hideButton", Button("DialogNext", window.transform, () => { })), ("curveOpenClose", Linear()));
-        }
-
-        // The tutorial's text panels above and below, their buttons, and two arrows.
-        private static void CreateTutorial(Transform canvas)
-        {
-            GameObject tutorial = Child("Tutorial", canvas);
-            Image down = Child("TutorialDown", tutorial.transform).AddComponent<Image>();
-            Child("TutorialDownText", down.transform).AddComponent<TextMeshProUGUI>();
-            Image up = Child("TutorialUp", tutorial.transform).AddComponent<Image>();
-            Child("TutorialUpText", up.transform).AddComponent<TextMeshProUGUI>();
-            for (int i = 1; i <= 2; i++)
-            {
-                GameObject arrow = Child("TutorialArrow" + i, tutorial.transform);
-                arrow.AddComponent<Animator>();
-                arrow.AddComponent<Arrow>();
-            }
-            TutorialUI_lvl_13 tutorialUI = tutorial.AddComponent<TutorialUI_lvl_13>();
-            Add<TutorialUI_lvl_13>(tutorial, ("panelTextDown", down), ("panelTextUp", up),
-                ("buttonPanelTextDown", Button("TutorialDownOk", down.transform, tutorialUI.HideTutorial)),
-                ("buttonPanelTextUp", Button("TutorialUpOk", up.transform, tutorialUI.HideTutorial)));
         }
     }
 }

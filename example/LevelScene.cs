@@ -12,7 +12,10 @@ using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
 using Belmera.Utils.Tags;
 using ContextMenu;
+using Level.Tutorial;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using static Example.Scenes;
 
@@ -200,6 +203,26 @@ namespace Example
             UnityHost.SetField(trigger, "_eventType", eventType);
             UnityHost.SetField(trigger, "_targetType", targetType);
             return trigger;
+        }
+
+        // A level's tutorial: its text panels above and below with their buttons, which close it, and two arrows.
+        public static T TutorialPanels<T>(Transform canvas) where T : TutorialUI_Base
+        {
+            GameObject tutorial = Child("Tutorial", canvas);
+            Image down = Child("TutorialDown", tutorial.transform).AddComponent<Image>();
+            Child("TutorialDownText", down.transform).AddComponent<TextMeshProUGUI>();
+            Image up = Child("TutorialUp", tutorial.transform).AddComponent<Image>();
+            Child("TutorialUpText", up.transform).AddComponent<TextMeshProUGUI>();
+            for (int i = 1; i <= 2; i++)
+            {
+                GameObject arrow = Child("TutorialArrow" + i, tutorial.transform);
+                arrow.AddComponent<Animator>();
+                arrow.AddComponent<Arrow>();
+            }
+            T tutorialUI = tutorial.AddComponent<T>();
+            return Add<T>(tutorial, ("panelTextDown", down), ("panelTextUp", up),
+                ("buttonPanelTextDown", Button("TutorialDownOk", down.transform, tutorialUI.HideTutorial)),
+                ("buttonPanelTextUp", Button("TutorialUpOk", up.transform, tutorialUI.HideTutorial)));
         }
     }
 }

@@ -10,6 +10,7 @@ using Belmera.Utils;
 using Level;
 using SeaBattle;
 using TMPro;
+using Level.Tutorial;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -41,7 +42,10 @@ namespace Example
             GameObject manager = Inactive("SeaBattleManager"), level = Inactive("Level"), ship = Inactive("PlayerShip"), enemy = Inactive("EnemyShip");
             Transform prefabs = Inactive("Prefabs").transform;
             Add<PiratesLevel>(level, ("resourceLevel", record), ("_levelConfig", Asset<PiratesLevelConfig>("SeaBattle_1", ("_onLevelResources",
-                new[] { (hp, 100), (enemyHp, 100), (timber, 20), (crew, 10) }.Select(r => Data<LimitedResourceValue>(("_resource", r.Item1), ("_amount", (float)r.Item2))).ToList()))));
+                new[] { (hp, 100), (enemyHp, 100), (timber, 20), (crew, 10) }.Select(r => Data<LimitedResourceValue>(("_resource", r.Item1), ("_amount", (float)r.Item2))).ToList()),
+                ("_tutorials", new List<Tutorial> { Data<Tutorial>(("countIndex", 1), ("positionTextPanel", PositionTextPanel.DownButton), ("_text", "Tutorial_battle_hull"),
+                    ("positionAnimationArrow", PositionAnimationArrow.Down), ("_trigger", Asset<ResourceValueTrigger>("HullHit", ("_resource", hp),
+                        ("_eventType", ResourceValueEventType.ResourceValueChanged), ("_resourceCount", Data<ValueComparer>(("_comparison", 3), ("_value", 90f)))))) }))));
             level.SetActive(true);
 
             ship.transform.position = new Vector2(-4, -2);
@@ -110,6 +114,7 @@ namespace Example
             manager.SetActive(true);
 
             CreateInterface(canvas, hp, enemyHp, timber, crew);
+            LevelScene.TutorialPanels<TutorialUI_BattleShip_0>(new GameObject("TutorialCanvas", typeof(RectTransform), typeof(Canvas)).transform);
             GameObject trophy = WorldObject("BattleShipTrophy", null, new Vector2(8, 4));
             WorldObject("BattleShipTrophyIcon", trophy.transform, Vector2.zero).AddComponent<SpriteRenderer>().sprite = Sprite("BattleShipTrophy");
             Add<BattleShipMeta>(trophy, ("countResource", 1), ("countComplete", 1), ("resourceUnloc", Asset<Resource>("Achieve_BattleShip")),
@@ -127,9 +132,9 @@ namespace Example
             countdown.AddComponent<Image>();
             Add<StartToFigures>(countdown, ("listFigures", new List<Sprite> { Sprite("3"), Sprite("2"), Sprite("1") }), ("openCurve", Linear()));
 
-            Indicator<HpFriendly>("HpIndicator", canvas, hp, 100);
+            Indicator<HpFriendly>("HpIndicator", canvas, hp, 100).gameObject.AddComponent<TutorIndicatorUI_HP>();
             Indicator<HpEnemy>("EnemyHpIndicator", canvas, enemyHp, 100);
-            Indicator<TimberStore>("TimberIndicator", canvas, timber, 20);
+            Indicator<TimberStore>("TimberIndicator", canvas, timber, 20).gameObject.AddComponent<TutorIndicatorUI_Resource>();
             Add<CrewEnergy>(Indicator<CrewEnergy>("CrewIndicator", canvas, crew, 10).gameObject, ("addResourceToTime", 2f));
 
             ExitToScenePanel exit = Add<ExitToScenePanel>(Child("ExitToMap", canvas), ("sceneLoading", Scene(Scenes.LevelMap)), ("curveOpen", Linear()), ("curveClose", Linear()));

@@ -116,6 +116,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J46_TheBattleTutorialPointsAtTheHullAndHoldsTheIncidentsUntilItIsClosed()
+        {
+            Profile.SavePersistentResourceCount("tutorial", 1);
+            StartGame();
+            SwitchTo(Scenes.SeaBattle1);
+            Click("StartBattle");
+            Assert.True(UnityHost.RunUntil(() => Shown("TutorialDown"), 20f));
+            Assert.Equal("The enemy has hit the hull! Keep an eye on the hull indicator.", Text("TutorialDownText"));
+            Assert.True(Shown("TutorialArrow1") && SeaBattle.GenerationActionToGraph.isStopGeneration && !Level.Started);
+
+            Click("TutorialDownOk");
+            Assert.False(Shown("TutorialDown") || Shown("TutorialArrow1") || SeaBattle.GenerationActionToGraph.isStopGeneration);
+            Assert.True(Level.Started);
+        }
+
+        [Fact]
         public void WithTheTutorialSwitchOffNoTutorialShowsAndEveryObjectStaysClickable()
         {
             OpenLevel2(false);
