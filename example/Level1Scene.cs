@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ability;
+using Belmera.Common.Audio;
 using Belmera.Game.Bonuses;
 using Belmera.Game.Bonuses.LevelObjectBonuses;
 using Belmera.Game.Bonuses.LevelObjectBonuses.Speed;
@@ -15,8 +16,10 @@ using Belmera.Game.LevelObject.Components.Worker;
 using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
+using Belmera.Utils;
 using Belmera.Utils.Tags;
 using Colonial;
+using MoveCamera;
 using ContextMenu;
 using Level;
 using TMPro;
@@ -52,8 +55,9 @@ namespace Example
             Task replant = Task("Replant", "Task_replant", Cost(colonist, 1), Cost(_gold, 20));
             Task hire = Task("Hire", "Task_hire", Cost(_gold, 20));
             PiratesLevelConfig config = Asset<PiratesLevelConfig>("Level_1", ("_levelPrefixKey", "UI_level"), ("_levelNum", "1"),
-                ("_onLevelResources", new[] { _gold, wood, _sugar, _rum, colonist }.Select(resource => Limited(resource, resource == _gold ? 60 : 0, 1000)).ToList()),
+                ("_onLevelResources", new[] { (_gold, 60), (wood, 6), (_sugar, 8), (_rum, 15), (colonist, 0) }.Select(resource => Limited(resource.Item1, resource.Item1 == _gold ? 60 : 0, resource.Item2)).ToList()),
                 ("_restrictedTasks", new List<Task> { harvest, replant }));
+            SetGoal(config, chop, harvest);
             CreateLevel(config);
             Camera.main.orthographicSize = 6f;
             CreateGraph(new[] { new Vector2(-8, -2), new Vector2(0, -2), new Vector2(8, -2), new Vector2(8, 4) }, (0, 1), (1, 2), (2, 3));
@@ -89,6 +93,7 @@ namespace Example
             Add<UIFollowManager>(Child("Arrows", canvas).gameObject, ("uiFollow", CreateFollowArrow()));
             CreateAbilities(canvas, colonistPrefab, camp, sawmill, plantation, distillery);
             CreateBriefing(canvas);
+            CreateHud(config, canvas, sawmill, plantation);
         }
 
         private static Task Task(string name, string description, params TaskCost[] costs) =>
@@ -371,6 +376,225 @@ namespace Example
             Briefing briefing = Add<Briefing>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()),
                 ("textNamePanel", Text("LevelTitle", panel)), ("textNamePanelShad", Text("LevelTitleShadow", panel)));
             Button("BriefingGo", panel, briefing.Close);
+        }
+    
+
+        // The level's goal, chopping wood and harvesting the cane, both wins it and ends it; the stars burn at their times; the top panel's groups, each with
+        // alerts that light after two changes in a row past their bounds.
+        private static void SetGoal(PiratesLevelConfig config, params Task[] tasks)
+        {
+            TaskTrigger harvested = Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.Any, ("_possibleTasks", tasks.ToList()), ("_neededCount", 2));
+            Resource[] resources = config.OnLevelResources.Select(resource => resource.Resource).ToArray();
+            foreach ((string field, object value) in new (string, object)[] { ("_threeStarsTime", 30f), ("_twoStarsTime", 45f), ("_oneStarTime", 60f),
+                ("_winConditions", new List<LevelGoal> { Data<LevelGoal>(("_trigger", harvested), ("goalDescription", "Goal_harvest"), ("goalSprite", Sprite("Wood"))) }),
+                ("_levelGoalTrigger", harvested), ("_levelEndTrigger", harvested), ("gold", Resource("allGold")), ("goldAchieves", Resource("achievesGold")),
+                ("_acceptabilityResources", new List<AcceptabilityResource> { Group(resources[0], resources[4], resources[1]), Group(resources[2], resources[3], resources[0]) }) })
+            {
+                UnityHost.SetField(config, field, value);
+            }
+            foreach (Resource resource in resources)
+            {
+                UnityHost.SetField(resource, "spriteResource", Sprite(resource.name));
+            }
+        }
+
+        private static AcceptabilityResource Group(Resource low, Resource middle, Resource high) =>
+            Data<AcceptabilityResource>(("lowResourceTrigger", Tier<LowResourceTrigger>("Low", low)), ("middleResourceTrigger", Tier<MiddleResourceTrigger>("Middle", middle)),
+                ("highResourceTrigger", Tier<HighResourceTrigger>("High", high)));
+
+        private static T Tier<T>(string tier, Resource resource) =>
+            Data<T>(("resource" + tier, resource), ("startTriggerResource" + tier, Alert(resource, 2, resource.name == "Gold" ? 50 : 1)),
+                ("stopTriggerResource" + tier, Alert(resource, 5, resource.name == "Gold" ? 100 : 5)));
+
+        private static LevelCondition Alert(Resource resource, int comparison, float value) =>
+            Data<LevelCondition>(("_trigger", Asset<ResourceValueTrigger>(resource.name + "Alert", ("_resource", resource), ("_neededCount", 2),
+                ("_resourceCount", Data<ValueComparer>(("_comparison", comparison), ("_value", value))))));
+
+        // The HUD: the top panel with its groups and flying coins, the market, the goals, the timer, the level number, pause, restart, exit and
+        // the win menu; the camera that scrolls over the background, a hidden object, highlights and decorations.
+        private static void CreateHud(PiratesLevelConfig config, Transform canvas, LevelObject sawmill, LevelObject plantation)
+        {
+            Resource wood = config.OnLevelResources[1].Resource;
+            CreateTopPanel(canvas, sawmill);
+            CreateMarket(canvas, (wood, Markert.Markert.Raw), (_sugar, Markert.Markert.Raw), (_rum, Markert.Markert.Ware));
+            GameObject goal = Prefab("Goal");
+            Add<LevelGoalUI>(goal, ("description", Text("GoalText", goal.transform)), ("condition", Text("GoalCount", goal.transform)),
+                ("goalImage", Child("GoalImage", goal.transform).AddComponent<Image>()), ("imageIcon", Child("GoalMark", goal.transform).AddComponent<Image>()),
+                ("spriteComplete", Sprite("GoalDone")), ("spriteCancel", Sprite("GoalOpen")));
+            GameObject goals = Child("Goals", canvas);
+            Add<LevelGoalsContainer>(goals, ("_levelGoal", goal), ("_container", goals.transform));
+            GameObject star = Prefab("Star");
+            star.AddComponent<Image>().sprite = Sprite("Star");
+            star.AddComponent<Animator>();
+            Add<LevelTime>(Child("Timer", canvas), ("progressBar", Child("TimerFill", canvas).AddComponent<Image>()), ("starPrefab", star),
+                ("sound_10", Asset<AudioData>("Hurry", ("_clip", Clip("hurry")))), ("sound_star_burn", Asset<AudioData>("StarBurn", ("_clip", Clip("star_burn")))));
+            GameObject number = Child("LevelNumber", canvas);
+            Add<LevelNumberText>(number, ("_prefix", Text("LevelPrefix", number.transform)), ("_number", Text("LevelNum", number.transform)));
+            CreatePanels(canvas);
+            Add<ToMoveCamera>(Camera.main.gameObject, ("percentScreen", 0.02f), ("speedMove", 4f), ("moveToBaseCurve", Linear()));
+            CreateFinds(canvas, sawmill, plantation);
+        }
+
+        // One group of three indicators a config entry, each over a background that alerts; coins fly to them; the button folds them up.
+        private static void CreateTopPanel(Transform canvas, LevelObject sawmill)
+        {
+            GameObject group = Prefab("ResourceGroup");
+            group.AddComponent<RectTransform>();
+            foreach (string tier in new[] { "Low", "Middle", "High" })
+            {
+                GameObject indicator = Child(tier + "Resource", group.transform);
+                indicator.AddComponent<Image>();
+                indicator.AddComponent<CheckBackEvent>();
+                Add<ResourceIndicator>(indicator, ("curve", Linear()), ("imageIcon", Child(tier + "Icon", indicator.transform).AddComponent<Image>()),
+                    ("textCountResource", Text(tier + "Count", indicator.transform)));
+            }
+            Add<ResourceContainer>(group, ("listResourceIndicator", new List<ResourceIndicator>()));
+            GameObject panel = Child("TopPanel", canvas);
+            Add<TopPanel.ResourceManager>(panel, ("resourceContainer", group.GetComponent<ResourceContainer>()), ("parent", Child("ResourceGroups", panel.transform).transform),
+                ("idle", Sprite("Idle")), ("low", Sprite("Low")), ("middle", Sprite("Middle")), ("high", Sprite("High")));
+            GameObject buttons = Child("ResourceButtons", panel.transform);
+            buttons.transform.localPosition = new Vector3(0, -60, 0);
+            Button expand = Button("ExpandResources", buttons.transform, () => { });
+            expand.gameObject.SetActive(false);
+            Add<TopPanel.ContainerButton>(buttons, ("buttCloseContainer", Button("CollapseResources", buttons.transform, () => { })), ("buttOpenContainer", expand));
+
+            GameObject coin = Prefab("Coin");
+            Add<Coin>(coin, ("curveScale", Linear()), ("curveMove", Linear()));
+            coin.AddComponent<SpriteRenderer>();
+            Add<FlyResource>(_flyResource.gameObject, ("coinPrefab", coin.GetComponent<Coin>()), ("moveTime", 0.5f), ("getRadiusTime", 0.2f));
+            Add<WorkProgreeBarFilling>(GameObject.Find("SawmillBar"), ("flyResource", Add<FlyResource>(sawmill.gameObject, ("coinPrefab", coin.GetComponent<Coin>()),
+                ("moveTime", 0.5f), ("getRadiusTime", 0.2f))));
+        }
+
+        // The market sells wood, sugar and rum at a price that falls with each unit sold; the sell-all button shows the prices unit by unit.
+        private static void CreateMarket(Transform canvas, params (Resource resource, Markert.Markert kind)[] goods)
+        {
+            Add<PiratesLevel>(UnityEngine.Object.FindObjectOfType<PiratesLevel>().gameObject, ("resourceLevel", Resource("Resource_Level_1")), ("resourceShop",
+                Asset<ResourceShop>("ResourceShop", ("rawCap", 10), ("rawExitPrice", 2), ("processCap", 8), ("processExitPrice", 4), ("wareCap", 6), ("wareExitPrice", 6))));
+            Button marketButton = ImageButton("MarketButton", canvas, Sprite("Market"));
+            marketButton.gameObject.AddComponent<MarketButton>();
+            Markert.MarketManager market = Window<Markert.MarketManager>("Market", canvas, out Transform panel);
+            foreach ((Resource resource, Markert.Markert kind) in goods)
+            {
+                GameObject container = Child(resource.name + "Market", panel);
+                Button sellAll = Button("SellAll" + resource.name, container.transform, () => { });
+                Text("SellAll" + resource.name + "Price", sellAll.transform);
+                sellAll.gameObject.AddComponent<ButtonClickSound>();
+                sellAll.gameObject.AddComponent<DeteckButtonAllMarket>();
+                Button sellOne = Button("Sell" + resource.name, container.transform, () => { });
+                Text("Sell" + resource.name + "Price", sellOne.transform);
+                Add<Markert.MarketContainer>(container, ("keyName", "Market_" + resource.name.ToLower()), ("markert", kind), ("resourceGold", _gold), ("resource", resource),
+                    ("iconImage", Child(resource.name + "MarketIcon", container.transform).AddComponent<Image>()), ("nameText", Text(resource.name + "MarketName", container.transform)),
+                    ("countResourceText", Text(resource.name + "MarketCount", container.transform)), ("buy", sellOne), ("buyAll", sellAll));
+            }
+            Add<Markert.MarketManager>(market.gameObject, ("buttonMarket", marketButton), ("listMarketContainer", new List<Markert.MarketContainer>()));
+            Button("MarketClose", panel, market.Close);
+
+            GameObject row = Prefab("PriceRow");
+            Image rowBack = row.AddComponent<Image>();
+            rowBack.enabled = false;
+            Add<Container_ToolTip_Market>(row, ("image_BackGround", rowBack), ("textOneCount", Text("PriceUnit", row.transform)), ("textLastCount", Text("PriceValue", row.transform)));
+            TextMeshProUGUI dots = Text("PriceDots", Prefab("PriceDotsRow").transform);
+            dots.text = "...";
+            Image tooltip = Child("MarketTooltip", canvas).AddComponent<Image>();
+            tooltip.gameObject.SetActive(false);
+            Add<ToolTip_Market>(Child("MarketTooltips", canvas), ("imageToolTip", tooltip), ("_containerToolTipMarket", row.GetComponent<Container_ToolTip_Market>()),
+                ("imageStrip", Prefab("PriceLine").AddComponent<Image>()), ("textThree", dots));
+        }
+
+        private static T Window<T>(string name, Transform canvas, out Transform panel) where T : Window
+        {
+            GameObject window = Child(name, canvas);
+            panel = Child(name + "Panel", window.transform).transform;
+            return Add<T>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()));
+        }
+
+        // Pause with the tutorial switch whose change asks to restart, the exit to the map, and the win menu with its stars and confetti.
+        private static void CreatePanels(Transform canvas)
+        {
+            Button pause = ImageButton("PauseButton", canvas, Sprite("Pause"));
+            pause.gameObject.AddComponent<ButtonClickSound>();
+            pause.gameObject.AddComponent<ClickToPause>();
+            PausePanel pausePanel = Window<PausePanel>("Pause", canvas, out Transform panel);
+            Button("PauseContinue", panel, pausePanel.Close);
+            RestartPanel restart = Window<RestartPanel>("Restart", canvas, out Transform restartPanel);
+            Button("RestartLevel", restartPanel, restart.RestartScene);
+            Button("RestartCancel", restartPanel, restart.CancelTutor);
+            GameObject tutorial = Child("TutorialSwitch", panel);
+            Child("TutorialSwitchKnob", tutorial.transform).AddComponent<Button>();
+            Add<Option.CalculateTutorial>(tutorial, ("open", Child("On", tutorial.transform).transform), ("close", Child("Off", tutorial.transform).transform),
+                ("scenesNotRestartTutor", new SceneField[0]), ("restartPanel", restart));
+            ExitToScenePanel exit = Window<ExitToScenePanel>("Exit", canvas, out Transform exitPanel);
+            Add<ExitToScenePanel>(exit.gameObject, ("sceneLoading", Scene(Scenes.LevelMap)));
+            Button("PauseExit", panel, exit.Show);
+            Button("ExitToMap", exitPanel, exit.LoadingScene);
+            Button("ExitCancel", exitPanel, exit.Close);
+
+            WinMenuLevel win = Window<WinMenuLevel>("WinMenu", canvas, out Transform winPanel);
+            Add<WinMenuLevel>(win.gameObject, ("resourceGold", _gold), ("textMesh", Text("WinGold", winPanel)), ("buttRestartlvl", Button("WinRestart", winPanel, () => { })),
+                ("animationStar", Linear()), ("listImageStar", Enumerable.Range(1, 3).Select(i =>
+                {
+                    Image image = Child("WinStar" + i, winPanel).AddComponent<Image>();
+                    image.sprite = Sprite("Star");
+                    image.gameObject.SetActive(false);
+                    return image;
+                }).ToList()));
+            Button("WinToMap", winPanel, exit.LoadingScene);
+            Add<ParticalWin>(new GameObject("ParticalWin"), ("partical", Prefab("Confetti").AddComponent<ParticleSystem>()),
+                ("audioToWinPartical", Asset<AudioData>("Fanfare", ("_clip", Clip("fanfare")))));
+        }
+
+        // The camera's bounds, a parrot hidden at the far end with its popup and counter, highlights on two buildings, a palm in front that
+        // takes the mouse, parrots of a random colour and a tinted tree.
+        private static void CreateFinds(Transform canvas, LevelObject sawmill, LevelObject plantation)
+        {
+            GameObject background = new GameObject("Background");
+            UnityHost.SetField(background, "m_Tag", "BackGround");
+            Add<BoxCollider2D>(background, ("m_Size", new Vector2(28, 12)));
+            background.AddComponent<Background>();
+            UnityHost.SetField(GameObject.Find("ColonialCamp"), "m_Tag", "ColonialCamp");
+            Resource found = Resource("HiddenObject", true);
+
+            GameObject popup = Child("HiddenFound", canvas);
+            Child("HiddenFoundAnimator", popup.transform).AddComponent<Animator>();
+            Add<Achieves.HiddenObjectUnloced>(popup, ("icon", Child("HiddenFoundIcon", popup.transform).AddComponent<Image>()),
+                ("textHeading", Text("HiddenFoundTitle", popup.transform)));
+            Add<CheckCountHiddenObject>(Child("HiddenCount", canvas), ("resourceCount", found)).gameObject.AddComponent<TextMeshProUGUI>();
+            GameObject parrot = Inactive("HiddenParrot", new Vector2(11, 3.5f));
+            parrot.AddComponent<BoxCollider2D>();
+            Add<HiddenObject>(parrot, ("resourcePersisten", found), ("spriteHidden", Sprite("Parrot")), ("keyLocalization", "Hidden_parrot"),
+                ("particleSystem", Prefab("Sparkles").AddComponent<ParticleSystem>()), ("audio", Asset<AudioData>("Found", ("_clip", Clip("found")))));
+            parrot.SetActive(true);
+
+            Material highlight = UnityHost.New<Material>();
+            UnityHost.SetField(highlight, "m_Name", "Highlight");
+            new GameObject("SawmillSprite").AddComponent<SpriteRenderer>().transform.SetParent(sawmill.transform, false);
+            Add<Highlight>(sawmill.gameObject, ("_highlightMaterial", highlight));
+            new GameObject("PlantationSprite").AddComponent<SpriteRenderer>().transform.SetParent(plantation.transform, false);
+            Add<AdvancedHighlight>(plantation.gameObject, ("_highlightMaterial", highlight), ("_advancedMaterial", highlight));
+
+            GameObject palm = Inactive("Palm", new Vector2(-2.5f, 3));
+            palm.AddComponent<SpriteRenderer>();
+            palm.AddComponent<Animator>();
+            palm.AddComponent<BoxCollider2D>();
+            Add<MouseCurrentObjectOrder>(palm, ("countCurrentObjectOrder", 2));
+            palm.AddComponent<AnimationRandomDecoration>();
+            palm.SetActive(true);
+            GameObject parrots = Inactive("Parrots", new Vector2(-6, 3));
+            Add<RandomAnimationContainer>(parrots, ("listGameObject", new[] { "RedParrot", "BlueParrot" }.Select(name =>
+            {
+                GameObject variant = new GameObject(name);
+                variant.transform.SetParent(parrots.transform, false);
+                variant.AddComponent<SpriteRenderer>();
+                return variant;
+            }).ToList()));
+            parrots.SetActive(true);
+            Material tint = UnityHost.New<Material>();
+            UnityHost.SetField(tint, "m_Name", "Tree");
+            GameObject tree = Inactive("Tree", new Vector2(-10, 2));
+            tree.AddComponent<SpriteRenderer>().material = tint;
+            Add<TreeShader>(tree, ("_multiplyColor", new Color(0.8f, 1f, 0.8f, 1f)), ("_multiplyOpacity", 0.5f));
+            tree.SetActive(true);
         }
     }
 }

@@ -134,6 +134,7 @@ namespace Example
             else if (words[0] == "drag" && words.Length == 2 && words[1].Split(' ') is string[] ends && ends.Length == 2 &&
                 Find(ends[0]) is GameObject from && Find(ends[1]) is GameObject to)
             {
+                UnityHost.PointerOver(null);
                 UnityHost.SetMousePosition(ScreenPoint(from));
                 UnityHost.PressMouseButton(0);
                 Frame();
@@ -232,6 +233,14 @@ namespace Example
                 yield return Pair("level", (level.Started ? "started; " : "not started; ") + string.Join(", ",
                     level.LevelConfig.OnLevelResources.Select(resource => $"{resource.Resource.name} {level.GetResourceCount(resource.Resource):F0}")));
                 yield return Pair("level objects", string.Join(", ", level.LevelObjects.Select(levelObject => $"{levelObject.name} {levelObject.CurrentStateName}")));
+                Vector3 camera = Camera.main.transform.position;
+                yield return Pair("camera", $"at ({camera.x:F0}, {camera.y:F0})");
+            }
+            foreach (Animator animator in Visible<Animator>().Where(animator => UnityHost.GetField<string>(animator, "_stateName") != null ||
+                UnityHost.GetField<Dictionary<int, int>>(animator, "_integers").Count > 0))
+            {
+                yield return Pair("animator " + animator.name, string.Join(" ", new[] { UnityHost.GetField<string>(animator, "_stateName") }
+                    .Concat(UnityHost.GetField<Dictionary<int, int>>(animator, "_integers").Values.Select(value => value.ToString())).Where(value => value != null)));
             }
             AudioManager audioManager = UnityEngine.Object.FindObjectOfType<AudioManager>();
             if (audioManager != null)

@@ -23,9 +23,8 @@ namespace Game.Tests
 
         private void OpenLevel()
         {
-            Scenes.Register(Scenes.Level1);
-            UnityHost.LoadFirstScene();
-            UnityHost.Frame();
+            StartGame();
+            SwitchTo(Scenes.Level1);
             UnityHost.Click(GameObject.Find("BriefingGo"));
             _level = GameLevel.Instance;
             _gold = _level.LevelConfig.OnLevelResources[0].Resource;
