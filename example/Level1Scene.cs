@@ -411,7 +411,8 @@ namespace Example
                 ("_resourceCount", Data<ValueComparer>(("_comparison", comparison), ("_value", value))))));
 
         // The HUD: the top panel with its groups and flying coins, the market, the goals, the timer, the level number, pause, restart, exit and
-        // the win menu; the camera that scrolls over the background, a hidden object, highlights and decorations.
+        // the win menu; the camera that scrolls over the background, a hidden object, highlights and decorations. The interface comes last in the
+        // hierarchy, so that it is torn down after the buildings that call on it when they go.
         private static void CreateHud(PiratesLevelConfig config, Transform canvas, LevelObject sawmill, LevelObject plantation)
         {
             Resource wood = config.OnLevelResources[1].Resource;
@@ -433,6 +434,7 @@ namespace Example
             CreatePanels(canvas);
             Add<ToMoveCamera>(Camera.main.gameObject, ("percentScreen", 0.02f), ("speedMove", 4f), ("moveToBaseCurve", Linear()));
             CreateFinds(canvas, sawmill, plantation);
+            canvas.SetAsLastSibling();
         }
 
         // One group of three indicators a config entry, each over a background that alerts; coins fly to them; the button folds them up.

@@ -40,17 +40,6 @@ namespace Game.Tests
 
         private static LevelObject Find(string name) => GameObject.Find(name).GetComponent<LevelObject>();
 
-        private static void ClickOn(string name)
-        {
-            UnityHost.PointerOver(null);
-            UnityHost.SetMousePosition(Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position));
-            UnityHost.Frame();
-            UnityHost.PressMouseButton(0);
-            UnityHost.Frame();
-            UnityHost.ReleaseMouseButton(0);
-            UnityHost.Frame();
-        }
-
         private float Gold => _level.GetResourceCount(_gold);
 
         private static string[] Queue() => TaskManager.Instance.TasksQueue.Select(t => t.Initiator.name + " " + t.Task.name).ToArray();

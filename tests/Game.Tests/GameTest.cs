@@ -58,5 +58,17 @@ namespace Game.Tests
             Assert.True(UnityHost.Click(GameObject.Find(name)), name);
             UnityHost.RunFor(0.5f);
         }
+
+        // Clicks a level object as the mouse does: over it, pressed and released.
+        protected static void ClickOn(string name)
+        {
+            UnityHost.PointerOver(null);
+            UnityHost.SetMousePosition(Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position));
+            UnityHost.Frame();
+            UnityHost.PressMouseButton(0);
+            UnityHost.Frame();
+            UnityHost.ReleaseMouseButton(0);
+            UnityHost.Frame();
+        }
     }
 }

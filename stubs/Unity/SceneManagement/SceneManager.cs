@@ -281,6 +281,10 @@ namespace UnityEngine.SceneManagement
             scene.m_Unloading = true;
             foreach (GameObject root in scene.m_Roots.ToArray())
             {
+                Engine.Deactivate(root);
+            }
+            foreach (GameObject root in scene.m_Roots.ToArray())
+            {
                 Engine.DestroyNow(root);
             }
             s_Loaded.Remove(scene);
