@@ -49,13 +49,14 @@ namespace Example
             _sugar = Resource("Sugar");
             _rum = Resource("Rum");
             WorkerResource colonist = Worker("Colonist");
+            Resource shard = Resource("MosaicShard");
             Task chop = Task("Chop", "Task_chop", Cost(_gold, 5), Cost(colonist, 1));
             Task clear = Task("Clear", "Task_clear", Cost(_gold, 10), Cost(colonist, 1));
             Task harvest = Task("Harvest", "Task_harvest", Cost(colonist, 1), Cost(_gold, 10));
             Task replant = Task("Replant", "Task_replant", Cost(colonist, 1), Cost(_gold, 20));
             Task hire = Task("Hire", "Task_hire", Cost(_gold, 20));
             PiratesLevelConfig config = Asset<PiratesLevelConfig>("Level_1", ("_levelPrefixKey", "UI_level"), ("_levelNum", "1"),
-                ("_onLevelResources", new[] { (_gold, 60), (wood, 6), (_sugar, 8), (_rum, 15), (colonist, 0) }.Select(resource => Limited(resource.Item1, resource.Item1 == _gold ? 60 : 0, resource.Item2)).ToList()),
+                ("_onLevelResources", new[] { (_gold, 60), (wood, 6), (_sugar, 8), (_rum, 15), (colonist, 0), (shard, 1) }.Select(resource => Limited(resource.Item1, resource.Item1 == _gold ? 60 : 0, resource.Item2)).ToList()),
                 ("_restrictedTasks", new List<Task> { harvest, replant }));
             SetGoal(config, chop, harvest);
             CreateLevel(config);
@@ -76,7 +77,7 @@ namespace Example
             Add<WorkProgreeBarFilling>(Bar("SawmillBar", sawmill.transform, out Image sawmillFill), ("filling", sawmillFill), ("flyResource", _flyResource));
             Add<AddLevelObjectCaskBack>(sawmill.gameObject, ("flyResource", _flyResource));
             sawmill.gameObject.SetActive(true);
-            CreateRubbleAndMine(clear, colonist);
+            CreateRubbleAndMine(clear, colonist, shard);
             LevelObject hut = Building("Hut", new Vector2(-6, -4.5f), 2.5f, "Idle", State("Idle", new List<Task> { Task("Repair", "Task_repair", Cost(colonist, 1)) }));
             Work(hut, new[] { "Idle" }, 2f);
             Add<Impact>(hut.gameObject, ("totemsImpact", new List<Totems.Totems> { Totems.Totems.TotemBan, Totems.Totems.TotemDarkness }));
@@ -230,16 +231,17 @@ namespace Example
             return camp;
         }
 
-        // Rubble lies on the mine's branch: an obstacle until a colonist clears it, which removes it from the level. It lies in the nav graph's
+        // Rubble lies on the mine's branch: an obstacle until a colonist clears it, which removes it from the level and finds a mosaic shard. It lies in the nav graph's
         // hierarchy, so the graph is still there when a scene that unloads takes the obstacle away.
-        private static void CreateRubbleAndMine(Task clear, WorkerResource colonist)
+        private static void CreateRubbleAndMine(Task clear, WorkerResource colonist, Resource shard)
         {
             TaskTrigger cleared = Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.TriggerOwner,
                 ("_possibleTasks", new List<Task> { clear }));
             LevelObject rubble = Building("Rubble", new Vector2(8, 0.5f), float.NaN, "Idle", State("Idle", new List<Task> { clear }, Transition(cleared, To(""))));
             Point(rubble.gameObject, new Vector2(0, 0.5f), 0.5f, true);
             rubble.transform.SetParent(UnityEngine.Object.FindObjectOfType<NavGraph>().transform, true);
-            Work(rubble, new[] { "Idle" }, 2f);
+            Work(rubble, new[] { "Idle" }, 2f, Value(shard, 1));
+            Add<Mosaic.PieceOfMosaic>(new GameObject("MosaicShard"), ("mosaic", Mosaic.Mosaic.Part1), ("metaResourceMosaic", shard));
             Add<WorkComponent>(rubble.gameObject, ("_workPoints", new[] { Point(rubble.gameObject, new Vector2(0, -1), 0.5f) }));
             rubble.gameObject.SetActive(true);
             LevelObject mine = Building("GoldMine", new Vector2(8, 4.5f), -1f, "Idle",

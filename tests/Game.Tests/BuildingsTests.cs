@@ -88,6 +88,7 @@ namespace Game.Tests
 
             ClickOn("Rubble");
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("Rubble") == null, 15f));
+            Assert.Equal(1, Profile.GetPersistentResourceCount("MosaicPart1"));
             ClickOn("GoldMine");
             Assert.Equal(new[] { "GoldMine Dig" }, Queue());
             LevelObject digger = Colonists().Single(c => c.CurrentStateName == "Run_To_Task");
