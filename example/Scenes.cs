@@ -1,4 +1,3 @@
-using System.Linq;
 using Belmera.Game.Resources;
 using Belmera.Utils;
 using UnityEngine;
@@ -25,10 +24,10 @@ namespace Example
 
         private static readonly string[] BuildOrder = { Splash, Start, MainMenu, Comics, LevelMap, Level1, Level2, Collector1, SeaBattle1, Expedition1, Mosaic, Comics2 };
 
-        // Puts the scenes from the first one on into the build list, with what each holds; the first one is loaded first.
-        public static void Register(string firstScene = Splash)
+        // Puts the scenes into the build list, with what each holds; the splash is loaded first.
+        public static void Register()
         {
-            UnityHost.SetBuildScenes(BuildOrder.SkipWhile(scene => scene != firstScene).ToArray());
+            UnityHost.SetBuildScenes(BuildOrder);
             UnityHost.OnSceneLoad(Splash, SplashScene.Populate);
             UnityHost.OnSceneLoad(Start, StartScene.Populate);
             UnityHost.OnSceneLoad(MainMenu, MainMenuScene.Populate);

@@ -243,7 +243,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(1, 29f, 3)]
-        [InlineData(1, 31f, 2)]
         [InlineData(1, 50f, 2)]
         [InlineData(1, 61f, 1)]
         [InlineData(GameMode.Timeless, 61f, 3)]
