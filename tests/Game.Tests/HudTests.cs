@@ -121,7 +121,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J39_PauseStopsTheLevelTheTutorialSwitchAsksToRestartAndExitLeadsToTheMap()
+        public void J39_PauseStopsTheLevelTheTutorialSwitchRestartsItPlayableAndExitLeadsToTheMap()
         {
             StartLevel();
             Click("PauseButton");
@@ -138,6 +138,10 @@ namespace Game.Tests
             Click("RestartLevel");
             Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow?.name == "Briefing", 2f));
             Click("BriefingGo");
+            _level = GameLevel.Instance;
+            Assert.True(UnityHost.RunUntil(() => Count("Colonist") == 2, 6f));
+            ClickOn("Sawmill");
+            Assert.True(UnityHost.RunUntil(() => Count("Wood") == 5, 10f));
             Click("PauseButton");
             Click("PauseExit");
             Click("ExitToMap");

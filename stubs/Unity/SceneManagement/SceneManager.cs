@@ -279,10 +279,16 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             scene.m_Unloading = true;
-            foreach (GameObject root in scene.m_Roots.ToArray())
+            SceneData outer = s_Loading;
+            s_Loading = scene;
+            for (int pass = 0; pass < 2; pass++)
             {
-                Engine.DestroyNow(root);
+                foreach (GameObject root in scene.m_Roots.ToArray())
+                {
+                    Engine.DestroyNow(root);
+                }
             }
+            s_Loading = outer;
             s_Loaded.Remove(scene);
             scene.m_IsLoaded = false;
             if (s_Active == scene)

@@ -329,6 +329,7 @@ namespace UnityEngine
             {
                 Time.Advance(deltaTime);
                 SceneManager.ProcessFrame();
+                StartPass();
                 MouseMessages();
                 StartPass();
                 UpdatePass(Message.Update);

@@ -33,7 +33,7 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public Transform transform => m_Transform;
+        public Transform transform => Alive(this).m_Transform;
 
         public bool activeSelf => m_ActiveSelf;
 
@@ -60,6 +60,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            Alive(this);
             if (m_ActiveSelf == value)
             {
                 return;

@@ -23,6 +23,15 @@ namespace UnityEngine
             m_Name ??= "";
         }
 
+        internal static T Alive<T>(T obj) where T : Object
+        {
+            if (obj.m_Destroyed)
+            {
+                throw new MissingReferenceException("The object of type '" + typeof(T).Name + "' has been destroyed but you are still trying to access it.");
+            }
+            return obj;
+        }
+
         public string name
         {
             get => GetName();

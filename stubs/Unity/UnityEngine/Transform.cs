@@ -41,7 +41,7 @@ namespace UnityEngine
 
         public Vector3 localPosition
         {
-            get => m_LocalPosition;
+            get => Alive(this).m_LocalPosition;
             set
             {
                 m_LocalPosition = value;
@@ -51,7 +51,7 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
+            get => Alive(this).m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
             set
             {
                 m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
@@ -61,7 +61,7 @@ namespace UnityEngine
 
         public Vector3 eulerAngles
         {
-            get => Normalized(WorldEuler);
+            get => Normalized(Alive(this).WorldEuler);
             set
             {
                 m_LocalEuler = m_Parent == null ? value : value - m_Parent.WorldEuler;
@@ -246,6 +246,7 @@ namespace UnityEngine
 
         internal void MarkChanged()
         {
+            Alive(this);
             m_HasChanged = true;
             foreach (Transform child in m_Children)
             {
