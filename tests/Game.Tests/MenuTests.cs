@@ -173,6 +173,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J24_TheWalkthroughOpenedAgainListsItsLevels()
+        {
+            StartGame();
+            Click("WalkthroughButton");
+            Key(KeyCode.Escape);
+            Click("WalkthroughButton");
+            Assert.Equal("Level 2", GameObject.Find("GuideLevel2").GetComponentInChildren<TextMeshProUGUI>().text);
+        }
+
+        [Fact]
         public void J25_SettingsChangeAndSaveTheProfileAndDiscardRestoresThem()
         {
             StartGame();

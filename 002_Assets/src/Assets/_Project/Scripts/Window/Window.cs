@@ -12,7 +12,6 @@ public class Window : MonoBehaviour
 	protected static List<Window> _windowsStack;
 	public static Window CurrentWindow;
 	protected Action OnShowComplete;
-	protected Action onChangeScene;
 
 	[SerializeField] protected AnimationCurve curveOpen;
 	[SerializeField] protected AnimationCurve curveClose;
@@ -25,13 +24,6 @@ public class Window : MonoBehaviour
 	protected virtual void Start()
 	{
 		_window.transform.localScale = Vector3.zero;
-		StartCoroutine(ChangeScene());
-	}
-
-	private IEnumerator ChangeScene()
-	{
-		yield return null;
-		onChangeScene?.Invoke();
 	}
 
 	protected virtual void OnDestroy()

@@ -72,7 +72,7 @@ namespace Main
                 }
             );
 
-            onChangeScene += () =>
+            OnShowComplete += () =>
             {
                  Walkthrough_lvl._isOpen_lvl = false;
                 gameObjectScrollRect.SetActive(true);

@@ -50,7 +50,7 @@ namespace Main
                 _textlvl = GetComponentInChildren<TextMeshProUGUI>();
             }
 
-            _textlvl.text = LocalizationManager.Instance.GetString(config.LevelPrefixKey) + " " + config.LevelNum;
+            _textlvl.text = LocalizationManager.Instance.GetString(config.LevelPrefixKey) + " " + LocalizationManager.Instance.GetString(config.LevelNum);
 
             _toggle.interactable = false;
 
