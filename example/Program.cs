@@ -77,6 +77,7 @@ namespace Example
                 }
                 if (lines.IsCompleted)
                 {
+                    UnityHost.Quit();
                     return UnityHost.Errors.Count == 0 ? 0 : 1;
                 }
                 if (lines.TryTake(out string command))

@@ -23,9 +23,16 @@ namespace Game.Tests
 
         protected GameTest()
         {
-            UnityHost.Reset();
             AppDataPath = Directory.CreateTempSubdirectory("game-tests").FullName;
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", AppDataPath);
+            Restart();
+        }
+
+        // Starts the program anew over the same profile folder, as after the player quit.
+        protected static void Restart()
+        {
+            Assert.Empty(UnityHost.Errors);
+            UnityHost.Reset();
             typeof(PiratesPlayerProfile).GetField("_initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             UnityHost.RunInitializeOnLoadMethods(typeof(PiratesPlayerProfile).Assembly);
         }

@@ -209,6 +209,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J25_TheSavedVolumesAreInForceAfterARestart()
+        {
+            StartGame();
+            Click("SettingsButton");
+            GameObject.Find("MusicVolume").GetComponent<Slider>().value = 0.25f;
+            Click("CloseOptions");
+            Restart();
+            StartGame();
+            Assert.Equal(0.25f, AudioManager.Instance.GetComponent<AudioSource>().volume);
+        }
+
+        [Fact]
+        public void J21_TheComicsSeenAreKeptAcrossAQuit()
+        {
+            StartGame();
+            Click("Play");
+            UnityHost.Quit();
+            Restart();
+            StartGame();
+            Click("Play");
+            Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelMap, 1f));
+        }
+
+        [Fact]
         public void J26_WindowsOpenOverEachOtherAndEscapeClosesTheTopOne()
         {
             StartGame();

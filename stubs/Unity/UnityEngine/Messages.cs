@@ -21,7 +21,8 @@ namespace UnityEngine
         OnMouseDown,
         OnMouseUp,
         OnMouseDrag,
-        OnMouseOver
+        OnMouseOver,
+        OnApplicationQuit
     }
 
     internal static class Messages

@@ -186,6 +186,18 @@ namespace UnityEngine
             Input.ReleaseKey(key);
         }
 
+        /// Closes the game as the player does: every active script gets OnApplicationQuit.
+        public static void Quit()
+        {
+            foreach (Component component in Engine.s_Components.ToArray())
+            {
+                if (component is MonoBehaviour behaviour && !behaviour.m_Destroyed && behaviour.m_EnabledCalled)
+                {
+                    Messages.Send(behaviour, Message.OnApplicationQuit);
+                }
+            }
+        }
+
         /// Sets the UI objects EventSystem.RaycastAll reports as under the pointer (the active ones), until set again; none to clear.
         public static void SetUiUnderPointer(params GameObject[] objects)
         {

@@ -1,3 +1,4 @@
+using Belmera.Common.Profiles;
 using Belmera.Game.LevelObject.Components.AudioComponent;
 using Belmera.Utils.Singleton;
 using UnityEngine;
@@ -13,6 +14,9 @@ namespace Belmera.Common.Audio
 		{
 			_musicSource = gameObject.AddComponent<AudioSource>();
 			_musicSource.loop = true;
+			PlayerProfile profile = ProfileManager.Instance.GetActiveProfile<PlayerProfile>();
+			_musicSource.volume = profile.MusicVolume;
+			_soundVolume = profile.SoundVolume;
 		}
 
 		public void PlayMusic(AudioClip audioClip)

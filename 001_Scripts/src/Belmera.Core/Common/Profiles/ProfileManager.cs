@@ -55,6 +55,11 @@ namespace Belmera.Common.Profiles
 			}
 		}
 
+		private void OnApplicationQuit()
+		{
+			SaveActiveProfile();
+		}
+
 		public List<string> GetProfileNames()
 		{
 			if (!Directory.Exists(ProfilesPath))
