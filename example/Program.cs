@@ -16,7 +16,7 @@ using UnityEngine.UI;
 namespace Example
 {
     // The Unity player's part: the scenes with what they hold, frames in real time, what changes on screen printed, and the player's
-    // typed input (a name clicks, over NAME, drag NAME NAME, <KEY>, wait SECONDS, ?, other text is typed; an empty line quits).
+    // typed input (a name clicks, over NAME, drag NAME NAME, drag SLIDER PLACE, <KEY>, wait SECONDS, ?, other text is typed; an empty line quits).
     public static class Program
     {
         private const float CommandPause = 0.5f;
@@ -143,6 +143,12 @@ namespace Example
                 UnityHost.SetMousePosition(ScreenPoint(to));
                 Frame();
                 UnityHost.ReleaseMouseButton(0);
+            }
+            else if (words[0] == "drag" && words.Length == 2 && words[1].Split(' ') is string[] along && along.Length == 2 &&
+                float.TryParse(along[1], out float place) && Find(along[0])?.GetComponent<Slider>() is Slider slider)
+            {
+                Rect rect = ((RectTransform)slider.transform).rect;
+                UnityHost.Drag(slider.gameObject, slider.transform.position + new Vector3(rect.x + place * rect.width, 0f, 0f));
             }
             else if (Find(command) is GameObject clicked && IsClickable(clicked.transform))
             {

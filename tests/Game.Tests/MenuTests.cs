@@ -213,7 +213,7 @@ namespace Game.Tests
         {
             StartGame();
             Click("SettingsButton");
-            GameObject.Find("MusicVolume").GetComponent<Slider>().value = 0.25f;
+            Assert.True(UnityHost.Drag(GameObject.Find("MusicVolume"), new Vector3(-25f, 0f, 0f)));
             Click("CloseOptions");
             Restart();
             StartGame();

@@ -1,10 +1,12 @@
-// Stand-in for Unity UI: a slider between a minimum and a maximum value; a change invokes onValueChanged.
+// Stand-in for Unity UI: a slider between a minimum and a maximum value, left to right along its own rectangle; a change
+// invokes onValueChanged, a drag sets the value from the pointer's place on it.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Slider : Selectable
+    public class Slider : Selectable, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float>
@@ -36,5 +38,14 @@ namespace UnityEngine.UI
         }
 
         public SliderEvent onValueChanged => m_OnValueChanged;
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            Rect rect = ((RectTransform)transform).rect;
+            if (isActiveAndEnabled && interactable && rect.width > 0f)
+            {
+                value = Mathf.Lerp(m_MinValue, m_MaxValue, (transform.InverseTransformPoint(eventData.position).x - rect.x) / rect.width);
+            }
+        }
     }
 }

@@ -212,6 +212,15 @@ namespace UnityEngine
             return EventSystems.EventSystem.ExecuteHierarchy<EventSystems.IPointerClickHandler>(target, (handler, data) => handler.OnPointerClick(data));
         }
 
+        /// Drags on a UI object as the pointer would: pressed on it and moved to a screen point, where its first drag handler up the
+        /// hierarchy gets the drag; false if none handles it.
+        public static bool Drag(GameObject target, Vector3 to)
+        {
+            SetUiUnderPointer(target);
+            Input.SetMousePosition(to);
+            return EventSystems.EventSystem.ExecuteHierarchy<EventSystems.IDragHandler>(target, (handler, data) => handler.OnDrag(data));
+        }
+
         /// Moves the pointer onto a UI object (null: off every object): the previous one gets pointer exit, the new one pointer enter.
         public static void PointerOver(GameObject target)
         {
