@@ -18,7 +18,8 @@ using MapLevel = LevelMap.Level;
 namespace Example
 {
     // The level map: a node of each kind (levels, a sea battle, an expedition with its chest, comics, the mosaic, a collector
-    // level behind the collector path), the start panel and tooltips, the shipyard with the ship and its upgrades, the trophy room.
+    // level behind the collector path), the start panel and tooltips, the exit to the main menu, the shipyard with the ship and
+    // its upgrades, the trophy room.
     public static class LevelMapScene
     {
         private static readonly Dictionary<string, Resource> Resources = new Dictionary<string, Resource>();
@@ -173,6 +174,11 @@ namespace Example
                 ("soundOpenPanel", Asset<AudioData>("Fanfare", ("_clip", Clip("fanfare")))));
             Add<UnlocedCollector_lvl>(collectorWindow.gameObject, ("_window", Child("CollectorUnlockedPanel", collectorWindow.transform)));
             Button("CollectorUnlockedOk", UnityHost.GetField<GameObject>(collectorWindow, "_window").transform, collectorWindow.Close);
+
+            Level.ExitToScenePanel exit = MainMenuScene.Window<Level.ExitToScenePanel>("Exit", canvas, out Transform exitPanel, ("sceneLoading", Scene(Scenes.MainMenu)));
+            Button("MenuButton", canvas, exit.Show);
+            Button("ExitToMenu", exitPanel, exit.LoadingScene);
+            Button("ExitCancel", exitPanel, exit.Close);
 
             CheatNextlvl cheat = Child("CheatAllLevels", canvas).AddComponent<Button>().gameObject.AddComponent<CheatNextlvl>();
             Add<CheatNextlvl>(cheat.gameObject, ("listLevel", levels), ("buttonCheat_One_lvl", Button("CheatNextLevel", canvas, cheat.NextOneLvl)));

@@ -79,7 +79,7 @@ namespace Example
 
         private static TextMeshProUGUI Text(string name, Transform parent) => Child(name, parent).AddComponent<TextMeshProUGUI>();
 
-        private static T Window<T>(string name, Transform parent, out Transform panel, params (string field, object value)[] fields) where T : Window
+        public static T Window<T>(string name, Transform parent, out Transform panel, params (string field, object value)[] fields) where T : Window
         {
             GameObject window = Child(name, parent);
             panel = Child(name + "Panel", window.transform).transform;
