@@ -186,6 +186,18 @@ namespace UnityEngine
             Input.ReleaseKey(key);
         }
 
+        /// Closes the game as the player does: every active script gets OnApplicationQuit.
+        public static void Quit()
+        {
+            foreach (Component component in Engine.s_Components.ToArray())
+            {
+                if (component is MonoBehaviour behaviour && !behaviour.m_Destroyed && behaviour.m_EnabledCalled)
+                {
+                    Messages.Send(behaviour, Message.OnApplicationQuit);
+                }
+            }
+        }
+
         /// Sets the UI objects EventSystem.RaycastAll reports as under the pointer (the active ones), until set again; none to clear.
         public static void SetUiUnderPointer(params GameObject[] objects)
         {
@@ -198,6 +210,15 @@ namespace UnityEngine
         {
             SetUiUnderPointer(target);
             return EventSystems.EventSystem.ExecuteHierarchy<EventSystems.IPointerClickHandler>(target, (handler, data) => handler.OnPointerClick(data));
+        }
+
+        /// Drags on a UI object as the pointer would: pressed on it and moved to a screen point, where its first drag handler up the
+        /// hierarchy gets the drag; false if none handles it.
+        public static bool Drag(GameObject target, Vector3 to)
+        {
+            SetUiUnderPointer(target);
+            Input.SetMousePosition(to);
+            return EventSystems.EventSystem.ExecuteHierarchy<EventSystems.IDragHandler>(target, (handler, data) => handler.OnDrag(data));
         }
 
         /// Moves the pointer onto a UI object (null: off every object): the previous one gets pointer exit, the new one pointer enter.
