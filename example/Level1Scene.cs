@@ -61,25 +61,22 @@ namespace Example
             SetGoal(config, chop, harvest);
             CreateLevel(config);
             Camera.main.orthographicSize = 6f;
-            CreateGraph(new[] { new Vector2(-8, -2), new Vector2(0, -2), new Vector2(8, -2), new Vector2(8, 4) }, (0, 1), (1, 2), (2, 3));
+            CreateGraph(new[] { new Vector2(-8, -2), new Vector2(0, -2), new Vector2(8, -2), new Vector2(8, 0), new Vector2(8, 4) }, (0, 1), (1, 2), (2, 3), (3, 4));
             _prefabs = Inactive("Prefabs", Vector2.zero).transform;
             UnityHost.SetField(new GameObject("ParentPath"), "m_Tag", "ParentPath");
-            Add<BlockedPathDrawer>(new GameObject("BlockedPathDrawer"), ("_blockedIcon", Prefab("BlockedStep")), ("_crossIcon", Prefab("Cross")), ("_freeIcon", Prefab("FreeStep")));
+            Add<BlockedPathDrawer>(new GameObject("BlockedPathDrawer"), ("_blockedIcon", Step("BlockedStep")), ("_crossIcon", Step("Cross")), ("_freeIcon", Step("FreeStep")));
             _flyResource = new GameObject("FlyResource").AddComponent<FlyResource>();
             Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
 
-            LevelObject colonistPrefab = CreateColonist(colonist);
+            LevelObject colonistPrefab = CreateColonist(colonist, replant);
             LevelObject camp = CreateCamp(colonist, colonistPrefab.gameObject, hire, canvas);
             Add<ContextMenu.ContextMenu>(new GameObject("ContextMenu"), ("baseTag", "Base"), ("countTaskNotPath", 0));
-            LevelObject sawmill = Building("Sawmill", new Vector2(-5, 1.5f), -3.5f, "Idle", State("Idle", new List<Task> { chop }));
-            Work(sawmill, new[] { "Idle" }, 3f, Value(wood, 5));
-            Add<ResourceToWork>(sawmill.gameObject, ("resourceValue", Value(_gold, 1)), ("timeToResource", 1f));
+            LevelObject sawmill = Worked("Sawmill", new Vector2(-5, 1.5f), -3.5f, chop, 3f, Value(wood, 5));
             Add<WorkProgreeBarFilling>(Bar("SawmillBar", sawmill.transform, out Image sawmillFill), ("filling", sawmillFill), ("flyResource", _flyResource));
             Add<AddLevelObjectCaskBack>(sawmill.gameObject, ("flyResource", _flyResource));
             sawmill.gameObject.SetActive(true);
             CreateRubbleAndMine(clear, colonist, shard);
-            LevelObject hut = Building("Hut", new Vector2(-6, -4.5f), 2.5f, "Idle", State("Idle", new List<Task> { Task("Repair", "Task_repair", Cost(colonist, 1)) }));
-            Work(hut, new[] { "Idle" }, 2f);
+            LevelObject hut = Worked("Hut", new Vector2(-6, -4.5f), 2.5f, Task("Repair", "Task_repair", Cost(colonist, 1)), 2f);
             Add<Impact>(hut.gameObject, ("totemsImpact", new List<Totems.Totems> { Totems.Totems.TotemBan, Totems.Totems.TotemDarkness }));
             hut.gameObject.SetActive(true);
             LevelObject plantation = CreatePlantation(harvest, replant, colonist);
@@ -107,19 +104,30 @@ namespace Example
             return prefab;
         }
 
+        private static GameObject Step(string name) => Add<SpriteRenderer>(Prefab(name), ("m_Sprite", Sprite(name))).gameObject;
+
+        // A building whose one task takes it from Idle to Worked and back, with its work point at the given height below it.
+        private static LevelObject Worked(string name, Vector2 position, float pointY, Task task, float workTime, params ResourceValue[] forWorker)
+        {
+            LevelObject building = LevelScene.Building(name, position, task, workTime, forWorker);
+            building.GetComponentsInChildren<NavGraphPoint>(true)[0].transform.localPosition = new Vector3(0, pointY, 0);
+            return building;
+        }
+
         private static WorkerComponentTrigger WorkerTrigger(WorkerComponentEventType eventType) =>
             Trigger<WorkerComponentTrigger>(eventType, TriggerWithLevelObjectType.TriggerOwner);
 
         private static TagCollection Tags(params string[] tags) => Data<TagCollection>(("_tags", tags.ToList()));
 
-        // A colonist: idle, running to and working at its task, fleeing to the camp when scared, or hexed; it works only when idle or on a task.
-        private static LevelObject CreateColonist(WorkerResource colonist)
+        // A colonist: idle, running to and working at its task, fleeing to the camp when scared, or hexed, which befalls those on a task when a replanting of the
+        // cursed cane is ordered; it works only when idle or on a task.
+        private static LevelObject CreateColonist(WorkerResource colonist, Task replant)
         {
             GameObject prefab = Prefab("Colonist");
             LevelObject levelObject = Object(prefab, "Idle",
                 State("Idle", Transition(WorkerTrigger(WorkerComponentEventType.TaskRecieved), To("Run_To_Task"))),
                 State("Run_To_Task", Transition(WorkerTrigger(WorkerComponentEventType.TaskComplete), To("Idle")),
-                    Transition(WorkerTrigger(WorkerComponentEventType.TaskCancelled), To("Idle"))),
+                    Transition(WorkerTrigger(WorkerComponentEventType.TaskCancelled), To("Idle")), Transition(Trigger<TaskTrigger>(TaskManagerEventType.TaskQueued, TriggerWithLevelObjectType.Any, ("_possibleTasks", new List<Task> { replant })), To("Hex"))),
                 State("Run_To_Base_Fear", Transition(Trigger<RunnerComponentTrigger>(RunnerComponentEventType.CompleteRunning, TriggerWithLevelObjectType.TriggerOwner), To("Idle"))),
                 State("Hex", Transition(WorkerTrigger(WorkerComponentEventType.TaskCancelled), To("Idle"))));
             Add<LevelObject>(prefab, ("_tagCollection", Tags("Colonist")), ("countPriority", 0));
@@ -138,7 +146,9 @@ namespace Example
             Add<Impact>(prefab, ("totemsImpact", new List<Totems.Totems> { Totems.Totems.TotemDeceleration, Totems.Totems.TotemFear }));
             Add<CheckColonistHex>(prefab, ("nameState", "Hex"));
             GameObject fearIcon = Child("FearIcon", prefab.transform);
-            Add<CheckToFear_Colonist>(prefab, ("nameState", "Run_To_Base_Fear"), ("imageIconFear", fearIcon.AddComponent<Image>()));
+            Image fear = fearIcon.AddComponent<Image>();
+            fear.sprite = Sprite("Fear");
+            Add<CheckToFear_Colonist>(prefab, ("nameState", "Run_To_Base_Fear"), ("imageIconFear", fear));
             fearIcon.SetActive(false);
             return levelObject;
         }
@@ -231,30 +241,31 @@ namespace Example
             return camp;
         }
 
-        // Rubble lies on the mine's branch: an obstacle until a colonist clears it, which removes it from the level and finds a mosaic shard. It lies in the nav graph's
-        // hierarchy, so the graph is still there when a scene that unloads takes the obstacle away.
+        // Rubble lies at the foot of the mine's branch: an obstacle until a colonist clears it, which removes it from the level and finds a mosaic shard. It lies in the nav
+        // graph's hierarchy, so the graph is still there when a scene that unloads takes the obstacle away. The mine pays gold each second of its six-second dig.
         private static void CreateRubbleAndMine(Task clear, WorkerResource colonist, Resource shard)
         {
             TaskTrigger cleared = Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.TriggerOwner,
                 ("_possibleTasks", new List<Task> { clear }));
-            LevelObject rubble = Building("Rubble", new Vector2(8, 0.5f), float.NaN, "Idle", State("Idle", new List<Task> { clear }, Transition(cleared, To(""))));
-            Point(rubble.gameObject, new Vector2(0, 0.5f), 0.5f, true);
+            LevelObject rubble = Building("Rubble", new Vector2(8, -1), float.NaN, "Idle", State("Idle", new List<Task> { clear }, Transition(cleared, To(""))));
+            Point(rubble.gameObject, Vector2.zero, 0.5f, true);
             rubble.transform.SetParent(UnityEngine.Object.FindObjectOfType<NavGraph>().transform, true);
             Work(rubble, new[] { "Idle" }, 2f, Value(shard, 1));
             Add<Mosaic.PieceOfMosaic>(new GameObject("MosaicShard"), ("mosaic", Mosaic.Mosaic.Part1), ("metaResourceMosaic", shard));
-            Add<WorkComponent>(rubble.gameObject, ("_workPoints", new[] { Point(rubble.gameObject, new Vector2(0, -1), 0.5f) }));
+            Add<WorkComponent>(rubble.gameObject, ("_workPoints", new[] { Point(rubble.gameObject, new Vector2(-1, -1), 0.5f) }));
             rubble.gameObject.SetActive(true);
-            LevelObject mine = Building("GoldMine", new Vector2(8, 4.5f), -1f, "Idle",
-                State("Idle", new List<Task> { Task("Dig", "Task_dig", Cost(_gold, 5), Cost(colonist, 1)) }));
-            Work(mine, new[] { "Idle" }, 3f, Value(_gold, 30));
+            LevelObject mine = Worked("GoldMine", new Vector2(8, 4.5f), -1f, Task("Dig", "Task_dig", Cost(_gold, 5), Cost(colonist, 1)), 6f);
+            Add<ResourceToWork>(mine.gameObject, ("resourceValue", Value(_gold, 5)), ("timeToResource", 1f));
             mine.gameObject.SetActive(true);
         }
 
         // The plantation opens a menu of two tasks with their prices; a check mark shows while one of them is queued.
         private static LevelObject CreatePlantation(Task harvest, Task replant, WorkerResource colonist)
         {
-            LevelObject plantation = Building("Plantation", new Vector2(2, 1.5f), -3.5f, "Idle", State("Idle", new List<Task> { harvest, replant }));
-            Work(plantation, new[] { "Idle" }, 3f, Value(_sugar, 4));
+            TaskTrigger done = Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.TriggerOwner, ("_possibleTasks", new List<Task> { harvest, replant }));
+            LevelObject plantation = Building("Plantation", new Vector2(2, 1.5f), -3.5f, "Idle", State("Idle", new List<Task> { harvest, replant }, Transition(done, To("Worked"))),
+                State("Worked", new List<Task> { harvest, replant }, Transition(done, To("Idle"))));
+            Work(plantation, new[] { "Idle", "Worked" }, 3f, Value(_sugar, 4));
             Button[] buttons = new[] { harvest, replant }.Select(task =>
             {
                 Button button = ImageButton(task.name + "Button", plantation.transform, Sprite(task.name));
@@ -273,33 +284,47 @@ namespace Example
             return plantation;
         }
 
-        // The distillery turns sugar into rum while Working; its button stops it, and restarts it by sending a colonist to tend the still.
+        // The distillery turns sugar into rum while working and stalls without sugar; its button stops it, and restarts it by sending a colonist to tend the still,
+        // whose spirit then looks towards him.
         private static LevelObject CreateDistillery(WorkerResource colonist)
         {
-            LevelObject distillery = Building("Distillery", new Vector2(5, 1.5f), -3.5f, "Stop", State("Stop"), State("Working"));
-            Work(distillery, new[] { "Stop", "Working" }, 1f);
-            Producer(distillery, 3f, Value(_sugar, -1), Value(_rum, 1));
+            LevelObject distillery = Building("Distillery", new Vector2(5, 1.5f), -3.5f, "Stop", Batches("Working", "Working_Repeat", State("Stop")));
+            Work(distillery, new[] { "Stop", "Working", "Working_Repeat" }, 1f);
+            Producer(distillery, ("Working", Value(_sugar, -1)), ("Working_Repeat", Value(_rum, 1)), 1.5f);
+            Task tend = Task("Tend", "Task_tend", Cost(colonist, 1));
             Add<StartStopProducer>(ImageButton("DistilleryStartStop", distillery.transform, Sprite("Start")).gameObject,
-                ("task", Task("Tend", "Task_tend", Cost(colonist, 1))), ("saveNameState", "Working"), ("spriteStart", Sprite("Start")), ("spriteStop", Sprite("Stop")));
+                ("task", tend), ("saveNameState", "Working"), ("spriteStart", Sprite("Start")), ("spriteStop", Sprite("Stop")));
+            GameObject spirit = Child("StillSpirit", distillery.transform);
+            spirit.AddComponent<Animator>();
+            Add<Magical_Orientation_Animation>(spirit, ("task", tend));
             ProducerBar(distillery, _rum);
             distillery.gameObject.SetActive(true);
             return distillery;
         }
 
-        // The tavern sells rum for gold every quarter of a second; with no rum it stalls and an arrow points to it.
+        // The tavern sells rum for gold every quarter of a second; with no rum it stalls and stops, an arrow points to it, and it works again when rum comes.
         private static void CreateTavern()
         {
-            LevelObject tavern = Building("Tavern", new Vector2(5, -4.5f), float.NaN, "Working", State("Working"));
-            Producer(tavern, 0.25f, Value(_rum, -1), Value(_gold, 2));
+            LevelObject tavern = Building("Tavern", new Vector2(5, -4.5f), float.NaN, "Working_Repeat", Batches("Working_Repeat", "Working", State("Stop"),
+                Transition(Trigger<ResourceValueProducerComponentTrigger>(ResourceValueProducerComponentEventType.Stop, TriggerWithLevelObjectType.TriggerOwner), To("Stop"))));
+            Producer(tavern, ("Working_Repeat", Value(_rum, -1)), ("Working", Value(_gold, 2)), 0.5f);
             ProducerBar(tavern, _rum);
+            Add<ManadgerItem_UI>(tavern.gameObject, ("listResourceChange", new List<Resource> { _rum }));
             tavern.gameObject.SetActive(true);
         }
 
-        private static void Producer(LevelObject building, float time, params ResourceValue[] values) =>
-            Add<ResourceValueProducerComponent>(building.gameObject, ("_componentStates", new List<ResourceValueProducerComponentState>
-            {
-                ComponentState<ResourceValueProducerComponentState>(BaseProducerComponentStateType.Continuous, new[] { "Working" }, ("_time", time), ("_resourceValues", values.ToList()))
-            }));
+        // A producer takes its input in one state, quick enough for its bar to check the input first (or stall), and makes its goods in the other; each goes on to the other.
+        private static LevelObjectState[] Batches(string take, string make, LevelObjectState stop, params TriggeredStateTransition[] stall)
+        {
+            ResourceValueProducerComponentTrigger produced = Trigger<ResourceValueProducerComponentTrigger>(ResourceValueProducerComponentEventType.Produced,
+                TriggerWithLevelObjectType.TriggerOwner);
+            return new[] { stop, State(take, stall.Prepend(Transition(produced, To(make))).ToArray()), State(make, Transition(produced, To(take))) };
+        }
+
+        private static void Producer(LevelObject building, (string state, ResourceValue value) take, (string state, ResourceValue value) make, float time) =>
+            Add<ResourceValueProducerComponent>(building.gameObject, ("_componentStates", new[] { (take, 0.25f), (make, time) }.Select(batch =>
+                ComponentState<ResourceValueProducerComponentState>(BaseProducerComponentStateType.OneTimeProducing, new[] { batch.Item1.state }, ("_time", batch.Item2),
+                    ("_resourceValues", new List<ResourceValue> { batch.Item1.value }))).ToList()));
 
         private static void ProducerBar(LevelObject building, Resource icon)
         {
@@ -357,7 +382,7 @@ namespace Example
             Ability<InFullSail>("FullSail", abilities.transform, Boost<RunnerSpeedBonus>("FullSailBonus", 2f, (targets[0], "Run_To_Task")));
             Add<CashBack>(Ability<CashBack>("CashBack", abilities.transform, Boost<WorkSpeedBonus>("CashBackBonus", 1.5f, (targets[2], "Idle"), (targets[3], "Idle"))).gameObject,
                 ("resourceGoldLevel", _gold));
-            Ability<PlanOverfulfilment>("PlanOverfulfilment", abilities.transform, Boost<ResourceValueProducerSpeedBonus>("ProductionBonus", 2f, (targets[4], "Working")),
+            Ability<PlanOverfulfilment>("PlanOverfulfilment", abilities.transform, Boost<ResourceValueProducerSpeedBonus>("ProductionBonus", 2f, (targets[4], "Working"), (targets[4], "Working_Repeat")),
                 Boost<ObjectProducerSpeedBonus>("HiringBonus", 2f, (targets[1], "Spawn_Colonist")));
         }
 

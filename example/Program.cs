@@ -91,7 +91,13 @@ namespace Example
         {
             Thread.Sleep(Math.Max(0, (int)(_frame++ * 1000f / 60f - Clock.ElapsedMilliseconds)));
             UnityHost.Frame();
-            foreach (IGrouping<string, string> state in Describe().GroupBy(pair => pair.Key, pair => pair.Value))
+            List<IGrouping<string, string>> states = Describe().GroupBy(pair => pair.Key, pair => pair.Value).ToList();
+            foreach (string hidden in Shown.Keys.Where(key => key.StartsWith("sprite ") && states.All(state => state.Key != key)).ToList())
+            {
+                Shown.Remove(hidden);
+                Console.WriteLine($"{Time.time:F2}s {hidden}: hidden");
+            }
+            foreach (IGrouping<string, string> state in states)
             {
                 string value = string.Join("; ", state.OrderBy(text => text));
                 if (!Shown.TryGetValue(state.Key, out string shown) || shown != value)
@@ -215,6 +221,11 @@ namespace Example
                 yield return Pair("image " + images.Key, string.Join(" ", images.Select(image => image.sprite == null ? $"{image.fillAmount:P0}" :
                     string.IsNullOrEmpty(image.sprite.name) ? $"{image.sprite.texture.width}x{image.sprite.texture.height}" : image.sprite.name)));
             }
+            foreach (IGrouping<string, SpriteRenderer> renderers in Visible<SpriteRenderer>().Where(renderer => renderer.sprite != null).GroupBy(renderer => renderer.name))
+            {
+                yield return Pair("sprite " + renderers.Key, string.Join(" ", renderers.GroupBy(renderer => renderer.sprite.name)
+                    .Select(sprites => sprites.Key + (sprites.Count() > 1 ? " x" + sprites.Count() : ""))));
+            }
             foreach (IGrouping<string, TMP_Text> texts in Visible<TMP_Text>().GroupBy(text => text.transform.parent?.name + "/" + text.name))
             {
                 yield return Pair("text " + texts.Key, string.Join(" ", texts.Select(text => text.text.Trim())));
@@ -238,10 +249,11 @@ namespace Example
                 yield return Pair("camera", $"at ({camera.x:F0}, {camera.y:F0})");
             }
             foreach (Animator animator in Visible<Animator>().Where(animator => UnityHost.GetField<string>(animator, "_stateName") != null ||
-                UnityHost.GetField<Dictionary<int, int>>(animator, "_integers").Count > 0))
+                UnityHost.GetField<Dictionary<int, int>>(animator, "_integers").Count > 0 || UnityHost.GetField<Dictionary<int, float>>(animator, "_floats").Count > 0))
             {
                 yield return Pair("animator " + animator.name, string.Join(" ", new[] { UnityHost.GetField<string>(animator, "_stateName") }
-                    .Concat(UnityHost.GetField<Dictionary<int, int>>(animator, "_integers").Values.Select(value => value.ToString())).Where(value => value != null)));
+                    .Concat(UnityHost.GetField<Dictionary<int, int>>(animator, "_integers").Values.Select(value => value.ToString()))
+                    .Concat(UnityHost.GetField<Dictionary<int, float>>(animator, "_floats").Values.Select(value => value.ToString("F2"))).Where(value => value != null)));
             }
             AudioManager audioManager = UnityEngine.Object.FindObjectOfType<AudioManager>();
             if (audioManager != null)

@@ -71,14 +71,30 @@ namespace Game.Tests
 
             Assert.Empty(Queue());
             Assert.Equal("No path leads there", TooltipText("Tooltip"));
-            Assert.True(UnityHost.RunUntil(() => path.childCount > 3, 1f));
+            Assert.True(UnityHost.RunUntil(() => path.GetComponentsInChildren<Transform>().Any(step => step.name == "BlockedStep(Clone)"), 1f));
             Assert.Contains(path.GetComponentsInChildren<Transform>(), step => step.name == "FreeStep(Clone)");
+            Assert.InRange(path.GetComponentsInChildren<Transform>().Single(step => step.name == "Cross(Clone)").position.y, -2f, GameObject.Find("Rubble").transform.position.y);
             Assert.True(UnityHost.RunUntil(() => path.childCount == 0, 2f));
             _level.ModifyResourceCount(_gold, -58);
             ClickOn("Sawmill");
             Assert.Empty(Queue());
             Assert.Equal("Not enough resources 3", TooltipText("Tooltip"));
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("Tooltip") == null, 2f));
+        }
+
+        [Fact]
+        public void J30_TheIncomeTooltipShowsWhatTheWorkPays()
+        {
+            StartLevel();
+
+            UnityHost.PointerOver(null);
+            UnityHost.SetMousePosition(Camera.main.WorldToScreenPoint(GameObject.Find("Sawmill").transform.position));
+            UnityHost.RunFor(0.5f);
+            Assert.Equal("Chop wood 5 + 5", TooltipText("Tooltip"));
+            ClickOn("Sawmill");
+            Assert.True(UnityHost.RunUntil(() => Queue().Length == 0, 8f));
+            Assert.Equal(5, _level.GetResourceCount(_level.LevelConfig.OnLevelResources[1].Resource));
+            Assert.Equal(55, Gold);
         }
 
         [Fact]
@@ -91,7 +107,7 @@ namespace Game.Tests
             Assert.Equal(1, Profile.GetPersistentResourceCount("MosaicPart1"));
             ClickOn("GoldMine");
             Assert.Equal(new[] { "GoldMine Dig" }, Queue());
-            LevelObject digger = Colonists().Single(c => c.CurrentStateName == "Run_To_Task");
+            LevelObject digger = Colonists().Single(c => c.CurrentStateName != "Idle");
             Assert.True(UnityHost.RunUntil(() => digger.CurrentStateName == "Run_To_Base_Fear", 10f));
 
             Assert.True(digger.transform.GetChild(0).gameObject.activeSelf);
@@ -131,10 +147,11 @@ namespace Game.Tests
             LevelObject distillery = Find("Distillery");
             Button button = GameObject.Find("DistilleryStartStop").GetComponent<Button>();
 
+            _level.ModifyResourceCount(_level.LevelConfig.OnLevelResources[2].Resource, 4);
             UnityHost.Click(button.gameObject);
             Assert.Equal("Stop", button.image.sprite.name);
             Assert.Equal(new[] { "Distillery Tend" }, Queue());
-            Assert.True(UnityHost.RunUntil(() => distillery.CurrentStateName == "Working", 10f));
+            Assert.True(UnityHost.RunUntil(() => distillery.CurrentStateName == "Working_Repeat", 10f));
             Assert.Equal("Producing", GameObject.Find("DistilleryBar").GetComponent<Image>().sprite.name);
             UnityHost.Click(button.gameObject);
             Assert.Equal("Stop", distillery.CurrentStateName);
@@ -161,13 +178,27 @@ namespace Game.Tests
             ClickOn("Sawmill");
             Image sawmillFill = GameObject.Find("SawmillFill").GetComponent<Image>();
             Assert.True(UnityHost.RunUntil(() => sawmillFill.enabled && sawmillFill.fillAmount > 0.5f, 5f));
-            float gold = Gold;
             Assert.True(UnityHost.RunUntil(() => !sawmillFill.enabled, 3f));
-            Assert.True(Gold > gold);
         }
 
         [Fact]
-        public void J33_AColonistIsHiredWithGoldAndComesOutOfTheCampAndAHexCancelsItsTask()
+        public void J32_TheDistilleryStallsWithoutSugarAndTheTavernWorksAgainWhenRumComes()
+        {
+            StartLevel();
+            LevelObject tavern = Find("Tavern");
+            Assert.Equal("Stop", tavern.CurrentStateName);
+
+            UnityHost.Click(GameObject.Find("DistilleryStartStop"));
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("DistilleryBar").GetComponent<Image>().sprite?.name == "Stalled", 10f));
+            Assert.Contains(Object.FindObjectsOfType<UIFollow>(), arrow => UnityHost.GetField<GameObject>(arrow, "target") == GameObject.Find("DistilleryBar"));
+            _level.ModifyResourceCount(_gold, -10);
+            _level.ModifyResourceCount(_level.LevelConfig.OnLevelResources[3].Resource, 2);
+            Assert.True(UnityHost.RunUntil(() => Gold == 54 && tavern.CurrentStateName == "Stop", 3f));
+            Assert.Equal(0, _level.GetResourceCount(_level.LevelConfig.OnLevelResources[3].Resource));
+        }
+
+        [Fact]
+        public void J33_AColonistIsHiredWithGoldAndComesOutOfTheCamp()
         {
             StartLevel();
             Assert.Equal("2", GameObject.Find("ColonistCount").GetComponent<TMP_Text>().text);
@@ -181,12 +212,23 @@ namespace Game.Tests
 
             Assert.Equal("3", GameObject.Find("ColonistCount").GetComponent<TMP_Text>().text);
             Assert.Equal(new Vector2(-8, -2), (Vector2)Colonists().Last().transform.position);
+        }
+
+        [Fact]
+        public void J33_OrderingAReplantHexesTheColonistsAtWorkWhoseTasksAreCancelledAndRefunded()
+        {
+            StartLevel();
             ClickOn("Sawmill");
-            LevelObject worker = Colonists().Single(c => c.CurrentStateName == "Run_To_Task");
+            LevelObject worker = Colonists().Single(c => c.CurrentStateName != "Idle");
             Assert.True(UnityHost.RunUntil(() => Find("Sawmill").GetComponent<Belmera.Game.LevelObject.Components.Work.WorkComponent>().WorkStarted, 5f));
-            worker.CurrentStateName = "Hex";
-            Assert.Empty(Queue());
+
+            ClickOn("Plantation");
+            UnityHost.RunFor(0.5f);
+            UnityHost.Click(GameObject.Find("ReplantButton"));
+
+            Assert.Equal(new[] { "Plantation Replant" }, Queue());
             Assert.Equal("Idle", worker.CurrentStateName);
+            Assert.Equal(40, Gold);
         }
 
         [Fact]
@@ -210,7 +252,7 @@ namespace Game.Tests
             StartLevel();
 
             ClickOn("Rubble");
-            NavGraphAgent agent = Colonists().Single(c => c.CurrentStateName == "Run_To_Task").GetComponent<NavGraphAgent>();
+            NavGraphAgent agent = Colonists().Single(c => c.CurrentStateName != "Idle").GetComponent<NavGraphAgent>();
             Assert.True(UnityHost.RunUntil(() => agent.Speed < 1f, 5f));
             Assert.InRange(agent.transform.position.x, -3f, 1f);
             Assert.True(UnityHost.RunUntil(() => agent.Speed == 4f, 10f));

@@ -61,6 +61,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "Sugar", "Gold" }, Sprites("LowIcon"));
 
             ChopAndHarvest();
+            _level.ModifyResourceCount(_level.LevelConfig.OnLevelResources[0].Resource, -1);
             Assert.True(UnityHost.RunUntil(() => Sprites("LowResource").Concat(Sprites("HighResource")).Count(s => s == "Low") == 2, 2f));
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("Coin(Clone)") != null, 6f));
             Assert.Contains("0", Texts("HighCount"));
