@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using Achieves;
 using Belmera.Game.Level;
+using Belmera.Game.LevelObject;
 using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
 using ContextMenu;
@@ -49,6 +51,8 @@ namespace Example
             CreateDialogs(canvas);
             TutorialPanels<TutorialUI_lvl_13>(canvas);
             CreateBriefing(canvas);
+            Add<TextCountColonist>(Child("ColonistsIdle", canvas), ("listColonist", new[] { "Colonist1", "Colonist2" }.Select(name => GameObject.Find(name).GetComponent<LevelObject>()).ToList()))
+                .gameObject.AddComponent<TextMeshProUGUI>();
             GameObject popup = Child("AchievementPopup", canvas);
             Child("AchievementAnimation", popup.transform).AddComponent<Animator>();
             Add<AchievesUnloced>(popup, ("icon", Child("AchievementIcon", popup.transform).AddComponent<Image>()),
