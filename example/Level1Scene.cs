@@ -129,19 +129,19 @@ namespace Example
                 State("Run_To_Task", Transition(WorkerTrigger(WorkerComponentEventType.TaskComplete), To("Idle")),
                     Transition(WorkerTrigger(WorkerComponentEventType.TaskCancelled), To("Idle")), Transition(Trigger<TaskTrigger>(TaskManagerEventType.TaskQueued, TriggerWithLevelObjectType.Any, ("_possibleTasks", new List<Task> { replant })), To("Hex"))),
                 State("Run_To_Base_Fear", Transition(Trigger<RunnerComponentTrigger>(RunnerComponentEventType.CompleteRunning, TriggerWithLevelObjectType.TriggerOwner), To("Idle"))),
-                State("Hex", Transition(WorkerTrigger(WorkerComponentEventType.TaskCancelled), To("Idle"))));
+                State("Hex", Transition(WorkerTrigger(WorkerComponentEventType.TaskCancelled), To("Idle")), Transition(WorkerTrigger(WorkerComponentEventType.TaskComplete), To("Idle"))));
             Add<LevelObject>(prefab, ("_tagCollection", Tags("Colonist")), ("countPriority", 0));
             prefab.AddComponent<CircleCollider2D>().radius = 0.2f;
             Add<RunnerComponent>(prefab, ("_speedParameters", new List<RunnerComponentStateSpeedParameter> { Data<RunnerComponentStateSpeedParameter>(("_speed", 4f)) }),
                 ("_componentStates", new List<RunnerComponentState>
                 {
-                    ComponentState<RunnerComponentState>(RunnerStateType.Idle, new[] { "Idle", "Hex" }),
-                    ComponentState<RunnerComponentState>(RunnerStateType.Task, new[] { "Run_To_Task" }),
+                    ComponentState<RunnerComponentState>(RunnerStateType.Idle, new[] { "Idle" }),
+                    ComponentState<RunnerComponentState>(RunnerStateType.Task, new[] { "Run_To_Task", "Hex" }),
                     ComponentState<RunnerComponentState>(RunnerStateType.TaggedWaypoint, new[] { "Run_To_Base_Fear" }, ("_targetWaypointTag", "Base"))
                 }));
             Add<WorkerComponent>(prefab, ("_componentStates", new List<WorkerComponentState>
             {
-                ComponentState<WorkerComponentState>(WorkerComponentStateType.Active, new[] { "Idle", "Run_To_Task" }, ("_resource", colonist))
+                ComponentState<WorkerComponentState>(WorkerComponentStateType.Active, new[] { "Idle", "Run_To_Task", "Hex" }, ("_resource", colonist))
             }));
             Add<Impact>(prefab, ("totemsImpact", new List<Totems.Totems> { Totems.Totems.TotemDeceleration, Totems.Totems.TotemFear }));
             Add<CheckColonistHex>(prefab, ("nameState", "Hex"));
