@@ -4,9 +4,12 @@ using Achieves;
 using Belmera.Game.LevelObject;
 using Belmera.Game.LevelObject.Components.Producer;
 using Belmera.Game.LevelObject.Components.Producer.ResourceValueProducer;
+using Belmera.Game.LevelObject.Components.Work;
 using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
+using Belmera.Game.TaskManagement;
 using Belmera.Utils;
+using ContextMenu;
 using Level;
 using SeaBattle;
 using TMPro;
@@ -18,13 +21,14 @@ using static Example.Scenes;
 
 namespace Example
 {
-    // The first sea battle: the briefing and countdown; the player's ship with its incident spawn points (the crew's work points)
-    // and its cannon; the enemy ship that sets sail when the briefing closes, fires with each incident and sinks when its hull is
-    // gone; the incident, grapnel, pirate and bomb prefabs; the HUD indicators with the crew's energy; the win and lose panels; a
+    // The first sea battle: the briefing and countdown; the player's ship with its incident spawn points on the crew's nav graph,
+    // its cannon, its crew and its upgrades (a second cannon, a third sailor); the enemy ship that sets sail when the briefing closes, fires with each incident and sinks when its hull is
+    // gone; the incidents, which the crew fixes for energy and timber, the grapnel, pirate and bomb prefabs; the HUD indicators with the crew's energy; the win and lose panels; a
     // battle trophy.
     public static class SeaBattleScene
     {
         private static ResourceValueProducerComponentTrigger _produced;
+        private static Coin _coin;
 
         public static void Populate()
         {
@@ -39,15 +43,18 @@ namespace Example
 
             Resource hp = Asset<Resource>("Hp"), enemyHp = Asset<Resource>("EnemyHp"), timber = Asset<Resource>("Timber"), crew = Asset<Resource>("Crew");
             Resource record = Asset<Resource>("Resource_SeaBattle_1");
+            WorkerResource sailor = LevelScene.Worker("Sailor");
             GameObject manager = Inactive("SeaBattleManager"), level = Inactive("Level"), ship = Inactive("PlayerShip"), enemy = Inactive("EnemyShip");
             Transform prefabs = Inactive("Prefabs").transform;
             Add<PiratesLevel>(level, ("resourceLevel", record), ("_levelConfig", Asset<PiratesLevelConfig>("SeaBattle_1", ("_onLevelResources",
-                new[] { (hp, 100), (enemyHp, 100), (timber, 20), (crew, 10) }.Select(r => Data<LimitedResourceValue>(("_resource", r.Item1), ("_amount", (float)r.Item2))).ToList()),
+                new[] { (hp, 100), (enemyHp, 200), (timber, 20), (crew, 10), ((Resource)sailor, 0) }.Select(r => Data<LimitedResourceValue>(("_resource", r.Item1), ("_amount", (float)r.Item2))).ToList()),
                 ("_tutorials", new List<Tutorial> { Data<Tutorial>(("countIndex", 1), ("positionTextPanel", PositionTextPanel.DownButton), ("_text", "Tutorial_battle_hull"),
                     ("positionAnimationArrow", PositionAnimationArrow.Down), ("_trigger", Asset<ResourceValueTrigger>("HullHit", ("_resource", hp),
                         ("_eventType", ResourceValueEventType.ResourceValueChanged), ("_resourceCount", Data<ValueComparer>(("_comparison", 3), ("_value", 90f)))))) }))));
             level.SetActive(true);
 
+            LevelScene.CreateGraph(new[] { new Vector2(-7.5f, -2), new Vector2(-4, -2), new Vector2(-1, -2), new Vector2(-1, -1), new Vector2(-4, 0), new Vector2(-4, -3.5f) },
+                (0, 1), (1, 2), (2, 3), (1, 4), (1, 5));
             ship.transform.position = new Vector2(-4, -2);
             Add<LevelObject>(ship, ("_currentStateName", "Afloat"), ("_states", new List<LevelObjectState> { State("Afloat", Transition(Gone(hp), "Wrecked")), State("Wrecked") }));
             Add<LoseBattleShip>(ship, ("state", "Wrecked"));
@@ -57,13 +64,24 @@ namespace Example
                 Spawn("Deck3", "DeckSpawn", ship.transform, new Vector2(2, 0)), Spawn("Sail", "SailSpawn", ship.transform, new Vector2(0, 2)),
                 Spawn("Hold", "HoldSpawn", ship.transform, new Vector2(0, -1.5f)), Spawn("Board", "BoardSpawn", ship.transform, new Vector2(3, 1))
             };
-            GameObject cannon = WorldObject("Cannon", ship.transform, new Vector2(3, 0.5f));
-            Timed(cannon, "Loaded", ("Loaded", 3f, "Fire", null), ("Fire", 0.1f, "Loaded", Value(enemyHp, -20)));
-            Add<ReadyToFire>(cannon, ("currentStateName", "Loaded"), ("readyToFire", WorldObject("CannonSmoke", prefabs, Vector2.zero).AddComponent<ParticleSystem>()));
-            GameObject shot = WorldObject("CannonShot", cannon.transform, Vector2.zero);
-            shot.SetActive(false);
-            Add<GumShot>(cannon, ("currentStateName", "Fire"), ("shot", shot.AddComponent<ParticleSystem>()));
+            UnityHost.SetField(LevelScene.Point(ship, new Vector2(-3.5f, 0), 0.3f).gameObject, "m_Tag", "Base");
+            ParticleSystem smoke = WorldObject("CannonSmoke", prefabs, Vector2.zero).AddComponent<ParticleSystem>();
+            GameObject cannon = Cannon("Cannon", ship.transform, new Vector2(3, 0.5f), Value(enemyHp, -20), smoke);
+            GameObject cannon2 = Cannon("Cannon2", ship.transform, new Vector2(3, -0.5f), Value(enemyHp, -20), smoke);
+            cannon2.SetActive(false);
+            LevelObject[] sailors = Enumerable.Range(1, 3).Select(i => LevelScene.Colonist("Sailor" + i, new Vector2(-8 + i * 0.5f, -2), sailor, "Base")).ToArray();
+            SpriteRenderer hull = WorldObject("ShipHull", ship.transform, Vector2.zero).AddComponent<SpriteRenderer>();
+            ShipUpgrade upgrade = Add<ShipUpgrade>(ship, ("resourceUpgrade", Asset<Resource>("Ship")));
+            for (int i = 1; i <= 10; i++)
+            {
+                UnityHost.SetField(upgrade, "Level_" + i, Data<Upgrade>(("listGun", new List<GameObject> { cannon2 }), ("listColonist", sailors.Skip(2).Take(i / 2).Select(s => s.gameObject).ToList()),
+                    ("spriteRenderSail", hull), ("spriteRenderBracket", hull), ("spriteRenderNose", hull), ("spriteNose", Sprite("ShipHull" + i))));
+            }
+            Add<ClosedWorkPointState>(ship, ("state", "Wrecked"), ("listGameObject", new List<GameObject> { cannon, cannon2 }));
+            sailors[0].gameObject.SetActive(true);
+            sailors[1].gameObject.SetActive(true);
             ship.SetActive(true);
+            Add<ContextMenu.ContextMenu>(new GameObject("ContextMenu"), ("baseTag", "Base"), ("countTaskNotPath", 0));
 
             enemy.transform.position = new Vector2(5, 2);
             Add<LevelObject>(enemy, ("_currentStateName", "Idle"),
@@ -81,29 +99,38 @@ namespace Example
             enemy.SetActive(true);
 
             GameObject bomb = WorldObject("Bomb", prefabs, Vector2.zero);
-            Timed(bomb, "Ticking", ("Ticking", 0f, null, null), ("Boom", 0.2f, "", Value(hp, -20)));
+            Timed(bomb, "Ticking", ("Ticking", 0f, null, null), ("Boom", 0.2f, "", Value(hp, -25)));
             Add<BombTimer>(Child("BombTimer", bomb.transform), ("timeTimer", 3f)).gameObject.AddComponent<TextMeshProUGUI>();
             GameObject pirate = WorldObject("Pirate", prefabs, Vector2.zero);
             Add<BoxCollider2D>(pirate, ("m_Size", new Vector2(1, 1)));
             Timed(pirate, "Boarding", ("Boarding", 2f, "PlantBomb", null), ("PlantBomb", 0.5f, "Fight", null), ("Fight", 5f, "PlantBomb", null));
             Add<Pirate>(pirate, ("nameStateBomb", "PlantBomb"), ("nameStateRepeat", "Fight"), ("hpPirate", 30f), ("damageToClick", 10f),
                 ("fillingHp", Child("PirateHp", pirate.transform).AddComponent<Image>()));
-            ActionSeaBattle grapnel = Incident<ActionSeaBattle>("Grapnel", prefabs, EnumActionSeaButtle.Grapnel, "BoardSpawn", null);
-            Timed(grapnel.gameObject, "Hooked", ("Hooked", 0f, null, null));
+            Task Fix(string name, params TaskCost[] costs)
+            {
+                Task task = LevelScene.Task(name, costs.Prepend(LevelScene.Cost(sailor, 1)).ToArray());
+                UnityHost.SetField(task, "_taskDescription", name);
+                return task;
+            }
+            _coin = Add<Coin>(WorldObject("Coin", prefabs, Vector2.zero), ("curveScale", Linear()), ("curveMove", Linear()));
+            _coin.gameObject.AddComponent<SpriteRenderer>();
+            ActionSeaBattle grapnel = Incident<ActionSeaBattle>("Grapnel", prefabs, EnumActionSeaButtle.Grapnel, "BoardSpawn", null, Fix("Task_cut", LevelScene.Cost(crew, 2)), "Release");
             Add<FourGeneration>(grapnel.gameObject, ("pointCreatePirate", WorldObject("PirateSpawn", grapnel.transform, new Vector2(0, -2)).transform),
                 ("pointCreateBomb", WorldObject("BombSpawn", grapnel.transform, new Vector2(-2, -2)).transform), ("pirate", pirate.GetComponent<Pirate>()), ("bomb", bomb));
 
             GameObject generators = new GameObject("IncidentGenerators");
             Add<OneGeneration>(generators, ("listActionSeaButtle", new List<ActionSeaBattle>
             {
-                Incident<ActionSeaBattle>("ShotHole", prefabs, EnumActionSeaButtle.Shot_Hole, "DeckSpawn", Value(hp, -10)),
-                Incident<ShipFire>("ShipFire", prefabs, EnumActionSeaButtle.Ship_Fire, "SailSpawn", Value(hp, -5)),
-                Incident<ActionSeaBattle>("Blocage", prefabs, EnumActionSeaButtle.Blocage, "DeckSpawn", Value(crew, -4))
+                Incident<ActionSeaBattle>("ShotHole", prefabs, EnumActionSeaButtle.Shot_Hole, "DeckSpawn", Value(hp, -15),
+                    Fix("Task_patch", LevelScene.Cost(crew, 2), LevelScene.Cost(timber, 4)), "Fixed", Value(hp, 10)),
+                Incident<ShipFire>("ShipFire", prefabs, EnumActionSeaButtle.Ship_Fire, "SailSpawn", Value(hp, -5), Fix("Task_douse", LevelScene.Cost(crew, 3)), "Fixed"),
+                Incident<ActionSeaBattle>("Blocage", prefabs, EnumActionSeaButtle.Blocage, "DeckSpawn", Value(crew, -4), Fix("Task_clear_deck", LevelScene.Cost(crew, 1)), "Fixed", Value(timber, 4))
             }));
             Add<TwoGeneration>(generators, ("listActionSeaButtle", new List<ActionSeaBattle>
             {
-                Incident<ActionSeaBattle>("ShipboardHole", prefabs, EnumActionSeaButtle.Shipboard_Hole, "DeckSpawn", Value(hp, -15)),
-                Incident<ActionSeaBattle>("Flood", prefabs, EnumActionSeaButtle.Flood, "HoldSpawn", Value(hp, -10))
+                Incident<ActionSeaBattle>("ShipboardHole", prefabs, EnumActionSeaButtle.Shipboard_Hole, "DeckSpawn", Value(hp, -20),
+                    Fix("Task_patch_side", LevelScene.Cost(crew, 3), LevelScene.Cost(timber, 6)), "Fixed", Value(hp, 15)),
+                Incident<ActionSeaBattle>("Flood", prefabs, EnumActionSeaButtle.Flood, "HoldSpawn", Value(hp, -10), Fix("Task_pump", LevelScene.Cost(crew, 3)), "Fixed", Value(hp, 10))
             }));
             Add<ThreeGeneration>(generators, ("listActionSeaButtle", new List<ActionSeaBattle> { grapnel }));
             Add<ParticalWin>(new GameObject("WinFireworks"), ("partical", WorldObject("Fireworks", prefabs, Vector2.zero).AddComponent<ParticleSystem>()));
@@ -114,6 +141,13 @@ namespace Example
             manager.SetActive(true);
 
             CreateInterface(canvas, hp, enemyHp, timber, crew);
+            Image tooltip = Child("Tooltip", canvas).AddComponent<Image>();
+            tooltip.gameObject.SetActive(false);
+            GameObject row = Child("TooltipRow", prefabs);
+            Add<Tooltip>(new GameObject("Tooltips"), ("imageBack", tooltip), ("colorNormal", Color.white), ("colorGreen", Color.green), ("keyLocalizationNotPath", "Tooltip_no_path"),
+                ("keyLocalizationNotResource", "Tooltip_no_resources"), ("toolTipContainer", Add<ToolTipContainer>(row, ("text", Child("TooltipText", row.transform).AddComponent<TextMeshProUGUI>()),
+                    ("image", Child("TooltipIcon", row.transform).AddComponent<Image>()))));
+            Add<ScreenLimiterUI>(Child("ScreenLimiter", canvas));
             LevelScene.TutorialPanels<TutorialUI_BattleShip_0>(new GameObject("TutorialCanvas", typeof(RectTransform), typeof(Canvas)).transform);
             GameObject trophy = WorldObject("BattleShipTrophy", null, new Vector2(8, 4));
             WorldObject("BattleShipTrophyIcon", trophy.transform, Vector2.zero).AddComponent<SpriteRenderer>().sprite = Sprite("BattleShipTrophy");
@@ -133,7 +167,7 @@ namespace Example
             Add<StartToFigures>(countdown, ("listFigures", new List<Sprite> { Sprite("3"), Sprite("2"), Sprite("1") }), ("openCurve", Linear()));
 
             Indicator<HpFriendly>("HpIndicator", canvas, hp, 100).gameObject.AddComponent<TutorIndicatorUI_HP>();
-            Indicator<HpEnemy>("EnemyHpIndicator", canvas, enemyHp, 100);
+            Indicator<HpEnemy>("EnemyHpIndicator", canvas, enemyHp, 200);
             Indicator<TimberStore>("TimberIndicator", canvas, timber, 20).gameObject.AddComponent<TutorIndicatorUI_Resource>();
             Add<CrewEnergy>(Indicator<CrewEnergy>("CrewIndicator", canvas, crew, 10).gameObject, ("addResourceToTime", 2f));
 
@@ -179,6 +213,18 @@ namespace Example
             return gameObject;
         }
 
+        // A cannon that loads for three seconds, smoking, and fires its shot, which takes the enemy's hull.
+        private static GameObject Cannon(string name, Transform ship, Vector2 position, ResourceValue damage, ParticleSystem smoke)
+        {
+            GameObject cannon = WorldObject(name, ship, position);
+            Timed(cannon, "Loaded", ("Loaded", 3f, "Fire", null), ("Fire", 0.1f, "Loaded", damage));
+            Add<ReadyToFire>(cannon, ("currentStateName", "Loaded"), ("readyToFire", smoke));
+            GameObject shot = WorldObject(name + "Shot", cannon.transform, Vector2.zero);
+            shot.SetActive(false);
+            Add<GumShot>(cannon, ("currentStateName", "Fire"), ("shot", shot.AddComponent<ParticleSystem>()));
+            return cannon;
+        }
+
         private static GameObject Spawn(string name, string tag, Transform ship, Vector2 position)
         {
             GameObject spawn = WorldObject(name, ship, position);
@@ -187,11 +233,29 @@ namespace Example
             return spawn;
         }
 
-        private static T Incident<T>(string name, Transform prefabs, EnumActionSeaButtle kind, string spawnTag, ResourceValue value) where T : ActionSeaBattle
+        // An incident: its task, worked by a sailor at its nav point, gives the sailor's gain (flown to its indicator) and turns it into
+        // the fixed state, which lasts a moment before the incident leaves and frees its spawn point.
+        private static T Incident<T>(string name, Transform prefabs, EnumActionSeaButtle kind, string spawnTag, ResourceValue damage, Task fix, string fixedState,
+            params ResourceValue[] gain) where T : ActionSeaBattle
         {
             GameObject incident = WorldObject(name, prefabs, Vector2.zero);
             Add<BoxCollider2D>(incident, ("m_Size", new Vector2(1, 1)));
-            return Add<T>(incident, ("tagSpawnAction", spawnTag), ("enumActionSeaButtle", kind), ("resourceValue", value ?? Data<ResourceValue>()));
+            TaskTrigger done = LevelScene.Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.TriggerOwner, ("_possibleTasks", new List<Task> { fix }));
+            LevelScene.Object(incident, "Broken", LevelScene.State("Broken", new List<Task> { fix }, LevelScene.Transition(done, LevelScene.To(fixedState))),
+                LevelScene.State(fixedState, LevelScene.Transition(_produced, LevelScene.To(""))));
+            Add<ResourceValueProducerComponent>(incident, ("_componentStates", new List<ResourceValueProducerComponentState> { LevelScene.ComponentState<ResourceValueProducerComponentState>(
+                BaseProducerComponentStateType.OneTimeProducing, new[] { fixedState }, ("_time", 0.5f), ("_resourceValues", new List<ResourceValue>())) }));
+            LevelScene.Point(incident, Vector2.zero, 0.3f);
+            Add<ContextMenuObject>(incident, ("countTask", 2));
+            Add<WorkComponent>(incident, ("_componentStates", new List<WorkComponentState> { LevelScene.ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker,
+                new[] { "Broken" }, ("_workTime", 2f), ("_resourceValuesForWorkers", LevelScene.ForWorkers(gain))) }));
+            GameObject bar = Child(name + "Bar", incident.transform);
+            bar.AddComponent<Image>().enabled = false;
+            Image filling = Child(name + "Fill", bar.transform).AddComponent<Image>();
+            filling.enabled = false;
+            Add<WorkProgreeBarFilling>(bar, ("isBattleShip", true), ("filling", filling),
+                ("flyResource", Add<FlyResource>(incident, ("coinPrefab", _coin), ("moveTime", 0.5f), ("getRadiusTime", 0.2f))));
+            return Add<T>(incident, ("tagSpawnAction", spawnTag), ("enumActionSeaButtle", kind), ("resourceValue", damage ?? Data<ResourceValue>()));
         }
 
         private static ResourceValue Value(Resource resource, float amount) => Data<ResourceValue>(("_resource", resource), ("_amount", amount));

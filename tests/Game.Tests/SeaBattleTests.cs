@@ -67,10 +67,10 @@ namespace Game.Tests
             Assert.Equal("ShotHole(Clone)", hole.name);
             Assert.Contains(new[] { "Deck1", "Deck2", "Deck3" }, deck => GameObject.Find(deck).transform.position == hole.position &&
                 GameObject.Find(deck + "Point") == null);
-            Assert.Equal("90 / 100", Text("HpIndicatorText"));
+            Assert.Equal("85 / 100", Text("HpIndicatorText"));
             Assert.Contains(Object.FindObjectsOfType<Animator>(), gun => UnityHost.GetField<Dictionary<int, bool>>(gun, "_bools").ContainsKey(Animator.StringToHash("Shot")));
             Assert.NotNull(GameObject.Find("CannonShot"));
-            Assert.Equal("80 / 100", Text("EnemyHpIndicatorText"));
+            Assert.Equal("180 / 200", Text("EnemyHpIndicatorText"));
             UnityHost.RunFor(3.2f);
             Assert.Equal(smokes, Count("CannonSmoke(Clone)"));
         }
@@ -89,7 +89,7 @@ namespace Game.Tests
             string hp = Text("HpIndicatorText");
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("Bomb(Clone)") == null, 4f));
             UnityHost.RunFor(0.2f);
-            Assert.Equal(int.Parse(hp.Split(' ')[0]) - 20 + " / 100", Text("HpIndicatorText"));
+            Assert.Equal(int.Parse(hp.Split(' ')[0]) - 25 + " / 100", Text("HpIndicatorText"));
             ClickOn("Pirate(Clone)");
             Assert.Null(GameObject.Find("Pirate(Clone)"));
         }
@@ -100,7 +100,7 @@ namespace Game.Tests
             StartBattle(("shot_Hole", 0f), ("ship_Fire", 0f), ("blocage", 100f), ("grapnel", 0f));
             Assert.Equal(("100 / 100", "20 / 20"), (Text("HpIndicatorText"), Text("TimberIndicatorText")));
             Assert.True(UnityHost.RunUntil(() => Text("CrewIndicatorText") == "6 / 10", 4.5f));
-            Assert.Equal("80 / 100", Text("EnemyHpIndicatorText"));
+            Assert.Equal("180 / 200", Text("EnemyHpIndicatorText"));
             Assert.True(UnityHost.RunUntil(() => Text("CrewIndicatorText") == "8 / 10", 1.1f));
             Assert.True(UnityHost.RunUntil(() => Text("CrewIndicatorText") == "10 / 10", 1.1f));
         }
@@ -109,9 +109,9 @@ namespace Game.Tests
         public void J57_SinkingTheEnemyWinsSavesTheRecordForTheMapAndUnlocksTheBattleTrophy()
         {
             StartBattle(("shot_Hole", 0f), ("ship_Fire", 0f), ("blocage", 0f), ("grapnel", 0f));
-            Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow?.name == "WinPanel", 20f));
+            Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow?.name == "WinPanel", 35f));
             float record = Profile.GetPersistentResourceCount("Resource_SeaBattle_1");
-            Assert.True(record >= 70);
+            Assert.True(record >= 40);
             Assert.Equal(record + " %", Text("WinPercent"));
             Assert.Equal(100, Profile.GetPersistentResourceCount("Achieve_BattleShip"));
 
@@ -152,9 +152,9 @@ namespace Game.Tests
             StartBattle(("shot_Hole", 100f), ("ship_Fire", 0f), ("blocage", 0f), ("grapnel", 0f));
             Profile.SavePersistentResourceCount("Resource_SeaBattle_1", 95);
             UnityHost.RunFor(4f);
-            Damage("EnemyHpIndicator", 100);
+            Damage("EnemyHpIndicator", 200);
             UnityHost.RunFor(0.5f);
-            Assert.Equal("90 %", Text("WinPercent"));
+            Assert.Equal("85 %", Text("WinPercent"));
             Assert.Equal(95, Profile.GetPersistentResourceCount("Resource_SeaBattle_1"));
             Assert.Empty(Object.FindObjectsOfType<ActionSeaBattle>());
             Assert.Contains(Directory.GetFiles(ProfileManager.ProfilesPath), file => File.ReadAllText(file).Contains("Resource_SeaBattle_1"));
@@ -164,7 +164,7 @@ namespace Game.Tests
             UnityHost.RunFor(0.5f);
             Click("StartBattle");
             UnityHost.RunFor(2f);
-            Damage("EnemyHpIndicator", 100);
+            Damage("EnemyHpIndicator", 200);
             UnityHost.RunFor(0.5f);
             Assert.Equal(100, Profile.GetPersistentResourceCount("Resource_SeaBattle_1"));
         }
