@@ -76,6 +76,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J54_AClickedIncidentIsFixedByASailorForItsCostsAndLeavesItsSpawnPoint()
+        {
+            StartBattle(("shot_Hole", 100f), ("ship_Fire", 0f), ("blocage", 0f), ("grapnel", 0f), ("generation_2_Time", 100f));
+            UnityHost.RunFor(4f);
+            LevelObject hole = GameObject.Find("ShotHole(Clone)").GetComponent<LevelObject>();
+            string deck = new[] { "Deck1", "Deck2", "Deck3" }.First(name => GameObject.Find(name + "Point") == null);
+            ClickOn("ShotHole(Clone)");
+            Assert.Equal(("16 / 20", "8 / 10"), (Text("TimberIndicatorText"), Text("CrewIndicatorText")));
+            Assert.True(UnityHost.RunUntil(() => hole.CurrentStateName == "Fixed", 4f));
+            Assert.NotNull(GameObject.Find("Coin(Clone)"));
+            UnityHost.RunFor(0.6f);
+            Assert.True(hole == null && GameObject.Find(deck + "Point") != null);
+            Assert.Equal("95 / 100", Text("HpIndicatorText"));
+        }
+
+        [Fact]
+        public void J55_AReleasedGrapnelSendsItsPiratesAway()
+        {
+            StartBattle(("shot_Hole", 0f), ("ship_Fire", 0f), ("blocage", 0f), ("shipboard_Hole", 0f), ("flood", 0f));
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("Pirate(Clone)") != null, 9f));
+            ClickOn("Grapnel(Clone)");
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("Grapnel(Clone)") == null, 5f));
+            Assert.Null(GameObject.Find("Pirate(Clone)"));
+        }
+
+        [Fact]
         public void J55_APirateBoardsFromTheGrapnelFallsAfterThreeClicksAndHisBombGoesOff()
         {
             StartBattle(("shot_Hole", 0f), ("ship_Fire", 0f), ("blocage", 0f), ("shipboard_Hole", 0f), ("flood", 0f));
@@ -103,6 +129,30 @@ namespace Game.Tests
             Assert.Equal("180 / 200", Text("EnemyHpIndicatorText"));
             Assert.True(UnityHost.RunUntil(() => Text("CrewIndicatorText") == "8 / 10", 1.1f));
             Assert.True(UnityHost.RunUntil(() => Text("CrewIndicatorText") == "10 / 10", 1.1f));
+        }
+
+        [Fact]
+        public void J56_AnUpgradeBoughtOnTheMapArmsTheBattleShipsSecondCannon()
+        {
+            StartGame();
+            Profile.SavePersistentResourceCount("ShipUpgrade", 1);
+            SwitchTo(Scenes.LevelMap);
+            Click("UpgradeShip");
+            SwitchTo(Scenes.SeaBattle1);
+            Assert.NotNull(GameObject.Find("Cannon2"));
+            Click("StartBattle");
+            UnityHost.RunFor(5.2f);
+            Assert.Equal("160 / 200", Text("EnemyHpIndicatorText"));
+        }
+
+        [Fact]
+        public void J57_ABattleLeftAloneIsLostAndItsSilencedCannonsLeaveTheEnemyAfloat()
+        {
+            StartBattle();
+            Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow?.name == "LosePanel", 35f));
+            UnityHost.RunFor(20f);
+            Assert.Equal("LosePanel", Window.CurrentWindow.name);
+            Assert.Equal("RunToPoint", GameObject.Find("EnemyShip").GetComponent<LevelObject>().CurrentStateName);
         }
 
         [Fact]
