@@ -176,16 +176,6 @@ namespace Example
             return bar;
         }
 
-        private static TextMeshProUGUI Text(string name, Transform parent) => Child(name, parent).AddComponent<TextMeshProUGUI>();
-
-        private static Button ImageButton(string name, Transform parent, Sprite sprite)
-        {
-            Button button = Button(name, parent, () => { });
-            Image image = button.gameObject.AddComponent<Image>();
-            image.sprite = sprite;
-            return Add<Button>(button.gameObject, ("m_TargetGraphic", image));
-        }
-
         // The ring of task buttons that opens over a building: the ring image, then the buttons, placed at their points when it opens.
         private static void Menu(LevelObject building, int tasks, params Button[] buttons)
         {
@@ -421,13 +411,8 @@ namespace Example
         {
             Resource wood = config.OnLevelResources[1].Resource;
             CreateTopPanel(canvas, sawmill);
-            CreateMarket(canvas, (wood, Markert.Markert.Raw), (_sugar, Markert.Markert.Raw), (_rum, Markert.Markert.Ware));
-            GameObject goal = Prefab("Goal");
-            Add<LevelGoalUI>(goal, ("description", Text("GoalText", goal.transform)), ("condition", Text("GoalCount", goal.transform)),
-                ("goalImage", Child("GoalImage", goal.transform).AddComponent<Image>()), ("imageIcon", Child("GoalMark", goal.transform).AddComponent<Image>()),
-                ("spriteComplete", Sprite("GoalDone")), ("spriteCancel", Sprite("GoalOpen")));
-            GameObject goals = Child("Goals", canvas);
-            Add<LevelGoalsContainer>(goals, ("_levelGoal", goal), ("_container", goals.transform));
+            CreateMarket(canvas, _prefabs, _gold, (wood, Markert.Markert.Raw), (_sugar, Markert.Markert.Raw), (_rum, Markert.Markert.Ware));
+            CreateGoals(canvas, _prefabs);
             GameObject star = Prefab("Star");
             star.AddComponent<Image>().sprite = Sprite("Star");
             star.AddComponent<Animator>();
@@ -435,7 +420,7 @@ namespace Example
                 ("sound_10", Asset<AudioData>("Hurry", ("_clip", Clip("hurry")))), ("sound_star_burn", Asset<AudioData>("StarBurn", ("_clip", Clip("star_burn")))));
             GameObject number = Child("LevelNumber", canvas);
             Add<LevelNumberText>(number, ("_prefix", Text("LevelPrefix", number.transform)), ("_number", Text("LevelNum", number.transform)));
-            CreatePanels(canvas);
+            CreatePanels(canvas, _prefabs, _gold);
             Add<ToMoveCamera>(Camera.main.gameObject, ("percentScreen", 0.02f), ("speedMove", 4f), ("moveToBaseCurve", Linear()));
             CreateFinds(canvas, sawmill, plantation);
             canvas.SetAsLastSibling();
@@ -470,84 +455,6 @@ namespace Example
             Add<FlyResource>(_flyResource.gameObject, ("coinPrefab", coin.GetComponent<Coin>()), ("moveTime", 0.5f), ("getRadiusTime", 0.2f));
             Add<WorkProgreeBarFilling>(GameObject.Find("SawmillBar"), ("flyResource", Add<FlyResource>(sawmill.gameObject, ("coinPrefab", coin.GetComponent<Coin>()),
                 ("moveTime", 0.5f), ("getRadiusTime", 0.2f))));
-        }
-
-        // The market sells wood, sugar and rum at a price that falls with each unit sold; the sell-all button shows the prices unit by unit.
-        private static void CreateMarket(Transform canvas, params (Resource resource, Markert.Markert kind)[] goods)
-        {
-            Add<PiratesLevel>(UnityEngine.Object.FindObjectOfType<PiratesLevel>().gameObject, ("resourceLevel", Resource("Resource_Level_1")), ("resourceShop",
-                Asset<ResourceShop>("ResourceShop", ("rawCap", 10), ("rawExitPrice", 2), ("processCap", 8), ("processExitPrice", 4), ("wareCap", 6), ("wareExitPrice", 6))));
-            Button marketButton = ImageButton("MarketButton", canvas, Sprite("Market"));
-            marketButton.gameObject.AddComponent<MarketButton>();
-            Markert.MarketManager market = Window<Markert.MarketManager>("Market", canvas, out Transform panel);
-            foreach ((Resource resource, Markert.Markert kind) in goods)
-            {
-                GameObject container = Child(resource.name + "Market", panel);
-                Button sellAll = Button("SellAll" + resource.name, container.transform, () => { });
-                Text("SellAll" + resource.name + "Price", sellAll.transform);
-                sellAll.gameObject.AddComponent<ButtonClickSound>();
-                sellAll.gameObject.AddComponent<DeteckButtonAllMarket>();
-                Button sellOne = Button("Sell" + resource.name, container.transform, () => { });
-                Text("Sell" + resource.name + "Price", sellOne.transform);
-                Add<Markert.MarketContainer>(container, ("keyName", "Market_" + resource.name.ToLower()), ("markert", kind), ("resourceGold", _gold), ("resource", resource),
-                    ("iconImage", Child(resource.name + "MarketIcon", container.transform).AddComponent<Image>()), ("nameText", Text(resource.name + "MarketName", container.transform)),
-                    ("countResourceText", Text(resource.name + "MarketCount", container.transform)), ("buy", sellOne), ("buyAll", sellAll));
-            }
-            Add<Markert.MarketManager>(market.gameObject, ("buttonMarket", marketButton), ("listMarketContainer", new List<Markert.MarketContainer>()));
-            Button("MarketClose", panel, market.Close);
-
-            GameObject row = Prefab("PriceRow");
-            Image rowBack = row.AddComponent<Image>();
-            rowBack.enabled = false;
-            Add<Container_ToolTip_Market>(row, ("image_BackGround", rowBack), ("textOneCount", Text("PriceUnit", row.transform)), ("textLastCount", Text("PriceValue", row.transform)));
-            TextMeshProUGUI dots = Text("PriceDots", Prefab("PriceDotsRow").transform);
-            dots.text = "...";
-            Image tooltip = Child("MarketTooltip", canvas).AddComponent<Image>();
-            tooltip.gameObject.SetActive(false);
-            Add<ToolTip_Market>(Child("MarketTooltips", canvas), ("imageToolTip", tooltip), ("_containerToolTipMarket", row.GetComponent<Container_ToolTip_Market>()),
-                ("imageStrip", Prefab("PriceLine").AddComponent<Image>()), ("textThree", dots));
-        }
-
-        private static T Window<T>(string name, Transform canvas, out Transform panel) where T : Window
-        {
-            GameObject window = Child(name, canvas);
-            panel = Child(name + "Panel", window.transform).transform;
-            return Add<T>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()));
-        }
-
-        // Pause with the tutorial switch whose change asks to restart, the exit to the map, and the win menu with its stars and confetti.
-        private static void CreatePanels(Transform canvas)
-        {
-            Button pause = ImageButton("PauseButton", canvas, Sprite("Pause"));
-            pause.gameObject.AddComponent<ButtonClickSound>();
-            pause.gameObject.AddComponent<ClickToPause>();
-            PausePanel pausePanel = Window<PausePanel>("Pause", canvas, out Transform panel);
-            Button("PauseContinue", panel, pausePanel.Close);
-            RestartPanel restart = Window<RestartPanel>("Restart", canvas, out Transform restartPanel);
-            Button("RestartLevel", restartPanel, restart.RestartScene);
-            Button("RestartCancel", restartPanel, restart.CancelTutor);
-            GameObject tutorial = Child("TutorialSwitch", panel);
-            Child("TutorialSwitchKnob", tutorial.transform).AddComponent<Button>();
-            Add<Option.CalculateTutorial>(tutorial, ("open", Child("On", tutorial.transform).transform), ("close", Child("Off", tutorial.transform).transform),
-                ("scenesNotRestartTutor", new SceneField[0]), ("restartPanel", restart));
-            ExitToScenePanel exit = Window<ExitToScenePanel>("Exit", canvas, out Transform exitPanel);
-            Add<ExitToScenePanel>(exit.gameObject, ("sceneLoading", Scene(Scenes.LevelMap)));
-            Button("PauseExit", panel, exit.Show);
-            Button("ExitToMap", exitPanel, exit.LoadingScene);
-            Button("ExitCancel", exitPanel, exit.Close);
-
-            WinMenuLevel win = Window<WinMenuLevel>("WinMenu", canvas, out Transform winPanel);
-            Add<WinMenuLevel>(win.gameObject, ("resourceGold", _gold), ("textMesh", Text("WinGold", winPanel)), ("buttRestartlvl", Button("WinRestart", winPanel, () => { })),
-                ("animationStar", Linear()), ("listImageStar", Enumerable.Range(1, 3).Select(i =>
-                {
-                    Image image = Child("WinStar" + i, winPanel).AddComponent<Image>();
-                    image.sprite = Sprite("Star");
-                    image.gameObject.SetActive(false);
-                    return image;
-                }).ToList()));
-            Button("WinToMap", winPanel, exit.LoadingScene);
-            Add<ParticalWin>(new GameObject("ParticalWin"), ("partical", Prefab("Confetti").AddComponent<ParticleSystem>()),
-                ("audioToWinPartical", Asset<AudioData>("Fanfare", ("_clip", Clip("fanfare")))));
         }
 
         // The camera's bounds, a parrot hidden at the far end with its popup and counter, highlights on two buildings, a palm in front that

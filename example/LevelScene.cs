@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Belmera.Common.Audio;
 using Belmera.Common.Triggers;
 using Belmera.Game.Level;
 using Belmera.Game.LevelObject;
@@ -10,8 +11,10 @@ using Belmera.Game.LevelObject.Components.Worker;
 using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
+using Belmera.Utils;
 using Belmera.Utils.Tags;
 using ContextMenu;
+using Level;
 using Level.Tutorial;
 using TMPro;
 using UnityEngine;
@@ -203,6 +206,106 @@ namespace Example
             UnityHost.SetField(trigger, "_eventType", eventType);
             UnityHost.SetField(trigger, "_targetType", targetType);
             return trigger;
+        }
+
+        public static TextMeshProUGUI Text(string name, Transform parent) => Child(name, parent).AddComponent<TextMeshProUGUI>();
+
+        public static Button ImageButton(string name, Transform parent, Sprite sprite)
+        {
+            Button button = Button(name, parent, () => { });
+            Image image = button.gameObject.AddComponent<Image>();
+            image.sprite = sprite;
+            return Add<Button>(button.gameObject, ("m_TargetGraphic", image));
+        }
+
+        // The goals on the HUD, one a win condition, each marked open or done.
+        public static void CreateGoals(Transform canvas, Transform prefabs)
+        {
+            GameObject goal = Child("Goal", prefabs);
+            Add<LevelGoalUI>(goal, ("description", Text("GoalText", goal.transform)), ("condition", Text("GoalCount", goal.transform)),
+                ("goalImage", Child("GoalImage", goal.transform).AddComponent<Image>()), ("imageIcon", Child("GoalMark", goal.transform).AddComponent<Image>()),
+                ("spriteComplete", Sprite("GoalDone")), ("spriteCancel", Sprite("GoalOpen")));
+            GameObject goals = Child("Goals", canvas);
+            Add<LevelGoalsContainer>(goals, ("_levelGoal", goal), ("_container", goals.transform));
+        }
+
+        // The market sells its goods at a price that falls with each unit sold; the sell-all button shows the prices unit by unit.
+        public static void CreateMarket(Transform canvas, Transform prefabs, Resource gold, params (Resource resource, Markert.Markert kind)[] goods)
+        {
+            PiratesLevel level = UnityEngine.Object.FindObjectOfType<PiratesLevel>();
+            Add<PiratesLevel>(level.gameObject, ("resourceLevel", Resource("Resource_" + level.LevelConfig.name)), ("resourceShop",
+                Asset<ResourceShop>("ResourceShop", ("rawCap", 10), ("rawExitPrice", 2), ("processCap", 8), ("processExitPrice", 4), ("wareCap", 6), ("wareExitPrice", 6))));
+            Button marketButton = ImageButton("MarketButton", canvas, Sprite("Market"));
+            marketButton.gameObject.AddComponent<MarketButton>();
+            Markert.MarketManager market = Window<Markert.MarketManager>("Market", canvas, out Transform panel);
+            foreach ((Resource resource, Markert.Markert kind) in goods)
+            {
+                GameObject container = Child(resource.name + "Market", panel);
+                Button sellAll = Button("SellAll" + resource.name, container.transform, () => { });
+                Text("SellAll" + resource.name + "Price", sellAll.transform);
+                sellAll.gameObject.AddComponent<ButtonClickSound>();
+                sellAll.gameObject.AddComponent<DeteckButtonAllMarket>();
+                Button sellOne = Button("Sell" + resource.name, container.transform, () => { });
+                Text("Sell" + resource.name + "Price", sellOne.transform);
+                Add<Markert.MarketContainer>(container, ("keyName", "Market_" + resource.name.ToLower()), ("markert", kind), ("resourceGold", gold), ("resource", resource),
+                    ("iconImage", Child(resource.name + "MarketIcon", container.transform).AddComponent<Image>()), ("nameText", Text(resource.name + "MarketName", container.transform)),
+                    ("countResourceText", Text(resource.name + "MarketCount", container.transform)), ("buy", sellOne), ("buyAll", sellAll));
+            }
+            Add<Markert.MarketManager>(market.gameObject, ("buttonMarket", marketButton), ("listMarketContainer", new List<Markert.MarketContainer>()));
+            Button("MarketClose", panel, market.Close);
+
+            GameObject row = Child("PriceRow", prefabs);
+            Image rowBack = row.AddComponent<Image>();
+            rowBack.enabled = false;
+            Add<Container_ToolTip_Market>(row, ("image_BackGround", rowBack), ("textOneCount", Text("PriceUnit", row.transform)), ("textLastCount", Text("PriceValue", row.transform)));
+            TextMeshProUGUI dots = Text("PriceDots", Child("PriceDotsRow", prefabs).transform);
+            dots.text = "...";
+            Image tooltip = Child("MarketTooltip", canvas).AddComponent<Image>();
+            tooltip.gameObject.SetActive(false);
+            Add<ToolTip_Market>(Child("MarketTooltips", canvas), ("imageToolTip", tooltip), ("_containerToolTipMarket", row.GetComponent<Container_ToolTip_Market>()),
+                ("imageStrip", Child("PriceLine", prefabs).AddComponent<Image>()), ("textThree", dots));
+        }
+
+        public static T Window<T>(string name, Transform canvas, out Transform panel) where T : Window
+        {
+            GameObject window = Child(name, canvas);
+            panel = Child(name + "Panel", window.transform).transform;
+            return Add<T>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()));
+        }
+
+        // Pause with the tutorial switch whose change asks to restart, the exit to the map, and the win menu with its stars and confetti.
+        public static void CreatePanels(Transform canvas, Transform prefabs, Resource gold)
+        {
+            Button pause = ImageButton("PauseButton", canvas, Sprite("Pause"));
+            pause.gameObject.AddComponent<ButtonClickSound>();
+            pause.gameObject.AddComponent<ClickToPause>();
+            PausePanel pausePanel = Window<PausePanel>("Pause", canvas, out Transform panel);
+            Button("PauseContinue", panel, pausePanel.Close);
+            RestartPanel restart = Window<RestartPanel>("Restart", canvas, out Transform restartPanel);
+            Button("RestartLevel", restartPanel, restart.RestartScene);
+            Button("RestartCancel", restartPanel, restart.CancelTutor);
+            GameObject tutorial = Child("TutorialSwitch", panel);
+            Child("TutorialSwitchKnob", tutorial.transform).AddComponent<Button>();
+            Add<Option.CalculateTutorial>(tutorial, ("open", Child("On", tutorial.transform).transform), ("close", Child("Off", tutorial.transform).transform),
+                ("scenesNotRestartTutor", new SceneField[0]), ("restartPanel", restart));
+            ExitToScenePanel exit = Window<ExitToScenePanel>("Exit", canvas, out Transform exitPanel);
+            Add<ExitToScenePanel>(exit.gameObject, ("sceneLoading", Scene(Scenes.LevelMap)));
+            Button("PauseExit", panel, exit.Show);
+            Button("ExitToMap", exitPanel, exit.LoadingScene);
+            Button("ExitCancel", exitPanel, exit.Close);
+
+            WinMenuLevel win = Window<WinMenuLevel>("WinMenu", canvas, out Transform winPanel);
+            Add<WinMenuLevel>(win.gameObject, ("resourceGold", gold), ("textMesh", Text("WinGold", winPanel)), ("buttRestartlvl", Button("WinRestart", winPanel, () => { })),
+                ("animationStar", Linear()), ("listImageStar", Enumerable.Range(1, 3).Select(i =>
+                {
+                    Image image = Child("WinStar" + i, winPanel).AddComponent<Image>();
+                    image.sprite = Sprite("Star");
+                    image.gameObject.SetActive(false);
+                    return image;
+                }).ToList()));
+            Button("WinToMap", winPanel, exit.LoadingScene);
+            Add<ParticalWin>(new GameObject("ParticalWin"), ("partical", Child("Confetti", prefabs).AddComponent<ParticleSystem>()),
+                ("audioToWinPartical", Asset<AudioData>("Fanfare", ("_clip", Clip("fanfare")))));
         }
 
         // A level's tutorial: its text panels above and below with their buttons, which close it, and two arrows.
