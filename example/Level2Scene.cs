@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using Achieves;
 using Belmera.Game.Level;
+using Belmera.Game.LevelObject;
 using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
 using ContextMenu;
+using Level;
 using Level.Dialogs;
 using Level.Tutorial;
 using MoveCamera;
@@ -27,8 +29,15 @@ namespace Example
             Resource wood = Resource("Wood");
             WorkerResource colonist = Worker("Colonist");
             DialogTrigger firstShown = Asset<DialogTrigger>("FirstDialogShown", ("_eventType", DialogEventType.Show), ("_dialogIndex", 0));
+            Task chop = Task("Chop", Cost(gold, 5), Cost(colonist, 1));
+            Task fish = Task("Fish", Cost(colonist, 1));
+            TaskTrigger goal = Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.Any, ("_possibleTasks", new List<Task> { chop, fish }),
+                ("_neededCount", 2));
             PiratesLevelConfig config = Asset<PiratesLevelConfig>("Level_2", ("_levelPrefixKey", "UI_level"), ("_levelNum", "2"),
-                ("_onLevelResources", new List<LimitedResourceValue> { Limited(gold, 40, 1000), Limited(wood, 0, 1000), Limited(colonist, 0, 1000) }),
+                ("_threeStarsTime", 60f), ("_twoStarsTime", 90f), ("_oneStarTime", 120f), ("gold", Resource("allGold")), ("goldAchieves", Resource("achievesGold")),
+                ("_winConditions", new List<LevelGoal> { Data<LevelGoal>(("_trigger", goal), ("goalDescription", "Goal_chop_fish"), ("goalSprite", Sprite("Wood"))) }),
+                ("_levelGoalTrigger", goal), ("_levelEndTrigger", goal),
+                ("_onLevelResources", new List<LimitedResourceValue> { Limited(gold, 40, 1000), Limited(wood, 0, 6), Limited(colonist, 0, 1000) }),
                 ("_dialogs", new List<Dialog> { Dialog("Dialog_governor", null), Dialog("Dialog_mate", firstShown), Dialog("Dialog_governor_reply", firstShown) }),
                 ("_tutorials", new List<Level.Tutorial.Tutorial> { Data<Level.Tutorial.Tutorial>(("_trigger", Asset<DialogTrigger>("LastDialogClosed",
                     ("_eventType", DialogEventType.Hide), ("_dialogIndex", 2))), ("positionTextPanel", PositionTextPanel.Down), ("_text", "Tutorial_sawmill"),
@@ -39,8 +48,8 @@ namespace Example
             Add<ToMoveCamera>(Camera.main.gameObject, ("percentScreen", 0.02f), ("speedMove", 4f), ("moveToBaseCurve", Linear()));
             CreateGraph(new[] { new Vector2(-6, -2), new Vector2(0, -2), new Vector2(6, -2) }, (0, 1), (1, 2));
             Add<ContextMenu.ContextMenu>(new GameObject("ContextMenu"), ("baseTag", "Base"), ("countTaskNotPath", 0));
-            Building("Sawmill", new Vector2(0, -0.5f), Task("Chop", Cost(gold, 5), Cost(colonist, 1)), 2f, Value(wood, 5)).gameObject.SetActive(true);
-            Building("FishingHut", new Vector2(5, -0.5f), Task("Fish", Cost(colonist, 1)), 2f, Value(gold, 10)).gameObject.SetActive(true);
+            Building("Sawmill", new Vector2(0, -0.5f), chop, 2f, Value(wood, 5)).gameObject.SetActive(true);
+            Building("FishingHut", new Vector2(5, -0.5f), fish, 2f, Value(gold, 10)).gameObject.SetActive(true);
             Colonist("Colonist1", new Vector2(-6, -2), colonist).gameObject.SetActive(true);
             Colonist("Colonist2", new Vector2(-5, -2), colonist).gameObject.SetActive(true);
 
@@ -49,13 +58,17 @@ namespace Example
             CreateDialogs(canvas);
             TutorialPanels<TutorialUI_lvl_13>(canvas);
             CreateBriefing(canvas);
+            Transform prefabs = Inactive("Prefabs", Vector2.zero).transform;
+            CreateMarket(canvas, prefabs, gold, (wood, Markert.Markert.Raw));
+            CreateGoals(canvas, prefabs);
+            CreatePanels(canvas, prefabs, gold);
             GameObject popup = Child("AchievementPopup", canvas);
             Child("AchievementAnimation", popup.transform).AddComponent<Animator>();
             Add<AchievesUnloced>(popup, ("icon", Child("AchievementIcon", popup.transform).AddComponent<Image>()),
                 ("textHeading", Child("AchievementHeading", popup.transform).AddComponent<TextMeshProUGUI>()),
                 ("textDescription", Child("AchievementDescription", popup.transform).AddComponent<TextMeshProUGUI>()));
-            Add<BaseAchieves>(new GameObject("EnterpriserAchievement"), ("countToCompleteAchieves", 5),
-                ("listResourceAchieves", new List<Resource> { Asset<Resource>("Buildings_Built") }), ("spriteAchieves", Sprite("EnterpriserTrophy")),
+            Add<BaseAchieves>(new GameObject("EnterpriserAchievement"), ("countToCompleteAchieves", 1),
+                ("listResourceAchieves", new List<Resource> { Asset<Resource>("Plantation_tasks") }), ("spriteAchieves", Sprite("EnterpriserTrophy")),
                 ("resourceUnlocked", Asset<Resource>("Achieve_Enterpriser")), ("keyLocalizationHeading", "Achieve_Enterpriser"),
                 ("keyLocalizationDescription", "Achieve_Enterpriser_desc"));
         }

@@ -85,16 +85,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J49_CollectorLevelsAreAnnouncedOnceAndOpenAfterTheSecondLevel()
+        public void J49_CollectorLevelsAreAnnouncedOnceAndOpenAfterTheSecondLevelIsWon()
         {
-            OpenMap(("Resource_Level_2", 1));
+            StartGame();
+            SwitchTo(Scenes.Level2);
+            Click("BriefingGo");
+            Click("DialogNext");
+            Click("DialogNext");
+            Click("DialogNext");
+            ClickOn("Sawmill");
+            ClickOn("FishingHut");
+            Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow?.name == "WinMenu", 10f));
+            Click("WinToMap");
+            Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelMap, 2f));
+            Assert.Equal("CollectorUnlocked", Window.CurrentWindow.name);
             Assert.NotNull(GameObject.Find("Collector1"));
             Assert.Null(GameObject.Find("CollectorPath"));
-            Assert.Null(Window.CurrentWindow);
-
-            SwitchTo(Scenes.Level2);
-            SwitchTo(Scenes.LevelMap);
-            Assert.Equal("CollectorUnlocked", Window.CurrentWindow.name);
+            Click("CollectorUnlockedOk");
             SwitchTo(Scenes.LevelMap);
             Assert.Null(Window.CurrentWindow);
         }
@@ -121,7 +128,7 @@ namespace Game.Tests
         public void J50_AnAchievementPopsUpInALevelWhenItsCountersReachTheGoal()
         {
             StartGame();
-            Profile.SavePersistentResourceCount("Buildings_Built", 5);
+            Profile.SavePersistentResourceCount("Plantation_tasks", 1);
             SwitchTo(Scenes.Level2);
             Assert.Equal("Enterpriser", Text("AchievementHeading"));
             Assert.Equal("EnterpriserTrophy", GameObject.Find("AchievementIcon").GetComponent<UnityEngine.UI.Image>().sprite.name);
