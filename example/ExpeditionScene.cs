@@ -27,7 +27,7 @@ namespace Example
             PiratesLevelConfig config = Asset<PiratesLevelConfig>("Expedition_1", ("_levelPrefixKey", "UI_map_expedition"), ("_levelNum", "1"),
                 ("_threeStarsTime", 20f), ("_twoStarsTime", 30f), ("_oneStarTime", 40f),
                 ("_onLevelResources", new List<LimitedResourceValue> { Limited(gold, 0, 1000), Limited(colonist, 0, 1000) }),
-                ("_winConditions", new List<LevelGoal> { Data<LevelGoal>(("_trigger", finds)) }), ("_levelEndTrigger", finds),
+                ("_winConditions", new List<LevelGoal> { Data<LevelGoal>(("_trigger", finds)) }), ("_levelGoalTrigger", finds), ("_levelEndTrigger", finds),
                 ("winExpeditionResource", Resource("Expedition_1_Collected", true)));
             CreateLevel(config);
             Camp(new Vector2(-6, 0));
