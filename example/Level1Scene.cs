@@ -90,7 +90,7 @@ namespace Example
             Totem<TotemDeceleration>("DecelerationTotem", new Vector2(-1, -3.6f), 1.6f, "Totem_deceleration");
             Totem<TotemFear>("FearTotem", new Vector2(9.5f, 3), 2, "Totem_fear");
 
-            CreateTooltips(canvas, new[] { harvest, replant, hire });
+            CreateTooltips(canvas, _prefabs, harvest, replant, hire);
             Add<UIFollowManager>(Child("Arrows", canvas).gameObject, ("uiFollow", CreateFollowArrow()));
             CreateAbilities(canvas, colonistPrefab, camp, sawmill, plantation, distillery);
             CreateBriefing(canvas);
@@ -306,28 +306,6 @@ namespace Example
             Add<T>(totem.gameObject, ("radiusImpact", radius), ("galaxy", Child(name + "Glow", totem.transform).AddComponent<ParticleSystem>()));
             Add<ToolTipComponent_Object>(totem.gameObject, ("nameKey", nameKey));
             totem.gameObject.SetActive(true);
-        }
-
-        // The object tooltip (task, costs and income, or no path / no resources) and the task buttons' tooltip, with their rows.
-        private static void CreateTooltips(Transform canvas, Task[] tasks)
-        {
-            GameObject row = Prefab("ToolTipRow");
-            TextMeshProUGUI text = Text("RowText", row.transform);
-            Image image = Child("RowImage", row.transform).AddComponent<Image>();
-            ToolTipContainer container = Add<ToolTipContainer>(row, ("text", text), ("image", image));
-            Image back = Child("Tooltip", canvas).AddComponent<Image>();
-            back.gameObject.SetActive(false);
-            Add<Tooltip>(new GameObject("Tooltips"), ("toolTipContainer", container), ("imageBack", back), ("normalBack", Sprite("TooltipBack")),
-                ("noResourceBack", Sprite("NoResourceBack")), ("colorNormal", Color.white), ("colorGreen", Color.green),
-                ("keyLocalizationNotPath", "Tooltip_no_path"), ("keyLocalizationNotResource", "Tooltip_no_resources"));
-            BuildingToolTip config = Asset<BuildingToolTip>("BuildingToolTip", ("listContainer", tasks.Select(task => Data<Container>(("task", task),
-                ("listAddResource", new List<ContainerResource> { Data<ContainerResource>(("sprite", Sprite("Sugar")), ("count", 4)) }),
-                ("resourceDemand", "Tooltip_costs"), ("resourceIncome", "Tooltip_income"))).ToList()));
-            Image buildingBack = Child("TaskTooltip", canvas).AddComponent<Image>();
-            Add<ToolTipBuildings>(buildingBack.gameObject, ("keyLocalizationNotResource", "Tooltip_no_resources"), ("spriteNormal", Sprite("TooltipBack")),
-                ("spriteNoResource", Sprite("NoResourceBack")), ("colorNormal", Color.white), ("colorGreen", Color.green), ("configBuilding", config),
-                ("toolTipContainer", container), ("targetName", Text("TaskTooltipName", buildingBack.transform)), ("parentNormal", buildingBack),
-                ("animationCurveOpen", Linear()), ("animationCurveClose", Linear()));
         }
 
         private static UIFollow CreateFollowArrow()

@@ -19,8 +19,8 @@ namespace Example
 {
     // The map's second level: two colonists, a sawmill and a fishing hut on a road, the briefing, a talk of three dialogs (the
     // governor at the start, his mate's and his own reply queued behind him), then the tutorial that leaves only the sawmill
-    // clickable until its task is done; also the collector levels' unlock and an achievement that pops up when the buildings
-    // completed over all levels reach its goal.
+    // clickable until its task is done; a chop and a catch win it; the market, pause and win menu of the level's HUD; also the collector
+    // levels' unlock and an achievement that pops up when the plantation's tasks done in the first level reach its goal.
     public static class Level2Scene
     {
         public static void Populate()
@@ -59,6 +59,7 @@ namespace Example
             TutorialPanels<TutorialUI_lvl_13>(canvas);
             CreateBriefing(canvas);
             Transform prefabs = Inactive("Prefabs", Vector2.zero).transform;
+            CreateTooltips(canvas, prefabs);
             CreateMarket(canvas, prefabs, gold, (wood, Markert.Markert.Raw));
             CreateGoals(canvas, prefabs);
             CreatePanels(canvas, prefabs, gold);

@@ -229,6 +229,28 @@ namespace Example
             Add<LevelGoalsContainer>(goals, ("_levelGoal", goal), ("_container", goals.transform));
         }
 
+        // The object tooltip (task, costs and income, or no path / no resources) and the task buttons' tooltip, with their rows.
+        public static void CreateTooltips(Transform canvas, Transform prefabs, params Task[] tasks)
+        {
+            GameObject row = Child("ToolTipRow", prefabs);
+            TextMeshProUGUI text = Text("RowText", row.transform);
+            Image image = Child("RowImage", row.transform).AddComponent<Image>();
+            ToolTipContainer container = Add<ToolTipContainer>(row, ("text", text), ("image", image));
+            Image back = Child("Tooltip", canvas).AddComponent<Image>();
+            back.gameObject.SetActive(false);
+            Add<Tooltip>(new GameObject("Tooltips"), ("toolTipContainer", container), ("imageBack", back), ("normalBack", Sprite("TooltipBack")),
+                ("noResourceBack", Sprite("NoResourceBack")), ("colorNormal", Color.white), ("colorGreen", Color.green),
+                ("keyLocalizationNotPath", "Tooltip_no_path"), ("keyLocalizationNotResource", "Tooltip_no_resources"));
+            BuildingToolTip config = Asset<BuildingToolTip>("BuildingToolTip", ("listContainer", tasks.Select(task => Data<Container>(("task", task),
+                ("listAddResource", new List<ContainerResource> { Data<ContainerResource>(("sprite", Sprite("Sugar")), ("count", 4)) }),
+                ("resourceDemand", "Tooltip_costs"), ("resourceIncome", "Tooltip_income"))).ToList()));
+            Image buildingBack = Child("TaskTooltip", canvas).AddComponent<Image>();
+            Add<ToolTipBuildings>(buildingBack.gameObject, ("keyLocalizationNotResource", "Tooltip_no_resources"), ("spriteNormal", Sprite("TooltipBack")),
+                ("spriteNoResource", Sprite("NoResourceBack")), ("colorNormal", Color.white), ("colorGreen", Color.green), ("configBuilding", config),
+                ("toolTipContainer", container), ("targetName", Text("TaskTooltipName", buildingBack.transform)), ("parentNormal", buildingBack),
+                ("animationCurveOpen", Linear()), ("animationCurveClose", Linear()));
+        }
+
         // The market sells its goods at a price that falls with each unit sold; the sell-all button shows the prices unit by unit.
         public static void CreateMarket(Transform canvas, Transform prefabs, Resource gold, params (Resource resource, Markert.Markert kind)[] goods)
         {
