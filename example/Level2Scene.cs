@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Achieves;
 using Belmera.Game.Level;
 using Belmera.Game.LevelObject;
@@ -63,6 +64,8 @@ namespace Example
             CreateMarket(canvas, prefabs, gold, (wood, Markert.Markert.Raw));
             CreateGoals(canvas, prefabs);
             CreatePanels(canvas, prefabs, gold);
+            Add<TextCountColonist>(Child("ColonistsIdle", canvas), ("listColonist", new[] { "Colonist1", "Colonist2" }.Select(name => GameObject.Find(name).GetComponent<LevelObject>()).ToList()))
+                .gameObject.AddComponent<TextMeshProUGUI>();
             GameObject popup = Child("AchievementPopup", canvas);
             Child("AchievementAnimation", popup.transform).AddComponent<Animator>();
             Add<AchievesUnloced>(popup, ("icon", Child("AchievementIcon", popup.transform).AddComponent<Image>()),

@@ -16,7 +16,7 @@ using UnityEngine.UI;
 namespace Example
 {
     // The Unity player's part: the scenes with what they hold, frames in real time, what changes on screen printed, and the player's
-    // typed input (a name clicks, over NAME, drag NAME NAME, <KEY>, wait SECONDS, ?, other text is typed; an empty line quits).
+    // typed input (a name clicks, over NAME, drag NAME NAME, drag SLIDER PLACE, <KEY>, wait SECONDS, ?, other text is typed; an empty line quits).
     public static class Program
     {
         private const float CommandPause = 0.5f;
@@ -77,6 +77,7 @@ namespace Example
                 }
                 if (lines.IsCompleted)
                 {
+                    UnityHost.Quit();
                     return UnityHost.Errors.Count == 0 ? 0 : 1;
                 }
                 if (lines.TryTake(out string command))
@@ -91,7 +92,13 @@ namespace Example
         {
             Thread.Sleep(Math.Max(0, (int)(_frame++ * 1000f / 60f - Clock.ElapsedMilliseconds)));
             UnityHost.Frame();
-            foreach (IGrouping<string, string> state in Describe().GroupBy(pair => pair.Key, pair => pair.Value))
+            List<IGrouping<string, string>> states = Describe().GroupBy(pair => pair.Key, pair => pair.Value).ToList();
+            foreach (string hidden in Shown.Keys.Where(key => key.StartsWith("sprite ") && states.All(state => state.Key != key)).ToList())
+            {
+                Shown.Remove(hidden);
+                Console.WriteLine($"{Time.time:F2}s {hidden}: hidden");
+            }
+            foreach (IGrouping<string, string> state in states)
             {
                 string value = string.Join("; ", state.OrderBy(text => text));
                 if (!Shown.TryGetValue(state.Key, out string shown) || shown != value)
@@ -142,6 +149,12 @@ namespace Example
                 UnityHost.SetMousePosition(ScreenPoint(to));
                 Frame();
                 UnityHost.ReleaseMouseButton(0);
+            }
+            else if (words[0] == "drag" && words.Length == 2 && words[1].Split(' ') is string[] along && along.Length == 2 &&
+                float.TryParse(along[1], out float place) && Find(along[0])?.GetComponent<Slider>() is Slider slider)
+            {
+                Rect rect = ((RectTransform)slider.transform).rect;
+                UnityHost.Drag(slider.gameObject, slider.transform.position + new Vector3(rect.x + place * rect.width, 0f, 0f));
             }
             else if (Find(command) is GameObject clicked && IsClickable(clicked.transform))
             {
@@ -215,6 +228,11 @@ namespace Example
                 yield return Pair("image " + images.Key, string.Join(" ", images.Select(image => image.sprite == null ? $"{image.fillAmount:P0}" :
                     string.IsNullOrEmpty(image.sprite.name) ? $"{image.sprite.texture.width}x{image.sprite.texture.height}" : image.sprite.name)));
             }
+            foreach (IGrouping<string, SpriteRenderer> renderers in Visible<SpriteRenderer>().Where(renderer => renderer.sprite != null).GroupBy(renderer => renderer.name))
+            {
+                yield return Pair("sprite " + renderers.Key, string.Join(" ", renderers.GroupBy(renderer => renderer.sprite.name)
+                    .Select(sprites => sprites.Key + (sprites.Count() > 1 ? " x" + sprites.Count() : ""))));
+            }
             foreach (IGrouping<string, TMP_Text> texts in Visible<TMP_Text>().GroupBy(text => text.transform.parent?.name + "/" + text.name))
             {
                 yield return Pair("text " + texts.Key, string.Join(" ", texts.Select(text => text.text.Trim())));
@@ -238,10 +256,11 @@ namespace Example
                 yield return Pair("camera", $"at ({camera.x:F0}, {camera.y:F0})");
             }
             foreach (Animator animator in Visible<Animator>().Where(animator => UnityHost.GetField<string>(animator, "_stateName") != null ||
-                UnityHost.GetField<Dictionary<int, int>>(animator, "_integers").Count > 0))
+                UnityHost.GetField<Dictionary<int, int>>(animator, "_integers").Count > 0 || UnityHost.GetField<Dictionary<int, float>>(animator, "_floats").Count > 0))
             {
                 yield return Pair("animator " + animator.name, string.Join(" ", new[] { UnityHost.GetField<string>(animator, "_stateName") }
-                    .Concat(UnityHost.GetField<Dictionary<int, int>>(animator, "_integers").Values.Select(value => value.ToString())).Where(value => value != null)));
+                    .Concat(UnityHost.GetField<Dictionary<int, int>>(animator, "_integers").Values.Select(value => value.ToString()))
+                    .Concat(UnityHost.GetField<Dictionary<int, float>>(animator, "_floats").Values.Select(value => value.ToString("F2"))).Where(value => value != null)));
             }
             AudioManager audioManager = UnityEngine.Object.FindObjectOfType<AudioManager>();
             if (audioManager != null)

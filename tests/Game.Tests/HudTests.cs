@@ -61,6 +61,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "Sugar", "Gold" }, Sprites("LowIcon"));
 
             ChopAndHarvest();
+            _level.ModifyResourceCount(_level.LevelConfig.OnLevelResources[0].Resource, -1);
             Assert.True(UnityHost.RunUntil(() => Sprites("LowResource").Concat(Sprites("HighResource")).Count(s => s == "Low") == 2, 2f));
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("Coin(Clone)") != null, 6f));
             Assert.Contains("0", Texts("HighCount"));
@@ -121,7 +122,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J39_PauseStopsTheLevelTheTutorialSwitchAsksToRestartAndExitLeadsToTheMap()
+        public void J39_PauseStopsTheLevelTheTutorialSwitchRestartsItPlayableAndExitLeadsToTheMap()
         {
             StartLevel();
             Click("PauseButton");
@@ -138,6 +139,10 @@ namespace Game.Tests
             Click("RestartLevel");
             Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow?.name == "Briefing", 2f));
             Click("BriefingGo");
+            _level = GameLevel.Instance;
+            Assert.True(UnityHost.RunUntil(() => Count("Colonist") == 2, 6f));
+            ClickOn("Sawmill");
+            Assert.True(UnityHost.RunUntil(() => Count("Wood") == 5, 10f));
             Click("PauseButton");
             Click("PauseExit");
             Click("ExitToMap");

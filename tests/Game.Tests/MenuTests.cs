@@ -173,6 +173,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J24_TheWalkthroughOpenedAgainListsItsLevels()
+        {
+            StartGame();
+            Click("WalkthroughButton");
+            Key(KeyCode.Escape);
+            Click("WalkthroughButton");
+            Assert.Equal("Level 2", GameObject.Find("GuideLevel2").GetComponentInChildren<TextMeshProUGUI>().text);
+        }
+
+        [Fact]
         public void J25_SettingsChangeAndSaveTheProfileAndDiscardRestoresThem()
         {
             StartGame();
@@ -196,6 +206,30 @@ namespace Game.Tests
             Assert.Equal("normal", UnityHost.CursorTexture.name);
             Assert.True(Screen.fullScreen);
             Assert.Null(Shown);
+        }
+
+        [Fact]
+        public void J25_TheSavedVolumesAreInForceAfterARestart()
+        {
+            StartGame();
+            Click("SettingsButton");
+            Assert.True(UnityHost.Drag(GameObject.Find("MusicVolume"), new Vector3(-25f, 0f, 0f)));
+            Click("CloseOptions");
+            Restart();
+            StartGame();
+            Assert.Equal(0.25f, AudioManager.Instance.GetComponent<AudioSource>().volume);
+        }
+
+        [Fact]
+        public void J21_TheComicsSeenAreKeptAcrossAQuit()
+        {
+            StartGame();
+            Click("Play");
+            UnityHost.Quit();
+            Restart();
+            StartGame();
+            Click("Play");
+            Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelMap, 1f));
         }
 
         [Fact]
