@@ -163,6 +163,21 @@ namespace Game.Tests
             Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelMap, 2f));
         }
 
+        [Fact]
+        public void J40_J47_TheExpeditionsWinMenuShowsItsTitleAndRestartsIt()
+        {
+            StartGame();
+            SwitchTo(Scenes.Expedition1);
+            Click("BriefingGo");
+            Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow?.name == "WinMenu", 40f));
+            Assert.Equal("Expedition 1", Text("WinTitle"));
+            Click("WinRestart");
+            Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow?.name == "Briefing", 2f));
+            Click("BriefingGo");
+            ClickOn("Ruins");
+            Assert.True(UnityHost.RunUntil(() => Text("GoldCount") == "10", 10f));
+        }
+
         private static void SceneSwitcher(string sceneName) => Belmera.Common.SceneManagement.SceneSwitcher.Instance.SwitchScene(sceneName);
     }
 }
