@@ -27,7 +27,7 @@ namespace Example
             new GameObject("EventSystem").AddComponent<EventSystem>();
             Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
             GameObject reader = Child("ComicsReader", canvas);
-            Child("ComicsText", reader.transform).AddComponent<TextMeshProUGUI>();
+            Text("ComicsText", reader.transform);
             ExitToScenePanel exit = Add<ExitToScenePanel>(Child("ExitToMap", canvas), ("sceneLoading", Scene(Scenes.LevelMap)), ("curveOpen", Linear()), ("curveClose", Linear()));
             Add<ExitToScenePanel>(exit.gameObject, ("_window", Child("ExitToMapPanel", exit.transform)));
             DialogManager manager = reader.AddComponent<DialogManager>();

@@ -57,7 +57,7 @@ namespace Example
             Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
             GameObject indicator = Child("GoldIndicator", canvas);
             Add<ResourceIndicatorExpedition>(indicator, ("resource", gold), ("curve", Linear()), ("imageIcon", Child("GoldIcon", indicator.transform).AddComponent<Image>()),
-                ("textCountResource", Child("GoldCount", indicator.transform).AddComponent<TextMeshProUGUI>()));
+                ("textCountResource", Text("GoldCount", indicator.transform)));
             Image time = Child("ExpeditionTime", canvas).AddComponent<Image>();
             Add<TimeExpedition>(time.gameObject, ("progressBar", time));
             CreateWinMenu(canvas, gold);
@@ -70,8 +70,8 @@ namespace Example
             GameObject menu = Child("WinMenu", canvas);
             Transform panel = Child("WinMenuPanel", menu.transform).transform;
             Add<WinMenuExpedition>(menu, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()),
-                ("textNamePanel", Child("WinTitle", panel).AddComponent<TextMeshProUGUI>()), ("textNamePanelShad", Child("WinTitleShadow", panel).AddComponent<TextMeshProUGUI>()),
-                ("textCountGold", Child("WinGold", panel).AddComponent<TextMeshProUGUI>()), ("resourceGold", gold), ("allGold", Resource("allGold", true)),
+                ("textNamePanel", Text("WinTitle", panel)), ("textNamePanelShad", Text("WinTitleShadow", panel)),
+                ("textCountGold", Text("WinGold", panel)), ("resourceGold", gold), ("allGold", Resource("allGold", true)),
                 ("achievesGold", Resource("achievesGold", true)), ("buttonRestart", Button("WinRestart", panel, () => { })));
             ExitToScenePanel exit = Add<ExitToScenePanel>(Child("ExitToMap", canvas), ("sceneLoading", Scene(Scenes.LevelMap)), ("curveOpen", Linear()),
                 ("curveClose", Linear()));

@@ -117,8 +117,6 @@ namespace Example
         private static WorkerComponentTrigger WorkerTrigger(WorkerComponentEventType eventType) =>
             Trigger<WorkerComponentTrigger>(eventType, TriggerWithLevelObjectType.TriggerOwner);
 
-        private static TagCollection Tags(params string[] tags) => Data<TagCollection>(("_tags", tags.ToList()));
-
         // A colonist: idle, running to and working at its task, fleeing to the camp when scared, or hexed, which befalls those on a task when a replanting of the
         // cursed cane is ordered; it works only when idle or on a task.
         private static LevelObject CreateColonist(WorkerResource colonist, Task replant)
@@ -151,39 +149,6 @@ namespace Example
             Add<CheckToFear_Colonist>(prefab, ("nameState", "Run_To_Base_Fear"), ("imageIconFear", fear));
             fearIcon.SetActive(false);
             return levelObject;
-        }
-
-        // An inactive level object tagged with its name, with a box collider, a work point at the given height below it and, if a state
-        // has one task, the click that queues it.
-        private static LevelObject Building(string name, Vector2 position, float pointY, string currentState, params LevelObjectState[] states)
-        {
-            GameObject gameObject = Inactive(name, position);
-            LevelObject levelObject = Object(gameObject, currentState, states);
-            Add<LevelObject>(gameObject, ("_tagCollection", Tags(name)));
-            gameObject.AddComponent<BoxCollider2D>();
-            if (!float.IsNaN(pointY))
-            {
-                Point(gameObject, new Vector2(0, pointY), 0.5f);
-            }
-            if (states.Any(state => state.Tasks.Count == 1))
-            {
-                Add<ContextMenuObject>(gameObject, ("countTask", 2));
-            }
-            return levelObject;
-        }
-
-        // One work state a level object state: a work state works once each time it is entered.
-        private static void Work(LevelObject levelObject, string[] states, float workTime, params ResourceValue[] forWorker) =>
-            Add<WorkComponent>(levelObject.gameObject, ("_componentStates", states.Select(state => ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker,
-                new[] { state }, ("_workTime", workTime), ("_resourceValuesForWorkers", ForWorkers(forWorker)))).ToList()));
-
-        private static GameObject Bar(string name, Transform parent, out Image filling)
-        {
-            GameObject bar = Child(name, parent);
-            bar.AddComponent<Image>().enabled = false;
-            filling = Child(name.Replace("Bar", "Fill"), bar.transform).AddComponent<Image>();
-            filling.enabled = false;
-            return bar;
         }
 
         // The ring of task buttons that opens over a building: the ring image, then the buttons, placed at their points when it opens.
@@ -364,17 +329,6 @@ namespace Example
             Image filling = Child(name + "Fill", button.transform).AddComponent<Image>();
             return Add<T>(button.gameObject, ("bonus", bonuses.ToList()), ("activateBonus", Sprite(name + "Active")), ("filling", filling));
         }
-
-        // The briefing shows the level's title; closing it starts the level.
-        private static void CreateBriefing(Transform canvas)
-        {
-            GameObject window = Child("Briefing", canvas);
-            Transform panel = Child("BriefingPanel", window.transform).transform;
-            Briefing briefing = Add<Briefing>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()),
-                ("textNamePanel", Text("LevelTitle", panel)), ("textNamePanelShad", Text("LevelTitleShadow", panel)));
-            Button("BriefingGo", panel, briefing.Close);
-        }
-    
 
         // The level's goal, chopping wood and harvesting the cane, both wins it and ends it; the stars burn at their times; the top panel's groups, each with
         // alerts that light after two changes in a row past their bounds.

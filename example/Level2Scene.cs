@@ -69,8 +69,8 @@ namespace Example
             GameObject popup = Child("AchievementPopup", canvas);
             Child("AchievementAnimation", popup.transform).AddComponent<Animator>();
             Add<AchievesUnloced>(popup, ("icon", Child("AchievementIcon", popup.transform).AddComponent<Image>()),
-                ("textHeading", Child("AchievementHeading", popup.transform).AddComponent<TextMeshProUGUI>()),
-                ("textDescription", Child("AchievementDescription", popup.transform).AddComponent<TextMeshProUGUI>()));
+                ("textHeading", Text("AchievementHeading", popup.transform)),
+                ("textDescription", Text("AchievementDescription", popup.transform)));
             Add<BaseAchieves>(new GameObject("EnterpriserAchievement"), ("countToCompleteAchieves", 1),
                 ("listResourceAchieves", new List<Resource> { Asset<Resource>("Plantation_tasks") }), ("spriteAchieves", Sprite("EnterpriserTrophy")),
                 ("resourceUnlocked", Asset<Resource>("Achieve_Enterpriser")), ("keyLocalizationHeading", "Achieve_Enterpriser"),
@@ -85,7 +85,7 @@ namespace Example
         {
             GameObject dialogs = Child("Dialogs", canvas);
             GameObject window = Child("DialogWindow", dialogs.transform);
-            Child("DialogText", window.transform).AddComponent<TextMeshProUGUI>();
+            Text("DialogText", window.transform);
             Add<DialogsUI>(dialogs, ("dialogImages", Child("DialogImage", window.transform).AddComponent<Image>()), ("window", window),
                 ("hideButton", Button("DialogNext", window.transform, () => { })), ("curveOpenClose", Linear()));
         }

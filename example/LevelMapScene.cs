@@ -79,14 +79,6 @@ namespace Example
             return prefabs.transform;
         }
 
-        private static GameObject WorldObject(string name, Transform parent, Vector2 position)
-        {
-            GameObject gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent, false);
-            gameObject.transform.localPosition = position;
-            return gameObject;
-        }
-
         private static SpriteRenderer Renderer(string name, Transform parent, bool active = true)
         {
             SpriteRenderer renderer = WorldObject(name, parent, Vector2.zero).AddComponent<SpriteRenderer>();
@@ -108,7 +100,7 @@ namespace Example
             }
             if (level is MapLevel || level is SeaBattleLevel)
             {
-                Add<T>(node, ("textNumber", Child(name + "Number", node.transform).AddComponent<TextMeshProUGUI>()), ("sprite_Designations_Select", Sprite("Select")));
+                Add<T>(node, ("textNumber", Text(name + "Number", node.transform)), ("sprite_Designations_Select", Sprite("Select")));
             }
             if (level is Comics || level is SeaBattleLevel)
             {
@@ -122,7 +114,7 @@ namespace Example
             }
             if (level is SeaBattleLevel)
             {
-                Add<T>(node, ("textResource", Child(name + "Record", node.transform).AddComponent<TextMeshProUGUI>()));
+                Add<T>(node, ("textResource", Text(name + "Record", node.transform)));
             }
             return level;
         }
@@ -137,7 +129,7 @@ namespace Example
             ExpeditionLevel expedition = Node<ExpeditionLevel>("Expedition1", new Vector2(5, 2), "UI_map_expedition", "1", "Resource_Expedition_1", "Resource_Level_1", Scenes.Expedition1);
             Level.LevelGoal goal = Data<Level.LevelGoal>(("_trigger", Asset<ResourceValueTrigger>("Collect", ("_neededCount", 3))));
             Add<ExpeditionLevel>(expedition.gameObject, ("config", Asset<PiratesLevelConfig>("Expedition_1", ("_winConditions", new List<Level.LevelGoal> { goal }))),
-                ("resourceCount", Resource("Expedition_1_Collected")), ("textCount", Child("Expedition1Count", expedition.transform).AddComponent<TextMeshProUGUI>()),
+                ("resourceCount", Resource("Expedition_1_Collected")), ("textCount", Text("Expedition1Count", expedition.transform)),
                 ("sprite_Designations_Select", Sprite("Select")), ("spriteRenderComplete_Designations", Renderer("Expedition1Mark", expedition.transform)),
                 ("spriteRenderComplete_Stand", Renderer("Expedition1Stand", expedition.transform, false)), ("mapChest", chest),
                 ("animator", chest.AddComponent<Animator>()), ("resourceShipUpgrade", Resource("ShipUpgrade")),
@@ -149,22 +141,22 @@ namespace Example
         private static void CreateInterface(Transform canvas, Transform prefabs, List<BaseLevel> levels)
         {
             GameObject panel = Child("LevelPanel", canvas);
-            Add<LevelMapManager>(panel, ("textLevel", Child("SelectedLevel", panel.transform).AddComponent<TextMeshProUGUI>()),
+            Add<LevelMapManager>(panel, ("textLevel", Text("SelectedLevel", panel.transform)),
                 ("buttonStartGame", Child("StartLevel", panel.transform).AddComponent<Button>()));
             Add<ScreenLimiterUI>(Child("ScreenLimiter", canvas));
             GameObject tooltip = Child("MapTooltip", canvas);
             Image tooltipPanel = Child("MapTooltipPanel", tooltip.transform).AddComponent<Image>();
             tooltipPanel.gameObject.SetActive(false);
-            Add<ToolTip_levelMap>(tooltip, ("imageToolTip", tooltipPanel), ("textMesh", Child("MapTooltipText", tooltipPanel.transform).AddComponent<TextMeshProUGUI>()),
+            Add<ToolTip_levelMap>(tooltip, ("imageToolTip", tooltipPanel), ("textMesh", Text("MapTooltipText", tooltipPanel.transform)),
                 ("imageIconHiddenObject", Child("HiddenObjectIcon", tooltipPanel.transform).AddComponent<Image>()),
-                ("textHiddenObject", Child("HiddenObjectText", tooltipPanel.transform).AddComponent<TextMeshProUGUI>()));
+                ("textHiddenObject", Text("HiddenObjectText", tooltipPanel.transform)));
 
             GameObject hud = Child("MapHud", prefabs);
             hud.AddComponent<Canvas>();
             GameObject metaTooltip = Child("MetaTooltip", hud.transform);
             Image metaPanel = Child("MetaTooltipPanel", metaTooltip.transform).AddComponent<Image>();
             metaPanel.gameObject.SetActive(false);
-            Add<ToolTip_MetaMap>(metaTooltip, ("imageToolTip", metaPanel), ("textToolTip", Child("MetaTooltipText", metaPanel.transform).AddComponent<TextMeshProUGUI>()));
+            Add<ToolTip_MetaMap>(metaTooltip, ("imageToolTip", metaPanel), ("textToolTip", Text("MetaTooltipText", metaPanel.transform)));
             GameObject gold = Child("GoldTotal", hud.transform);
             Add<ResourceUpdate>(gold, ("resourcePersisten", Resource("allGold")), ("textMeshPro", gold.AddComponent<TextMeshProUGUI>()));
             Add<Level.ToolTipComponent_UI_MetaMap>(gold, ("nameKey", "UI_total_gold"));
@@ -175,7 +167,7 @@ namespace Example
             Add<UnlocedCollector_lvl>(collectorWindow.gameObject, ("_window", Child("CollectorUnlockedPanel", collectorWindow.transform)));
             Button("CollectorUnlockedOk", UnityHost.GetField<GameObject>(collectorWindow, "_window").transform, collectorWindow.Close);
 
-            Level.ExitToScenePanel exit = MainMenuScene.Window<Level.ExitToScenePanel>("Exit", canvas, out Transform exitPanel, ("sceneLoading", Scene(Scenes.MainMenu)));
+            Level.ExitToScenePanel exit = Window<Level.ExitToScenePanel>("Exit", canvas, out Transform exitPanel, ("sceneLoading", Scene(Scenes.MainMenu)));
             Button("MenuButton", canvas, exit.Show);
             Button("ExitToMenu", exitPanel, exit.LoadingScene);
             Button("ExitCancel", exitPanel, exit.Close);
@@ -224,9 +216,9 @@ namespace Example
             GameObject tooltipPanel = Child("TrophyTooltipPanel", tooltip.transform);
             tooltipPanel.SetActive(false);
             Add<AchievesToolTip>(tooltip, ("imageToolTip", tooltipPanel), ("imageIcon", Child("TrophyIcon", tooltipPanel.transform).AddComponent<Image>()),
-                ("textName", Child("TrophyName", tooltipPanel.transform).AddComponent<TextMeshProUGUI>()),
-                ("textDescription", Child("TrophyDescription", tooltipPanel.transform).AddComponent<TextMeshProUGUI>()),
-                ("textCount", Child("TrophyCount", tooltipPanel.transform).AddComponent<TextMeshProUGUI>()));
+                ("textName", Text("TrophyName", tooltipPanel.transform)),
+                ("textDescription", Text("TrophyDescription", tooltipPanel.transform)),
+                ("textCount", Text("TrophyCount", tooltipPanel.transform)));
 
             GameObject room = WorldObject("TrophyRoom", null, new Vector2(0, -6));
             string[] levels = { "Resource_Level_1", "Resource_Level_2" };

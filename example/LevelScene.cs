@@ -135,6 +135,15 @@ namespace Example
 
         public static TagCollection Tags(params string[] tags) => Data<TagCollection>(("_tags", tags.ToList()));
 
+        public static GameObject Bar(string name, Transform parent, out Image filling)
+        {
+            GameObject bar = Child(name, parent);
+            bar.AddComponent<Image>().enabled = false;
+            filling = Child(name.Replace("Bar", "Fill"), bar.transform).AddComponent<Image>();
+            filling.enabled = false;
+            return bar;
+        }
+
         // The colonists' camp, with the waypoint tagged Base below it that they come home to.
         public static GameObject Camp(Vector2 position)
         {
@@ -149,19 +158,37 @@ namespace Example
         // the task is done the building goes from Idle to Worked or back, where the task can be worked again.
         public static LevelObject Building(string name, Vector2 position, Task task, float workTime, params ResourceValue[] forWorker)
         {
-            GameObject gameObject = Inactive(name, position);
             TaskTrigger done = Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.TriggerOwner, ("_possibleTasks", new List<Task> { task }));
             string[] states = { "Idle", "Worked" };
-            LevelObject building = Object(gameObject, "Idle", states.Select(state => State(state, new List<Task> { task },
+            LevelObject building = Building(name, position, -1.5f, "Idle", states.Select(state => State(state, new List<Task> { task },
                 Transition(done, To(state == "Idle" ? "Worked" : "Idle")))).ToArray());
-            Add<LevelObject>(gameObject, ("_tagCollection", Tags(name)));
-            gameObject.AddComponent<BoxCollider2D>();
-            Point(gameObject, new Vector2(0, -1.5f), 0.5f);
-            Add<ContextMenuObject>(gameObject, ("countTask", 2));
-            Add<WorkComponent>(gameObject, ("_componentStates", states.Select(state => ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker,
-                new[] { state }, ("_workTime", workTime), ("_resourceValuesForWorkers", ForWorkers(forWorker)))).ToList()));
+            Work(building, states, workTime, forWorker);
             return building;
         }
+
+        // An inactive level object tagged with its name, with a box collider, a work point at the given height below it and, if a state
+        // has one task, the click that queues it.
+        public static LevelObject Building(string name, Vector2 position, float pointY, string currentState, params LevelObjectState[] states)
+        {
+            GameObject gameObject = Inactive(name, position);
+            LevelObject levelObject = Object(gameObject, currentState, states);
+            Add<LevelObject>(gameObject, ("_tagCollection", Tags(name)));
+            gameObject.AddComponent<BoxCollider2D>();
+            if (!float.IsNaN(pointY))
+            {
+                Point(gameObject, new Vector2(0, pointY), 0.5f);
+            }
+            if (states.Any(state => state.Tasks.Count == 1))
+            {
+                Add<ContextMenuObject>(gameObject, ("countTask", 2));
+            }
+            return levelObject;
+        }
+
+        // One work state a level object state: a work state works once each time it is entered.
+        public static void Work(LevelObject levelObject, string[] states, float workTime, params ResourceValue[] forWorker) =>
+            Add<WorkComponent>(levelObject.gameObject, ("_componentStates", states.Select(state => ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker,
+                new[] { state }, ("_workTime", workTime), ("_resourceValuesForWorkers", ForWorkers(forWorker)))).ToList()));
 
         // An inactive colonist: idle, running to and working at a task, then idle again or, given a home waypoint's tag, running home first.
         public static LevelObject Colonist(string name, Vector2 position, WorkerResource resource, string homeTag = null)
@@ -195,7 +222,7 @@ namespace Example
             GameObject window = Child("Briefing", canvas);
             Transform panel = Child("BriefingPanel", window.transform).transform;
             Briefing briefing = Add<Briefing>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()),
-                ("textNamePanel", Child("LevelTitle", panel).AddComponent<TMPro.TextMeshProUGUI>()), ("textNamePanelShad", Child("LevelTitleShadow", panel).AddComponent<TMPro.TextMeshProUGUI>()));
+                ("textNamePanel", Text("LevelTitle", panel)), ("textNamePanelShad", Text("LevelTitleShadow", panel)));
             Button("BriefingGo", panel, briefing.Close);
         }
 
@@ -207,8 +234,6 @@ namespace Example
             UnityHost.SetField(trigger, "_targetType", targetType);
             return trigger;
         }
-
-        public static TextMeshProUGUI Text(string name, Transform parent) => Child(name, parent).AddComponent<TextMeshProUGUI>();
 
         public static Button ImageButton(string name, Transform parent, Sprite sprite)
         {
@@ -288,13 +313,6 @@ namespace Example
                 ("imageStrip", Child("PriceLine", prefabs).AddComponent<Image>()), ("textThree", dots));
         }
 
-        public static T Window<T>(string name, Transform canvas, out Transform panel) where T : Window
-        {
-            GameObject window = Child(name, canvas);
-            panel = Child(name + "Panel", window.transform).transform;
-            return Add<T>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()));
-        }
-
         // Pause with the tutorial switch whose change asks to restart, the exit to the map, and the win menu with its stars and confetti.
         public static void CreatePanels(Transform canvas, Transform prefabs, Resource gold)
         {
@@ -335,9 +353,9 @@ namespace Example
         {
             GameObject tutorial = Child("Tutorial", canvas);
             Image down = Child("TutorialDown", tutorial.transform).AddComponent<Image>();
-            Child("TutorialDownText", down.transform).AddComponent<TextMeshProUGUI>();
+            Text("TutorialDownText", down.transform);
             Image up = Child("TutorialUp", tutorial.transform).AddComponent<Image>();
-            Child("TutorialUpText", up.transform).AddComponent<TextMeshProUGUI>();
+            Text("TutorialUpText", up.transform);
             for (int i = 1; i <= 2; i++)
             {
                 GameObject arrow = Child("TutorialArrow" + i, tutorial.transform);

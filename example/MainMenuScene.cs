@@ -71,20 +71,9 @@ namespace Example
 
         private static TextMeshProUGUI Label(Transform parent, string key, string name = "Label")
         {
-            GameObject label = Child(name, parent);
-            TextMeshProUGUI text = label.AddComponent<TextMeshProUGUI>();
-            Add<LocalizedTextMesh>(label, ("_localizationKey", key));
+            TextMeshProUGUI text = Text(name, parent);
+            Add<LocalizedTextMesh>(text.gameObject, ("_localizationKey", key));
             return text;
-        }
-
-        private static TextMeshProUGUI Text(string name, Transform parent) => Child(name, parent).AddComponent<TextMeshProUGUI>();
-
-        public static T Window<T>(string name, Transform parent, out Transform panel, params (string field, object value)[] fields) where T : Window
-        {
-            GameObject window = Child(name, parent);
-            panel = Child(name + "Panel", window.transform).transform;
-            Add<T>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()));
-            return Add<T>(window, fields);
         }
 
         private static NewPlayerWindow CreateNewPlayerWindow(Transform canvas)

@@ -1,5 +1,6 @@
 using Belmera.Game.Resources;
 using Belmera.Utils;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -77,6 +78,24 @@ namespace Example
             Button button = Child(name, parent).AddComponent<Button>();
             button.onClick.AddListener(onClick);
             return button;
+        }
+
+        public static TextMeshProUGUI Text(string name, Transform parent) => Child(name, parent).AddComponent<TextMeshProUGUI>();
+
+        public static T Window<T>(string name, Transform parent, out Transform panel, params (string field, object value)[] fields) where T : Window
+        {
+            GameObject window = Child(name, parent);
+            panel = Child(name + "Panel", window.transform).transform;
+            Add<T>(window, ("_window", panel.gameObject), ("curveOpen", Linear()), ("curveClose", Linear()));
+            return Add<T>(window, fields);
+        }
+
+        public static GameObject WorldObject(string name, Transform parent, Vector2 position)
+        {
+            GameObject gameObject = new GameObject(name);
+            gameObject.transform.SetParent(parent, false);
+            gameObject.transform.localPosition = position;
+            return gameObject;
         }
 
         public static SceneField Scene(string sceneName) => Data<SceneField>(("_sceneName", sceneName));

@@ -17,6 +17,7 @@ using Level.Tutorial;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static Example.LevelScene;
 using static Example.Scenes;
 
 namespace Example
@@ -38,14 +39,16 @@ namespace Example
             camera.AddComponent<Camera>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
             Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
-            _produced = Asset<ResourceValueProducerComponentTrigger>("Produced", ("_eventType", ResourceValueProducerComponentEventType.Produced),
-                ("_targetType", TriggerWithLevelObjectType.TriggerOwner));
+            _produced = Trigger<ResourceValueProducerComponentTrigger>(ResourceValueProducerComponentEventType.Produced, TriggerWithLevelObjectType.TriggerOwner);
 
             Resource hp = Asset<Resource>("Hp"), enemyHp = Asset<Resource>("EnemyHp"), timber = Asset<Resource>("Timber"), crew = Asset<Resource>("Crew");
             Resource record = Asset<Resource>("Resource_SeaBattle_1");
-            WorkerResource sailor = LevelScene.Worker("Sailor");
-            GameObject manager = Inactive("SeaBattleManager"), level = Inactive("Level"), ship = Inactive("PlayerShip"), enemy = Inactive("EnemyShip");
-            Transform prefabs = Inactive("Prefabs").transform;
+            WorkerResource sailor = Worker("Sailor");
+            // Roots are made first, inactive, in the order the scene's unloading destroys them: the manager before the ships, whose last
+            // state events it would otherwise still answer, and the ships before the prefabs they instantiate from.
+            GameObject manager = Inactive("SeaBattleManager", Vector2.zero), level = Inactive("Level", Vector2.zero), ship = Inactive("PlayerShip", new Vector2(-4, -2)),
+                enemy = Inactive("EnemyShip", new Vector2(5, 2));
+            Transform prefabs = Inactive("Prefabs", Vector2.zero).transform;
             Add<PiratesLevel>(level, ("resourceLevel", record), ("_levelConfig", Asset<PiratesLevelConfig>("SeaBattle_1", ("_onLevelResources",
                 new[] { (hp, 100), (enemyHp, 200), (timber, 20), (crew, 10), ((Resource)sailor, 0) }.Select(r => Data<LimitedResourceValue>(("_resource", r.Item1), ("_amount", (float)r.Item2))).ToList()),
                 ("_tutorials", new List<Tutorial> { Data<Tutorial>(("countIndex", 1), ("positionTextPanel", PositionTextPanel.DownButton), ("_text", "Tutorial_battle_hull"),
@@ -53,10 +56,9 @@ namespace Example
                         ("_eventType", ResourceValueEventType.ResourceValueChanged), ("_resourceCount", Data<ValueComparer>(("_comparison", 3), ("_value", 90f)))))) }))));
             level.SetActive(true);
 
-            LevelScene.CreateGraph(new[] { new Vector2(-7.5f, -2), new Vector2(-4, -2), new Vector2(-1, -2), new Vector2(-1, -1), new Vector2(-4, 0), new Vector2(-4, -3.5f) },
+            CreateGraph(new[] { new Vector2(-7.5f, -2), new Vector2(-4, -2), new Vector2(-1, -2), new Vector2(-1, -1), new Vector2(-4, 0), new Vector2(-4, -3.5f) },
                 (0, 1), (1, 2), (2, 3), (1, 4), (1, 5));
-            ship.transform.position = new Vector2(-4, -2);
-            Add<LevelObject>(ship, ("_currentStateName", "Afloat"), ("_states", new List<LevelObjectState> { State("Afloat", Transition(Gone(hp), "Wrecked")), State("Wrecked") }));
+            Add<LevelObject>(ship, ("_currentStateName", "Afloat"), ("_states", new List<LevelObjectState> { State("Afloat", Transition(Gone(hp), To("Wrecked"))), State("Wrecked") }));
             Add<LoseBattleShip>(ship, ("state", "Wrecked"));
             List<GameObject> spawns = new List<GameObject>
             {
@@ -64,12 +66,12 @@ namespace Example
                 Spawn("Deck3", "DeckSpawn", ship.transform, new Vector2(2, 0)), Spawn("Sail", "SailSpawn", ship.transform, new Vector2(0, 2)),
                 Spawn("Hold", "HoldSpawn", ship.transform, new Vector2(0, -1.5f)), Spawn("Board", "BoardSpawn", ship.transform, new Vector2(3, 1))
             };
-            UnityHost.SetField(LevelScene.Point(ship, new Vector2(-3.5f, 0), 0.3f).gameObject, "m_Tag", "Base");
+            UnityHost.SetField(Point(ship, new Vector2(-3.5f, 0), 0.3f).gameObject, "m_Tag", "Base");
             ParticleSystem smoke = WorldObject("CannonSmoke", prefabs, Vector2.zero).AddComponent<ParticleSystem>();
             GameObject cannon = Cannon("Cannon", ship.transform, new Vector2(3, 0.5f), Value(enemyHp, -20), smoke);
             GameObject cannon2 = Cannon("Cannon2", ship.transform, new Vector2(3, -0.5f), Value(enemyHp, -20), smoke);
             cannon2.SetActive(false);
-            LevelObject[] sailors = Enumerable.Range(1, 3).Select(i => LevelScene.Colonist("Sailor" + i, new Vector2(-8 + i * 0.5f, -2), sailor, "Base")).ToArray();
+            LevelObject[] sailors = Enumerable.Range(1, 3).Select(i => Colonist("Sailor" + i, new Vector2(-8 + i * 0.5f, -2), sailor, "Base")).ToArray();
             SpriteRenderer hull = WorldObject("ShipHull", ship.transform, Vector2.zero).AddComponent<SpriteRenderer>();
             ShipUpgrade upgrade = Add<ShipUpgrade>(ship, ("resourceUpgrade", Asset<Resource>("Ship")));
             for (int i = 1; i <= 10; i++)
@@ -83,9 +85,8 @@ namespace Example
             ship.SetActive(true);
             Add<ContextMenu.ContextMenu>(new GameObject("ContextMenu"), ("baseTag", "Base"), ("countTaskNotPath", 0));
 
-            enemy.transform.position = new Vector2(5, 2);
             Add<LevelObject>(enemy, ("_currentStateName", "Idle"),
-                ("_states", new List<LevelObjectState> { State("Idle"), State("RunToPoint", Transition(Gone(enemyHp), "Sunk")), State("Sunk") }));
+                ("_states", new List<LevelObjectState> { State("Idle"), State("RunToPoint", Transition(Gone(enemyHp), To("Sunk"))), State("Sunk") }));
             WorldObject("EnemyGun1", enemy.transform, new Vector2(-1, 0)).AddComponent<Animator>();
             WorldObject("EnemyGun2", enemy.transform, new Vector2(1, 0)).AddComponent<Animator>();
             enemy.AddComponent<ShotEnemy>();
@@ -108,13 +109,13 @@ namespace Example
                 ("fillingHp", Child("PirateHp", pirate.transform).AddComponent<Image>()));
             Task Fix(string name, params TaskCost[] costs)
             {
-                Task task = LevelScene.Task(name, costs.Prepend(LevelScene.Cost(sailor, 1)).ToArray());
+                Task task = Task(name, costs.Prepend(Cost(sailor, 1)).ToArray());
                 UnityHost.SetField(task, "_taskDescription", name);
                 return task;
             }
             _coin = Add<Coin>(WorldObject("Coin", prefabs, Vector2.zero), ("curveScale", Linear()), ("curveMove", Linear()));
             _coin.gameObject.AddComponent<SpriteRenderer>();
-            ActionSeaBattle grapnel = Incident<ActionSeaBattle>("Grapnel", prefabs, EnumActionSeaButtle.Grapnel, "BoardSpawn", null, Fix("Task_cut", LevelScene.Cost(crew, 2)), "Release");
+            ActionSeaBattle grapnel = Incident<ActionSeaBattle>("Grapnel", prefabs, EnumActionSeaButtle.Grapnel, "BoardSpawn", null, Fix("Task_cut", Cost(crew, 2)), "Release");
             Add<FourGeneration>(grapnel.gameObject, ("pointCreatePirate", WorldObject("PirateSpawn", grapnel.transform, new Vector2(0, -2)).transform),
                 ("pointCreateBomb", WorldObject("BombSpawn", grapnel.transform, new Vector2(-2, -2)).transform), ("pirate", pirate.GetComponent<Pirate>()), ("bomb", bomb));
 
@@ -122,15 +123,15 @@ namespace Example
             Add<OneGeneration>(generators, ("listActionSeaButtle", new List<ActionSeaBattle>
             {
                 Incident<ActionSeaBattle>("ShotHole", prefabs, EnumActionSeaButtle.Shot_Hole, "DeckSpawn", Value(hp, -15),
-                    Fix("Task_patch", LevelScene.Cost(crew, 2), LevelScene.Cost(timber, 4)), "Fixed", Value(hp, 10)),
-                Incident<ShipFire>("ShipFire", prefabs, EnumActionSeaButtle.Ship_Fire, "SailSpawn", Value(hp, -5), Fix("Task_douse", LevelScene.Cost(crew, 3)), "Fixed"),
-                Incident<ActionSeaBattle>("Blocage", prefabs, EnumActionSeaButtle.Blocage, "DeckSpawn", Value(crew, -4), Fix("Task_clear_deck", LevelScene.Cost(crew, 1)), "Fixed", Value(timber, 4))
+                    Fix("Task_patch", Cost(crew, 2), Cost(timber, 4)), "Fixed", Value(hp, 10)),
+                Incident<ShipFire>("ShipFire", prefabs, EnumActionSeaButtle.Ship_Fire, "SailSpawn", Value(hp, -5), Fix("Task_douse", Cost(crew, 3)), "Fixed"),
+                Incident<ActionSeaBattle>("Blocage", prefabs, EnumActionSeaButtle.Blocage, "DeckSpawn", Value(crew, -4), Fix("Task_clear_deck", Cost(crew, 1)), "Fixed", Value(timber, 4))
             }));
             Add<TwoGeneration>(generators, ("listActionSeaButtle", new List<ActionSeaBattle>
             {
                 Incident<ActionSeaBattle>("ShipboardHole", prefabs, EnumActionSeaButtle.Shipboard_Hole, "DeckSpawn", Value(hp, -20),
-                    Fix("Task_patch_side", LevelScene.Cost(crew, 3), LevelScene.Cost(timber, 6)), "Fixed", Value(hp, 15)),
-                Incident<ActionSeaBattle>("Flood", prefabs, EnumActionSeaButtle.Flood, "HoldSpawn", Value(hp, -10), Fix("Task_pump", LevelScene.Cost(crew, 3)), "Fixed", Value(hp, 10))
+                    Fix("Task_patch_side", Cost(crew, 3), Cost(timber, 6)), "Fixed", Value(hp, 15)),
+                Incident<ActionSeaBattle>("Flood", prefabs, EnumActionSeaButtle.Flood, "HoldSpawn", Value(hp, -10), Fix("Task_pump", Cost(crew, 3)), "Fixed", Value(hp, 10))
             }));
             Add<ThreeGeneration>(generators, ("listActionSeaButtle", new List<ActionSeaBattle> { grapnel }));
             Add<ParticalWin>(new GameObject("WinFireworks"), ("partical", WorldObject("Fireworks", prefabs, Vector2.zero).AddComponent<ParticleSystem>()));
@@ -145,10 +146,10 @@ namespace Example
             tooltip.gameObject.SetActive(false);
             GameObject row = Child("TooltipRow", prefabs);
             Add<Tooltip>(new GameObject("Tooltips"), ("imageBack", tooltip), ("colorNormal", Color.white), ("colorGreen", Color.green), ("keyLocalizationNotPath", "Tooltip_no_path"),
-                ("keyLocalizationNotResource", "Tooltip_no_resources"), ("toolTipContainer", Add<ToolTipContainer>(row, ("text", Child("TooltipText", row.transform).AddComponent<TextMeshProUGUI>()),
+                ("keyLocalizationNotResource", "Tooltip_no_resources"), ("toolTipContainer", Add<ToolTipContainer>(row, ("text", Text("TooltipText", row.transform)),
                     ("image", Child("TooltipIcon", row.transform).AddComponent<Image>()))));
             Add<ScreenLimiterUI>(Child("ScreenLimiter", canvas));
-            LevelScene.TutorialPanels<TutorialUI_BattleShip_0>(new GameObject("TutorialCanvas", typeof(RectTransform), typeof(Canvas)).transform);
+            TutorialPanels<TutorialUI_BattleShip_0>(new GameObject("TutorialCanvas", typeof(RectTransform), typeof(Canvas)).transform);
             GameObject trophy = WorldObject("BattleShipTrophy", null, new Vector2(8, 4));
             WorldObject("BattleShipTrophyIcon", trophy.transform, Vector2.zero).AddComponent<SpriteRenderer>().sprite = Sprite("BattleShipTrophy");
             Add<BattleShipMeta>(trophy, ("countResource", 1), ("countComplete", 1), ("resourceUnloc", Asset<Resource>("Achieve_BattleShip")),
@@ -174,7 +175,7 @@ namespace Example
             ExitToScenePanel exit = Add<ExitToScenePanel>(Child("ExitToMap", canvas), ("sceneLoading", Scene(Scenes.LevelMap)), ("curveOpen", Linear()), ("curveClose", Linear()));
             Add<ExitToScenePanel>(exit.gameObject, ("_window", Child("ExitToMapPanel", exit.transform)));
             GameObject winWindow = Panel<WinPanel_SeaBattle>("WinPanel", canvas, exit);
-            Add<WinPanel_SeaBattle>(winWindow.transform.parent.gameObject, ("resourceHpPlayer", hp), ("textPercent", Child("WinPercent", winWindow.transform).AddComponent<TextMeshProUGUI>()),
+            Add<WinPanel_SeaBattle>(winWindow.transform.parent.gameObject, ("resourceHpPlayer", hp), ("textPercent", Text("WinPercent", winWindow.transform)),
                 ("restartButton", Child("WinRestart", winWindow.transform).AddComponent<Button>()));
             GameObject loseWindow = Panel<LosePanel_SeaBattle>("LosePanel", canvas, exit);
             Add<LosePanel_SeaBattle>(loseWindow.transform.parent.gameObject, ("buttonRestart", Child("LoseRestart", loseWindow.transform).AddComponent<Button>()));
@@ -192,25 +193,8 @@ namespace Example
         private static T Indicator<T>(string name, Transform canvas, Resource resource, int units) where T : SeaBattle.Indicator
         {
             GameObject indicator = Child(name, canvas);
-            Child(name + "Text", indicator.transform).AddComponent<TextMeshProUGUI>();
+            Text(name + "Text", indicator.transform);
             return Add<T>(indicator, ("filling", Child(name + "Fill", indicator.transform).AddComponent<Image>()), ("countUnits", units), ("resource", resource));
-        }
-
-        private static GameObject WorldObject(string name, Transform parent, Vector2 position)
-        {
-            GameObject gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent, false);
-            gameObject.transform.localPosition = position;
-            return gameObject;
-        }
-
-        // Roots are made first, inactive, in the order the scene's unloading destroys them: the manager before the ships, whose last
-        // state events it would otherwise still answer, and the ships before the prefabs they instantiate from.
-        private static GameObject Inactive(string name)
-        {
-            GameObject gameObject = new GameObject(name);
-            gameObject.SetActive(false);
-            return gameObject;
         }
 
         // A cannon that loads for three seconds, smoking, and fires its shot, which takes the enemy's hull.
@@ -240,50 +224,36 @@ namespace Example
         {
             GameObject incident = WorldObject(name, prefabs, Vector2.zero);
             Add<BoxCollider2D>(incident, ("m_Size", new Vector2(1, 1)));
-            TaskTrigger done = LevelScene.Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.TriggerOwner, ("_possibleTasks", new List<Task> { fix }));
-            LevelScene.Object(incident, "Broken", LevelScene.State("Broken", new List<Task> { fix }, LevelScene.Transition(done, LevelScene.To(fixedState))),
-                LevelScene.State(fixedState, LevelScene.Transition(_produced, LevelScene.To(""))));
-            Add<ResourceValueProducerComponent>(incident, ("_componentStates", new List<ResourceValueProducerComponentState> { LevelScene.ComponentState<ResourceValueProducerComponentState>(
+            TaskTrigger done = Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.TriggerOwner, ("_possibleTasks", new List<Task> { fix }));
+            Object(incident, "Broken", State("Broken", new List<Task> { fix }, Transition(done, To(fixedState))),
+                State(fixedState, Transition(_produced, To(""))));
+            Add<ResourceValueProducerComponent>(incident, ("_componentStates", new List<ResourceValueProducerComponentState> { ComponentState<ResourceValueProducerComponentState>(
                 BaseProducerComponentStateType.OneTimeProducing, new[] { fixedState }, ("_time", 0.5f), ("_resourceValues", new List<ResourceValue>())) }));
-            LevelScene.Point(incident, Vector2.zero, 0.3f);
+            Point(incident, Vector2.zero, 0.3f);
             Add<ContextMenuObject>(incident, ("countTask", 2));
-            Add<WorkComponent>(incident, ("_componentStates", new List<WorkComponentState> { LevelScene.ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker,
-                new[] { "Broken" }, ("_workTime", 2f), ("_resourceValuesForWorkers", LevelScene.ForWorkers(gain))) }));
-            GameObject bar = Child(name + "Bar", incident.transform);
-            bar.AddComponent<Image>().enabled = false;
-            Image filling = Child(name + "Fill", bar.transform).AddComponent<Image>();
-            filling.enabled = false;
-            Add<WorkProgreeBarFilling>(bar, ("isBattleShip", true), ("filling", filling),
+            Add<WorkComponent>(incident, ("_componentStates", new List<WorkComponentState> { ComponentState<WorkComponentState>(WorkStateType.WorkStartsWithOneWorker,
+                new[] { "Broken" }, ("_workTime", 2f), ("_resourceValuesForWorkers", ForWorkers(gain))) }));
+            Add<WorkProgreeBarFilling>(Bar(name + "Bar", incident.transform, out Image filling), ("isBattleShip", true), ("filling", filling),
                 ("flyResource", Add<FlyResource>(incident, ("coinPrefab", _coin), ("moveTime", 0.5f), ("getRadiusTime", 0.2f))));
             return Add<T>(incident, ("tagSpawnAction", spawnTag), ("enumActionSeaButtle", kind), ("resourceValue", damage ?? Data<ResourceValue>()));
         }
 
-        private static ResourceValue Value(Resource resource, float amount) => Data<ResourceValue>(("_resource", resource), ("_amount", amount));
-
-        private static LevelObjectStatesList States(params string[] names) => Data<LevelObjectStatesList>(("_levelObjectStateNames", names.ToList()));
-
-        private static LevelObjectState State(string name, params TriggeredStateTransition[] transitions) =>
-            Data<LevelObjectState>(("_name", name), ("_stateTransitions", transitions.ToList()));
-
-        private static TriggeredStateTransition Transition(Belmera.Common.Triggers.BaseTrigger trigger, string target) =>
-            Data<TriggeredStateTransition>(("_trigger", trigger), ("_states", new List<StateTransitionDescription> { Data<StateTransitionDescription>(("_targetStateName", target)) }));
-
         private static ResourceValueTrigger Gone(Resource resource) => Asset<ResourceValueTrigger>(resource.name + "Gone", ("_resource", resource),
             ("_eventType", ResourceValueEventType.ResourceValueChanged), ("_resourceCount", Data<ValueComparer>(("_comparison", 3), ("_value", 0f))));
 
-        private static LevelObjectStateTrigger Reached(string state) => Asset<LevelObjectStateTrigger>(state, ("_eventType", LevelObjectEventType.StateChanged),
-            ("_targetType", TriggerWithLevelObjectType.Any), ("_targetLevelObjectState", States(state)));
+        private static LevelObjectStateTrigger Reached(string state) =>
+            Trigger<LevelObjectStateTrigger>(LevelObjectEventType.StateChanged, TriggerWithLevelObjectType.Any, ("_targetLevelObjectState", StatesList(state)));
 
         // A level object whose states with seconds last that long (a one-time producer), give their resources, then turn into the next ("" destroys it).
         private static void Timed(GameObject owner, string first, params (string state, float seconds, string next, ResourceValue value)[] stages)
         {
             Add<LevelObject>(owner, ("_currentStateName", first),
-                ("_states", stages.Select(stage => stage.seconds > 0 ? State(stage.state, Transition(_produced, stage.next)) : State(stage.state)).ToList()));
+                ("_states", stages.Select(stage => stage.seconds > 0 ? State(stage.state, Transition(_produced, To(stage.next))) : State(stage.state)).ToList()));
             if (stages.Any(stage => stage.seconds > 0))
             {
                 Add<ResourceValueProducerComponent>(owner, ("_componentStates", stages.Where(stage => stage.seconds > 0).Select(stage =>
-                    Data<ResourceValueProducerComponentState>(("_levelObjectStatesList", States(stage.state)), ("_stateType", BaseProducerComponentStateType.OneTimeProducing),
-                        ("_time", stage.seconds), ("_resourceValues", stage.value == null ? new List<ResourceValue>() : new List<ResourceValue> { stage.value }))).ToList()));
+                    ComponentState<ResourceValueProducerComponentState>(BaseProducerComponentStateType.OneTimeProducing, new[] { stage.state }, ("_time", stage.seconds),
+                         ("_resourceValues", stage.value == null ? new List<ResourceValue>() : new List<ResourceValue> { stage.value }))).ToList()));
             }
         }
     }
