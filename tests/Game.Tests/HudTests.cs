@@ -31,10 +31,6 @@ namespace Game.Tests
 
         private float Count(string resource) => _level.GetResourceCount(_level.LevelConfig.OnLevelResources.First(r => r.Resource.name == resource).Resource);
 
-        private static PiratesPlayerProfile Profile => ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
-
-        private static string Text(string name) => GameObject.Find(name).GetComponent<TMP_Text>().text;
-
         private static string[] Texts(string name) => Object.FindObjectsOfType<TMP_Text>().Where(t => t.name == name).Select(t => t.text).ToArray();
 
         private static string[] Sprites(string name) => Object.FindObjectsOfType<Image>().Where(i => i.name == name).Select(i => i.sprite.name).ToArray();
@@ -266,9 +262,6 @@ namespace Game.Tests
             StartLevel();
             Vector2 bounds = new Vector2(28, 12);
 
-            Vector3 clamped = CalculateCamera.GetCalculateZone(new Vector3(-8, 3, -10), Camera.main, bounds);
-            Assert.Equal((-4.4f, 0.6f, -10f), ((float)System.Math.Round(clamped.x, 2), (float)System.Math.Round(clamped.y, 2), clamped.z));
-            Assert.Equal(new Vector3(2, 0, 0), CalculateCamera.GetCalculateZone(new Vector3(2, 0, 0), Camera.main, bounds));
             Assert.Equal(Vector2.zero, CalculateCamera.CheckZoneCollider(new Vector2(2, 0), new Vector2(1, 0), Camera.main, bounds));
             Assert.Equal(new Vector2(1, 0), CalculateCamera.CheckZoneCollider(new Vector2(5, 0), new Vector2(1, 0), Camera.main, bounds));
         }

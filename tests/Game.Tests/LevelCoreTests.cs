@@ -200,10 +200,8 @@ namespace Game.Tests
             return events;
         }
 
-        private static TagCollection LevelObjectTags(params string[] tags) => Data<TagCollection>(("_tags", tags.ToList()));
-
         private static LevelObjectTrigger AnimationEndTrigger(TriggerWithLevelObjectType targetType, params string[] tags) =>
-            Trigger<LevelObjectTrigger>(LevelObjectEventType.AnimationEnd, targetType, ("_targetTags", LevelObjectTags(tags)));
+            Trigger<LevelObjectTrigger>(LevelObjectEventType.AnimationEnd, targetType, ("_targetTags", Tags(tags)));
 
         private static TriggeredStateTransition OnOwnAnimationEnd(string targetState, Vector3 offset = default, GameObject prefab = null) =>
             Transition(AnimationEndTrigger(TriggerWithLevelObjectType.TriggerOwner), To(targetState, offset, prefab));
@@ -212,7 +210,7 @@ namespace Game.Tests
         {
             GameObject gameObject = Inactive(name, position);
             LevelObject levelObject = Object(gameObject, currentState, states);
-            UnityHost.SetField(levelObject, "_tagCollection", LevelObjectTags(tags));
+            UnityHost.SetField(levelObject, "_tagCollection", Tags(tags));
             gameObject.SetActive(true);
             return levelObject;
         }
@@ -290,7 +288,7 @@ namespace Game.Tests
         public void AnOnExitStateTriggerFiresWhenATaggedObjectLeavesThoseStates()
         {
             LevelObjectStateTrigger trigger = Trigger<LevelObjectStateTrigger>(LevelObjectEventType.StateChanged, TriggerWithLevelObjectType.LevelObjectWithTags,
-                ("_targetTags", LevelObjectTags("House")), ("_targetLevelObjectState", StatesList("Burning")), ("_onExitFromThatStates", true));
+                ("_targetTags", Tags("House")), ("_targetLevelObjectState", StatesList("Burning")), ("_onExitFromThatStates", true));
             LevelObject watcher = CreateStatedObject("Watcher", Vector2.zero, new string[0], "Worried", State("Worried", Transition(trigger, To("Relieved"))), State("Relieved"));
             LevelObject shed = CreateStatedObject("Shed", Vector2.zero, new[] { "Shed" }, "Idle",
                 State("Idle", OnOwnAnimationEnd("Burning")), State("Burning", OnOwnAnimationEnd("Ashes")), State("Ashes"));
@@ -420,7 +418,7 @@ namespace Game.Tests
         {
             GameObject gameObject = Inactive(name, Vector2.zero);
             LevelObject levelObject = Object(gameObject, "Work", State("Work"));
-            UnityHost.SetField(levelObject, "_tagCollection", LevelObjectTags(name));
+            UnityHost.SetField(levelObject, "_tagCollection", Tags(name));
             Add<ResourceValueProducerComponent>(gameObject, ("_componentStates", new List<ResourceValueProducerComponentState>
             {
                 ComponentState<ResourceValueProducerComponentState>(BaseProducerComponentStateType.Continuous, new[] { "Work" },
@@ -514,8 +512,6 @@ namespace Game.Tests
             _level = CreateLevel(Limited(_gold, gold, 1000), Limited(_wood, 20, 1000));
             CreateGraph(new[] { new Vector2(0, 0), new Vector2(0, 10), new Vector2(10, 10), new Vector2(10, 0) }, (0, 1), (1, 2), (2, 3));
         }
-
-        private static TagCollection Tags(params string[] tags) => Data<TagCollection>(("_tags", tags.ToList()));
 
         private static (string, object) RunSpeed(float speed) =>
             ("_speedParameters", new List<RunnerComponentStateSpeedParameter> { Data<RunnerComponentStateSpeedParameter>(("_speed", speed)) });
@@ -1069,7 +1065,7 @@ namespace Game.Tests
         {
             _level = CreateLevel(Limited(_gold, 0, 1000));
             Resource pearls = Resource("Pearls", true);
-            PiratesPlayerProfile profile = ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
+            PiratesPlayerProfile profile = Profile;
             profile.SavePersistentResourceCount("Pearls", 5);
 
             Assert.Equal(5, _level.GetResourceCount(pearls));
@@ -1199,7 +1195,7 @@ namespace Game.Tests
             GameObject market = new GameObject("Market");
             Add<Markert.MarketManager>(market, ("_window", new GameObject("MarketPanel")), ("buttonMarket", new GameObject("MarketButton").AddComponent<Button>()));
             Add<ParticalWin>(new GameObject("ParticalWin"), ("partical", new GameObject("WinParticles").AddComponent<ParticleSystem>()));
-            PiratesPlayerProfile profile = ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
+            PiratesPlayerProfile profile = Profile;
             profile.SavePersistentResourceCount("Level1", 1);
             profile.SavePersistentResourceCount("AllGold", 500);
             profile.SavePersistentResourceCount("GoldAchieves", 200);

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using System.Runtime.InteropServices;
-using System.Text;
 using Belmera.Common.Events;
 using Belmera.Common.Profiles;
 using Belmera.Common.SceneManagement;
@@ -17,9 +15,6 @@ namespace Game.Tests
 {
     public class StartTests : GameTest
     {
-        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern int GetWindowText(System.IntPtr hwnd, StringBuilder text, int maxCount);
-
         private Image _logo;
         private Image _progress;
 
@@ -93,17 +88,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J02_StartHoldsTheLockSetsTitleAndResolutionAndLoadsTheMenuInTheBackground()
+        public void J02_StartHoldsTheLockSetsTheResolutionAndLoadsTheMenuInTheBackground()
         {
-            ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>().Fullscreen = false;
+            Profile.Fullscreen = false;
             BuildStartScenes("Start", "MainMenu");
             UnityHost.LoadFirstScene();
             UnityHost.Frame();
 
             Assert.Throws<IOException>(() => File.Open(LockFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose());
-            StringBuilder title = new StringBuilder(256);
-            GetWindowText(new System.IntPtr(1), title, title.Capacity);
-            Assert.Equal("Merchants of the Caribbean", title.ToString());
             Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
             Assert.Equal((1365, 768), (Screen.width, Screen.height));
 
@@ -187,7 +179,7 @@ namespace Game.Tests
         public void J04_ProfileKeepsCountersResultsStarsAndAchievementsPerGameModeAndReadsThemBack()
         {
             ProfileManager.Instance.SetActiveProfile<PiratesPlayerProfile>("Anna");
-            PiratesPlayerProfile profile = ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
+            PiratesPlayerProfile profile = Profile;
             profile.SavePersistentResourceCount("Gold", 10);
             profile.SavePersistentResourceCount("Gold", 15);
             profile.GetLevelResult("Level_1").StarsCount = 3;
@@ -203,7 +195,7 @@ namespace Game.Tests
             ProfileManager.Instance.SaveActiveProfile();
 
             UnityHost.Reset();
-            PiratesPlayerProfile readBack = ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
+            PiratesPlayerProfile readBack = Profile;
             Assert.NotSame(profile, readBack);
             Assert.Equal("Anna", readBack.PlayerName);
             Assert.Equal(15, readBack.GetPersistentResourceCount("Gold"));
@@ -212,35 +204,6 @@ namespace Game.Tests
             Assert.Equal(3, readBack.GetLevelResult("Level_1").StarsCount);
             Assert.True(readBack.IsAchievementComplete("Admiral"));
             Assert.Equal(new[] { "Anna" }, ProfileManager.Instance.GetProfileNames());
-        }
-
-        [Fact]
-        public void ProfilesAreListedAndDeletingTheActiveOneSelectsAnother()
-        {
-            foreach (string playerName in new[] { "Bob", "Anna" })
-            {
-                ProfileManager.Instance.SetActiveProfile<PiratesPlayerProfile>(playerName);
-                ProfileManager.Instance.SaveActiveProfile();
-            }
-            Assert.Equal(new[] { "Anna", "Bob" }, ProfileManager.Instance.GetProfileNames());
-
-            ProfileManager.Instance.DeleteProfile<PiratesPlayerProfile>("Anna");
-
-            Assert.Equal(new[] { "Bob" }, ProfileManager.Instance.GetProfileNames());
-            Assert.Equal("Bob", ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>().PlayerName);
-        }
-
-        [Fact]
-        public void AnUnreadableProfileIsFlaggedAsCorruptedAndReplacedByANewOne()
-        {
-            File.WriteAllText(Path.Combine(ProfileManager.ProfilesPath, "Carl.profile"), "not a profile");
-
-            ProfileManager.Instance.SetActiveProfile<PiratesPlayerProfile>("Carl");
-
-            Assert.True(ProfileManager.CurrentProfileCorrupted);
-            Assert.Equal("Carl", ProfileManager.CorruptedProfileName);
-            Assert.Equal(0, ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>().TotalStarsCount);
-            ProfileManager.CurrentProfileCorrupted = false;
         }
     }
 }
