@@ -1,9 +1,8 @@
-/* Stand-in for the three user32.dll functions that ScreenSizeManager calls: one window, whose title is kept (GetWindowText gives it back) and written to standard output. */
+/* Stand-in for the three user32.dll functions that ScreenSizeManager calls: one window, whose title is written to standard output. */
 #include <stdint.h>
 #include <stdio.h>
 
 static char window_title[1024];
-static uint16_t window_title_utf16[1024];
 
 void *FindWindow(const char *class_name, const char *window_name)
 {
@@ -15,15 +14,8 @@ void *FindWindow(const char *class_name, const char *window_name)
 int SetWindowText(void *hwnd, const uint16_t *text)
 {
     size_t length = 0;
-    size_t length_utf16 = 0;
     if (hwnd != (void *)1)
         return 0;
-    while (text[length_utf16] && length_utf16 + 1 < sizeof(window_title_utf16) / sizeof(uint16_t))
-    {
-        window_title_utf16[length_utf16] = text[length_utf16];
-        length_utf16++;
-    }
-    window_title_utf16[length_utf16] = 0;
     for (; *text && length + 4 < sizeof(window_title); text++)
     {
         uint32_t c = *text;
@@ -68,18 +60,4 @@ int SetWindowPos(void *hwnd, int insert_after, int x, int y, int cx, int cy, int
     (void)cy;
     (void)flags;
     return hwnd == (void *)1;
-}
-
-int GetWindowText(void *hwnd, uint16_t *buffer, int max_count)
-{
-    int length = 0;
-    if (hwnd != (void *)1 || max_count <= 0)
-        return 0;
-    while (window_title_utf16[length] && length + 1 < max_count)
-    {
-        buffer[length] = window_title_utf16[length];
-        length++;
-    }
-    buffer[length] = 0;
-    return length;
 }

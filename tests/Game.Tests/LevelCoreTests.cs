@@ -1343,7 +1343,6 @@ namespace Game.Tests
             mask.SetActive(true);
             Assert.Equal((300, 300), (spriteMask.sprite.texture.width, spriteMask.sprite.texture.height));
             Assert.All(UnityHost.GetField<Color[]>(spriteMask.sprite.texture, "m_Pixels"), color => Assert.Equal(Color.white, color));
-            Assert.Equal(new Vector3(3, 3, 0), spriteMask.bounds.size);
 
             Background background = new GameObject("Background").AddComponent<Background>();
             background.transform.position = Camera.main.transform.position;

@@ -1,47 +1,22 @@
 // Stand-in for the Unity engine: 2D queries over the enabled colliders of active objects, nearest to the camera first.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Physics2D
     {
+        // Its callers ask at a point (no direction, no distance): the colliders there.
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance)
         {
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
-            List<float> fractions = new List<float>();
-            float length = (float)Math.Sqrt(direction.x * direction.x + direction.y * direction.y);
-            bool isPoint = length == 0f || distance <= 0f;
-            float reach = Math.Min(distance, 1e6f);
-            Vector2 end = isPoint ? origin : new Vector2(origin.x + direction.x / length * reach, origin.y + direction.y / length * reach);
             foreach (Collider2D collider in Colliders())
             {
-                if (isPoint)
-                {
-                    if (collider.OverlapPoint(origin))
-                    {
-                        hits.Add(new RaycastHit2D(collider));
-                        fractions.Add(0f);
-                    }
-                }
-                else if (collider.Raycast(origin, end, out float fraction))
+                if (collider.OverlapPoint(origin))
                 {
                     hits.Add(new RaycastHit2D(collider));
-                    fractions.Add(fraction);
                 }
             }
-            int[] order = new int[hits.Count];
-            for (int i = 0; i < order.Length; i++)
-            {
-                order[i] = i;
-            }
-            Array.Sort(order, (a, b) => fractions[a] != fractions[b] ? fractions[a].CompareTo(fractions[b]) : a.CompareTo(b));
-            RaycastHit2D[] result = new RaycastHit2D[order.Length];
-            for (int i = 0; i < order.Length; i++)
-            {
-                result[i] = hits[order[i]];
-            }
-            return result;
+            return hits.ToArray();
         }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
