@@ -28,10 +28,7 @@ namespace Example
         {
             Resources.Clear();
             Transform prefabs = Prefabs();
-            GameObject camera = new GameObject("Main Camera");
-            UnityHost.SetField(camera, "m_Tag", "MainCamera");
-            camera.transform.position = new Vector3(0, 0, -10);
-            camera.AddComponent<Camera>();
+            GameObject camera = MainCamera(-10);
             Add<ToMoveCamera>(camera, ("isMapLevel", true), ("percentScreen", 0.02f), ("speedMove", 4f), ("moveToBaseCurve", Linear()));
             new GameObject("EventSystem").AddComponent<EventSystem>();
             Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;

@@ -49,9 +49,7 @@ namespace Example
 
         public static PiratesLevel CreateLevel(PiratesLevelConfig config)
         {
-            GameObject camera = new GameObject("Main Camera");
-            UnityHost.SetField(camera, "m_Tag", "MainCamera");
-            camera.AddComponent<Camera>();
+            MainCamera(0);
             new GameObject("EventSystem").AddComponent<EventSystem>();
             GameObject level = Inactive("Level", Vector2.zero);
             PiratesLevel piratesLevel = Add<PiratesLevel>(level, ("_levelConfig", config));

@@ -10,10 +10,7 @@ namespace Example
     {
         public static void Populate()
         {
-            GameObject camera = new GameObject("Main Camera");
-            UnityHost.SetField(camera, "m_Tag", "MainCamera");
-            camera.transform.position = new Vector3(0, 0, -10);
-            camera.AddComponent<Camera>();
+            MainCamera(-10);
             GameObject controller = new GameObject("Mosaic");
             controller.AddComponent<MosaicController>();
             GameObject board = new GameObject("MosaicBoard");

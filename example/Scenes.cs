@@ -98,6 +98,15 @@ namespace Example
             return gameObject;
         }
 
+        public static GameObject MainCamera(float z)
+        {
+            GameObject camera = new GameObject("Main Camera");
+            UnityHost.SetField(camera, "m_Tag", "MainCamera");
+            camera.transform.position = new Vector3(0, 0, z);
+            camera.AddComponent<Camera>();
+            return camera;
+        }
+
         public static SceneField Scene(string sceneName) => Data<SceneField>(("_sceneName", sceneName));
 
         public static AudioClip Clip(string name)

@@ -33,10 +33,7 @@ namespace Example
 
         public static void Populate()
         {
-            GameObject camera = new GameObject("Main Camera");
-            UnityHost.SetField(camera, "m_Tag", "MainCamera");
-            camera.transform.position = new Vector3(0, 0, -10);
-            camera.AddComponent<Camera>();
+            MainCamera(-10);
             new GameObject("EventSystem").AddComponent<EventSystem>();
             Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
             _produced = Trigger<ResourceValueProducerComponentTrigger>(ResourceValueProducerComponentEventType.Produced, TriggerWithLevelObjectType.TriggerOwner);
