@@ -232,6 +232,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AColonistHexedOnHisWayStillDoesHisTaskAndIsIdleAgain()
+        {
+            StartLevel();
+            ClickOn("Sawmill");
+            ClickOn("Plantation");
+            UnityHost.RunFor(0.2f);
+            UnityHost.Click(GameObject.Find("ReplantButton"));
+            Assert.Contains(Colonists(), c => c.CurrentStateName == "Hex");
+            Assert.True(UnityHost.RunUntil(() => Queue().Length == 0 && Colonists().All(c => c.CurrentStateName == "Idle"), 12f));
+        }
+
+        [Fact]
         public void HiringWithoutEnoughGoldShowsWhatTheTaskCosts()
         {
             StartLevel();
