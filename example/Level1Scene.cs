@@ -94,9 +94,6 @@ namespace Example
             CreateHud(config, canvas, sawmill, plantation);
         }
 
-        private static Task Task(string name, string description, params TaskCost[] costs) =>
-            Asset<Task>(name, ("_taskCostsNew", costs.ToList()), ("_taskDescription", description));
-
         private static GameObject Prefab(string name)
         {
             GameObject prefab = new GameObject(name);
@@ -342,10 +339,6 @@ namespace Example
                 ("_acceptabilityResources", new List<AcceptabilityResource> { Group(resources[0], resources[4], resources[1]), Group(resources[2], resources[3], resources[0]) }) })
             {
                 UnityHost.SetField(config, field, value);
-            }
-            foreach (Resource resource in resources)
-            {
-                UnityHost.SetField(resource, "spriteResource", Sprite(resource.name));
             }
         }
 

@@ -30,8 +30,8 @@ namespace Example
             Resource wood = Resource("Wood");
             WorkerResource colonist = Worker("Colonist");
             DialogTrigger firstShown = Asset<DialogTrigger>("FirstDialogShown", ("_eventType", DialogEventType.Show), ("_dialogIndex", 0));
-            Task chop = Task("Chop", Cost(gold, 5), Cost(colonist, 1));
-            Task fish = Task("Fish", Cost(colonist, 1));
+            Task chop = Task("Chop", "Task_chop", Cost(gold, 5), Cost(colonist, 1));
+            Task fish = Task("Fish", "Task_fish", Cost(colonist, 1));
             TaskTrigger goal = Trigger<TaskTrigger>(TaskManagerEventType.TaskComplete, TriggerWithLevelObjectType.Any, ("_possibleTasks", new List<Task> { chop, fish }),
                 ("_neededCount", 2));
             PiratesLevelConfig config = Asset<PiratesLevelConfig>("Level_2", ("_levelPrefixKey", "UI_level"), ("_levelNum", "2"),

@@ -225,7 +225,7 @@ namespace Example
                 (typeof(SeamanAchievesMeta), levels, 1, 3), (typeof(NavigatorAchievesMeta), levels, 2, 3), (typeof(CaptainAchievesMeta), levels, 2, 3),
                 (typeof(AdmiralAchievesMeta), levels, 2, 3), (typeof(GrandAdmiralAchievesMeta), levels, 2, 3), (typeof(CorsairAchievesMeta), battles, 1, 50),
                 (typeof(PirateBusterAchievesMeta), battles, 1, 100), (typeof(MasterSeasAchievesMeta), battles, 1, 80), (typeof(BattleShipMeta), battles, 1, 1),
-                (typeof(EnterpriserAchievesMeta), levels, 2, 0), (typeof(SailManAchievesMeta), levels, 2, 0), (typeof(ScoutAchievesMeta), new[] { "HiddenObject" }, 3, 0)
+                (typeof(EnterpriserAchievesMeta), new[] { "Plantation_tasks" }, 1, 0), (typeof(SailManAchievesMeta), levels, 2, 0), (typeof(ScoutAchievesMeta), new[] { "HiddenObject" }, 3, 0)
             };
             for (int i = 0; i < trophies.Length; i++)
             {

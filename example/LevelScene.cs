@@ -27,10 +27,10 @@ namespace Example
     // Builds what a level scene and its assets hold: the level with its config, the nav graph, level objects and their states.
     public static class LevelScene
     {
-        public static Resource Resource(string name, bool persistent = false) => Asset<Resource>(name, ("_persistent", persistent));
+        public static Resource Resource(string name, bool persistent = false) => Asset<Resource>(name, ("_persistent", persistent), ("spriteResource", Sprite(name)));
 
         public static WorkerResource Worker(string name, params WorkerResource[] alsoCanActAs) =>
-            Asset<WorkerResource>(name, ("_alsoCanActAs", alsoCanActAs.ToList()));
+            Asset<WorkerResource>(name, ("_alsoCanActAs", alsoCanActAs.ToList()), ("spriteResource", Sprite(name)));
 
         public static ResourceValue Value(Resource resource, float amount) =>
             Data<ResourceValue>(("_resource", resource), ("_amount", amount));
@@ -43,6 +43,9 @@ namespace Example
 
         public static Task Task(string name, params TaskCost[] costs) =>
             Asset<Task>(name, ("_taskCostsNew", costs.ToList()));
+
+        public static Task Task(string name, string description, params TaskCost[] costs) =>
+            Asset<Task>(name, ("_taskCostsNew", costs.ToList()), ("_taskDescription", description));
 
         public static PiratesLevel CreateLevel(params LimitedResourceValue[] resources) =>
             CreateLevel(Asset<PiratesLevelConfig>("LevelConfig", ("_onLevelResources", resources.ToList())));

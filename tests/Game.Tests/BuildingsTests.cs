@@ -190,6 +190,7 @@ namespace Game.Tests
 
             UnityHost.Click(GameObject.Find("DistilleryStartStop"));
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("DistilleryBar").GetComponent<Image>().sprite?.name == "Stalled", 10f));
+            Assert.True(UnityHost.RunUntil(() => Colonists().All(colonist => colonist.CurrentStateName == "Idle"), 1f));
             Assert.Contains(Object.FindObjectsOfType<UIFollow>(), arrow => UnityHost.GetField<GameObject>(arrow, "target") == GameObject.Find("DistilleryBar"));
             _level.ModifyResourceCount(_gold, -10);
             _level.ModifyResourceCount(_level.LevelConfig.OnLevelResources[3].Resource, 2);

@@ -115,7 +115,7 @@ namespace Game.Tests
             Assert.Equal(90, _level.GetResourceCount(_gold));
             UnityHost.Frame();
             Assert.Contains("TaskQueued Saw", events);
-            Assert.Equal(new[] { "TaskQueued Chop", "TaskStarted Chop", "WorkStart" }, events.Take(3));
+            Assert.Equal(new[] { "TaskQueued Chop", "WorkProgress", "TaskStarted Chop", "WorkStart" }, events.Take(4));
             Assert.Same(nextTask, worker.GetComponent<WorkerComponent>().CurrentTask.Task);
         }
         private float _workStartTime = -1;

@@ -93,6 +93,11 @@ namespace Game.Tests
             Click("DialogNext");
             Click("DialogNext");
             Click("DialogNext");
+            UnityHost.PointerOver(null);
+            UnityHost.SetMousePosition(ScreenPoint("FishingHut"));
+            UnityHost.RunFor(0.5f);
+            Assert.Equal("Catch fish + 10", string.Join(" ", GameObject.Find("Tooltip").GetComponentsInChildren<TMP_Text>().Select(text => text.text.Trim()).Where(text => text.Length > 0)));
+            Assert.Equal(new[] { "TooltipBack", "Gold" }, GameObject.Find("Tooltip").GetComponentsInChildren<UnityEngine.UI.Image>().Select(image => image.sprite?.name).Where(name => name != null));
             ClickOn("Sawmill");
             ClickOn("FishingHut");
             Assert.True(UnityHost.RunUntil(() => Window.CurrentWindow?.name == "WinMenu", 10f));
@@ -133,6 +138,13 @@ namespace Game.Tests
             Assert.Equal("Enterpriser", Text("AchievementHeading"));
             Assert.Equal("EnterpriserTrophy", GameObject.Find("AchievementIcon").GetComponent<UnityEngine.UI.Image>().sprite.name);
             Assert.Equal(100, Profile.GetPersistentResourceCount("Achieve_Enterpriser"));
+            string description = Text("AchievementDescription");
+
+            SwitchTo(Scenes.LevelMap);
+            Camera.main.transform.position = new Vector3(0, -6, -10);
+            MouseTo("Enterpriser");
+            Assert.NotNull(GameObject.Find("EnterpriserTrophy"));
+            Assert.Equal(("Enterpriser", description, "1 / 1"), (Text("TrophyName"), Text("TrophyDescription"), Text("TrophyCount")));
         }
 
         [Fact]

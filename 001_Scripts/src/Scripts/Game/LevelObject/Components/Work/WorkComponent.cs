@@ -239,6 +239,8 @@ namespace Belmera.Game.LevelObject.Components.Work
 
         private void StartWork()
         {
+            _workStartedWithTask = CurrentTask;
+            _workCoroutine = StartCoroutine(PerformWork());
             if (CurrentTask != null)
             {
                 SceneSingleton<EventManager>.Instance.DispatchEvent(
@@ -246,9 +248,6 @@ namespace Belmera.Game.LevelObject.Components.Work
                 SceneSingleton<EventManager>.Instance.DispatchEvent(
                     new WorkComponentEvent(WorkComponentEventType.WorkStart, this));
             }
-
-            _workStartedWithTask = CurrentTask;
-            _workCoroutine = StartCoroutine(PerformWork());
         }
 
         public void StopWork()
