@@ -44,9 +44,6 @@ namespace Game.Tests
 
         private static string[] Queue() => TaskManager.Instance.TasksQueue.Select(t => t.Initiator.name + " " + t.Task.name).ToArray();
 
-        private static string TooltipText(string name) =>
-            string.Join(" ", GameObject.Find(name).GetComponentsInChildren<TMP_Text>().Select(text => text.text.Trim()).Where(text => text.Length > 0));
-
         [Fact]
         public void J30_AClickOnABuildingQueuesItsTaskAndASecondClickCancelsIt()
         {

@@ -66,6 +66,9 @@ namespace Game.Tests
 
         protected static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
 
+        protected static string TooltipText(string name) =>
+            string.Join(" ", GameObject.Find(name).GetComponentsInChildren<TMP_Text>().Select(text => text.text.Trim()).Where(text => text.Length > 0));
+
         // Clicks a level object as the player does: the mouse over it, pressed and released.
         protected static void ClickOn(string name)
         {

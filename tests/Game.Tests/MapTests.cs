@@ -96,7 +96,7 @@ namespace Game.Tests
             UnityHost.PointerOver(null);
             UnityHost.SetMousePosition(ScreenPoint("FishingHut"));
             UnityHost.RunFor(0.5f);
-            Assert.Equal("Catch fish + 10", string.Join(" ", GameObject.Find("Tooltip").GetComponentsInChildren<TMP_Text>().Select(text => text.text.Trim()).Where(text => text.Length > 0)));
+            Assert.Equal("Catch fish + 10", TooltipText("Tooltip"));
             Assert.Equal(new[] { "TooltipBack", "Gold" }, GameObject.Find("Tooltip").GetComponentsInChildren<UnityEngine.UI.Image>().Select(image => image.sprite?.name).Where(name => name != null));
             ClickOn("Sawmill");
             ClickOn("FishingHut");
