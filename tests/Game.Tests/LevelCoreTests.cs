@@ -92,7 +92,7 @@ namespace Game.Tests
         public void J09_AQueuedTaskIsPaidWalkedToWorkedCompletedAndItsNextTaskQueued()
         {
             CreateLevelWithGraph();
-            Task nextTask = LevelScene.Task("Saw", Cost(_colonist, 1));
+            Task nextTask = LevelScene.Task("Saw", Cost(_colonist, 2));
             Task task = LevelScene.Task("Chop", Cost(_gold, 10), Cost(_colonist, 1));
             UnityHost.SetField(task, "_nextTask", nextTask);
             LevelObject worker = CreateWorker("Worker", new Vector2(0, 0));
@@ -110,6 +110,7 @@ namespace Game.Tests
             Assert.Equal("Run", worker.CurrentStateName);
             Assert.True(UnityHost.RunUntil(() => events.Contains("WorkStart"), 10f));
             Assert.Equal(new Vector2(10, 7), (Vector2)worker.transform.position);
+            LevelObject helper = CreateWorker("Helper", new Vector2(0, 0));
             Assert.True(UnityHost.RunUntil(() => events.Contains("TaskComplete Chop"), 3f));
             Assert.Equal(5, _level.GetResourceCount(_wood));
             Assert.Equal(90, _level.GetResourceCount(_gold));
@@ -117,6 +118,8 @@ namespace Game.Tests
             Assert.Contains("TaskQueued Saw", events);
             Assert.Equal(new[] { "TaskQueued Chop", "WorkProgress", "TaskStarted Chop", "WorkStart" }, events.Take(4));
             Assert.Same(nextTask, worker.GetComponent<WorkerComponent>().CurrentTask.Task);
+            UnityHost.Frame();
+            Assert.Same(nextTask, helper.GetComponent<WorkerComponent>().CurrentTask.Task);
         }
         private float _workStartTime = -1;
 
@@ -572,6 +575,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TasksCompletedInOneFrameEachQueueTheirNextTask()
+        {
+            CreateLevelWithRoad();
+            Task chop = LevelScene.Task("Chop");
+            UnityHost.SetField(chop, "_nextTask", LevelScene.Task("Saw"));
+            LevelObject mill = CreateWorkplace("Mill", new Vector2(10, 2), new string[0], State("Idle", new List<Task> { chop }));
+            LevelObject barn = CreateWorkplace("Barn", new Vector2(0, 8), new string[0], State("Idle", new List<Task> { chop }));
+            TaskManager.Instance.AddTask(mill, chop);
+            TaskManager.Instance.AddTask(barn, chop);
+
+            TaskManager.Instance.CompleteTask(TaskManager.Instance.TasksQueue[1]);
+            TaskManager.Instance.CompleteTask(TaskManager.Instance.TasksQueue[0]);
+            UnityHost.Frame();
+
+            Assert.Equal(new[] { "Saw Barn", "Saw Mill" }, TaskManager.Instance.TasksQueue.Select(t => $"{t.Task.name} {t.Initiator.name}"));
+        }
+
+        [Fact]
         public void TaskCostsAreMultipliedByTheLevelsCostBonusesForTheirTasksAndExtendedByTheInitiatorsModifier()
         {
             CreateLevelWithRoad();
@@ -801,8 +822,9 @@ namespace Game.Tests
             Assert.Equal(new[] { new Vector2(10, 0), new Vector2(10, 5) }, path, Near);
             Assert.Equal(3f, NavGraph.Instance.GetPath(gate.AffectedEdges, shed.AffectedEdges, path), 3);
             Assert.Equal(new[] { new Vector2(6, 0) }, path, Near);
+            Assert.Equal(8f, NavGraph.Instance.GetPath(Spot("Dock", new Vector2(0, 0)).AffectedEdges, Spot("Corner", new Vector2(10, 0)).AffectedEdges, null), 3);
 
-            Vector2[] placed = { new Vector2(4, 3), new Vector2(-3, -2), new Vector2(12, 15) };
+            Vector2[] placed = { new Vector2(4, 3), new Vector2(-3, -2), new Vector2(12, 15), new Vector2(6, -9) };
             Vector2[] snapped = placed.Select(position =>
             {
                 GameObject agent = Inactive("Agent", position);
@@ -810,7 +832,7 @@ namespace Game.Tests
                 agent.SetActive(true);
                 return (Vector2)agent.transform.position;
             }).ToArray();
-            Assert.Equal(new[] { new Vector2(4, 0), new Vector2(0, 0), new Vector2(10, 10) }, snapped, Near);
+            Assert.Equal(new[] { new Vector2(4, 0), new Vector2(0, 0), new Vector2(10, 10), new Vector2(6, 0) }, snapped, Near);
         }
 
         [Fact]

@@ -515,7 +515,7 @@ namespace Belmera.Game.NavGraph
                     {
                         var tempDistance = Mathf.Abs(tempPosition1 - tempPosition2);
 
-                        if (tempDistance >= minDistance)
+                        if (tempDistance >= minDistance || tempPosition1 < 0 || tempPosition2 < 0)
                         {
                             continue;
                         }

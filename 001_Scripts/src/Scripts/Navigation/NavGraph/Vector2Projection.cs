@@ -13,7 +13,7 @@ namespace Belmera.Game.NavGraph
 
             if (Vector2.Dot(point - linePoint1, vector) > 0)
             {
-                return (point - linePoint1).sqrMagnitude <= (linePoint2 - linePoint1).sqrMagnitude
+                return (projectedPoint - linePoint1).sqrMagnitude <= (linePoint2 - linePoint1).sqrMagnitude
                     ? projectedPoint
                     : linePoint2;
             }

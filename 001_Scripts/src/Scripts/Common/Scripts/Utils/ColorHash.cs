@@ -16,7 +16,7 @@ namespace Belmera.Utils
                 return ColorsHashDictionary[inputString];
             }
 
-            var sum = inputString.Select((t, i) => char.GetNumericValue(inputString, i)).Sum();
+            var sum = inputString.Select(t => (double) t).Sum();
 
             var decimalPoint = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 

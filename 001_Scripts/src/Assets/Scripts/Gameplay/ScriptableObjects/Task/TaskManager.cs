@@ -111,8 +111,6 @@ namespace Belmera.Game.TaskManagement
                     }
                 }
             }
-
-            taskInQueue.WorkerCosts.Remove(viableCost);
         }
 
         public void CancelTask(TaskInQueue taskInQueue)
@@ -151,10 +149,6 @@ namespace Belmera.Game.TaskManagement
 
             if (taskInQueue.Task.NextTask != null)
             {
-                if (_deferrendNextTaskCoroutine != null)
-                {
-                    StopCoroutine(_deferrendNextTaskCoroutine);
-                }
                 _deferrendNextTaskCoroutine = StartCoroutine(AddDeferredNextTask(taskInQueue, taskInQueue.Workers));
             }
 
