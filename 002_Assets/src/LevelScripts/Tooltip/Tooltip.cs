@@ -35,9 +35,10 @@ namespace Level
         Coroutine _notPath = null;
         Vector2 _savePoint = Vector2.zero;
 
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
             EventManager.Instance?.RemoveEventListener<LevelMouseEvent>(OnLevelMouseEvent);
+            base.OnDestroy();
         }
 
         protected override void Init()
