@@ -61,7 +61,11 @@ namespace Example
 
         public static T Add<T>(GameObject gameObject, params (string field, object value)[] fields) where T : Component
         {
-            T component = gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
+            T component = gameObject.GetComponent<T>();
+            if (component == null)
+            {
+                component = gameObject.AddComponent<T>();
+            }
             Set(component, fields);
             return component;
         }
