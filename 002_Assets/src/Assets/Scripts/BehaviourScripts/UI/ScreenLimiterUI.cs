@@ -12,30 +12,30 @@ public class ScreenLimiterUI : Belmera.Utils.Singleton.SceneSingleton<ScreenLimi
     public void CalculatePositionLimiter(Transform transformGameObject, Vector3 positionUI, float sizeX, float sizeY,
         ref Vector2 pointUI)
     {
-        float vx = sizeX / 2;
-        float vy = sizeY / 2;
-        Vector3 aa = positionUI;
+        float halfSizeX = sizeX / 2;
+        float halfSizeY = sizeY / 2;
+        Vector3 startPosition = positionUI;
         positionUI += Vector3.up * 100f;
-        if (positionUI.x - vx < 0)
+        if (positionUI.x - halfSizeX < 0)
         {
-            positionUI = aa;
-            positionUI += Vector3.right * (aa.x < vx ? vx : aa.x);
+            positionUI = startPosition;
+            positionUI += Vector3.right * (startPosition.x < halfSizeX ? halfSizeX : startPosition.x);
         }
-        else if (positionUI.x + vx > Screen.width)
+        else if (positionUI.x + halfSizeX > Screen.width)
         {
-            positionUI = aa;
-            positionUI += Vector3.left * (Screen.width - aa.x < vx ? vx : Screen.width - aa.x);
+            positionUI = startPosition;
+            positionUI += Vector3.left * (Screen.width - startPosition.x < halfSizeX ? halfSizeX : Screen.width - startPosition.x);
         }
 
-        if (positionUI.y - vy < 0)
+        if (positionUI.y - halfSizeY < 0)
         {
-            positionUI = aa;
-            positionUI += Vector3.up * (aa.y < vy ? vy : aa.y);
+            positionUI = startPosition;
+            positionUI += Vector3.up * (startPosition.y < halfSizeY ? halfSizeY : startPosition.y);
         }
-        else if (positionUI.y + vy > Screen.height)
+        else if (positionUI.y + halfSizeY > Screen.height)
         {
-            positionUI = aa;
-            positionUI += Vector3.down * (Screen.height - aa.y < vy ? vy : Screen.height - aa.y);
+            positionUI = startPosition;
+            positionUI += Vector3.down * (Screen.height - startPosition.y < halfSizeY ? halfSizeY : Screen.height - startPosition.y);
         }
 
         transformGameObject.position = positionUI;
