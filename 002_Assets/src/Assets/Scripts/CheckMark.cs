@@ -98,14 +98,14 @@ public class CheckMark : MonoBehaviour
                     return;
                 }
 
-                float finalResourceAchievess = _profile.GetPersistentResourceCount(resourceAchieves.name);
+                float achievesCount = _profile.GetPersistentResourceCount(resourceAchieves.name);
 
-                if(finalResourceAchievess > countToAchieves)
+                if(achievesCount > countToAchieves)
                 {
                     return;
                 }
 
-                _profile.SavePersistentResourceCount(resourceAchieves.name, finalResourceAchievess + 1f);
+                _profile.SavePersistentResourceCount(resourceAchieves.name, achievesCount + 1f);
             }
         }
     }

@@ -18,7 +18,7 @@ public class ScreenSizeManager : ApplicationSingleton<ScreenSizeManager>
     [DllImport("user32.dll")]
     private static extern bool SetWindowPos(IntPtr hwnd, int hWndInsertAfter, int x, int Y, int cx, int cy, int wFlags);
     [DllImport("user32.dll")]
-    public static extern IntPtr FindWindow(string className, string _windowName);
+    public static extern IntPtr FindWindow(string className, string windowName);
     [DllImport("user32.dll", CharSet = CharSet.Unicode)]
     public static extern bool SetWindowText(IntPtr hwnd, string lpString);
     

@@ -27,15 +27,15 @@ namespace SeaBattle
         IEnumerator Blend()
         {
             float time = 0;
-            float _blend = 0;
+            float blend = 0;
             
             while (time < timeBlend)
             {
                 time += Time.deltaTime;
                 
-                _blend = time / timeBlend;
+                blend = time / timeBlend;
                 
-                _image.material.SetFloat(_blending, _blend);
+                _image.material.SetFloat(_blending, blend);
 
                 yield return null;
             }

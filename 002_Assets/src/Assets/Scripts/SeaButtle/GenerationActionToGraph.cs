@@ -57,14 +57,14 @@ namespace SeaBattle
                 yield return new WaitForSeconds(timeSpawn);
                 yield return new WaitUntil(() => !isStopGeneration);
 
-                var tempValue = Random.value;
-                var battle = addActionBattle?.Invoke(tempValue, listActionSeaButtle);
+                var randomValue = Random.value;
+                var battle = addActionBattle?.Invoke(randomValue, listActionSeaButtle);
 
                 if (battle == null) continue;
 
-                var tempPoint = GetNavGraphPoint(battle.GetTagToAction());
+                var spawnPoint = GetNavGraphPoint(battle.GetTagToAction());
 
-                if (tempPoint == null)
+                if (spawnPoint == null)
                 {
                     var tempListAction = new List<ActionSeaBattle>();
                     tempListAction.AddRange(listActionSeaButtle);
@@ -72,14 +72,14 @@ namespace SeaBattle
                     {
                         tempListAction.Remove(battle);
 
-                        battle = addActionBattle?.Invoke(tempValue, tempListAction);
+                        battle = addActionBattle?.Invoke(randomValue, tempListAction);
 
                         if (battle == null)
                             break;
 
-                        tempPoint = GetNavGraphPoint(battle.GetTagToAction());
+                        spawnPoint = GetNavGraphPoint(battle.GetTagToAction());
 
-                        if (tempPoint != null)
+                        if (spawnPoint != null)
                             break;
                     }
 
@@ -87,14 +87,14 @@ namespace SeaBattle
                         continue;
                 }
 
-                if (tempPoint == null) continue;
+                if (spawnPoint == null) continue;
 
                 SceneSingleton<EventManager>
                     .Instance.DispatchEvent(new TutorialEvent(TutorialEventType.BattleShip, indexTutor));
 
-                var clone = Instantiate(battle, tempPoint.transform.position, Quaternion.identity);
+                var clone = Instantiate(battle, spawnPoint.transform.position, Quaternion.identity);
 
-                clone.SetNavGraphPoint(tempPoint);
+                clone.SetNavGraphPoint(spawnPoint);
                 
                 ShotEnemy.onShotEnemy?.Invoke();
             }

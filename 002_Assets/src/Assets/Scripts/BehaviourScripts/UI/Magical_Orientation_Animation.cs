@@ -22,11 +22,11 @@ public class Magical_Orientation_Animation : MonoBehaviour
         if(taskInQueueEvent.Target.Task != task) return;
         if (taskInQueueEvent.EventSubtype != TaskManagerEventType.TaskComplete) return;
         
-        Vector3 vector3 = taskInQueueEvent.Target.Workers.First().transform.position - transform.position;
-        vector3.Normalize();
+        Vector3 direction = taskInQueueEvent.Target.Workers.First().transform.position - transform.position;
+        direction.Normalize();
         
-        _animator.SetFloat("VelocityX", vector3.x);
-        _animator.SetFloat("VelocityY", vector3.y);
+        _animator.SetFloat("VelocityX", direction.x);
+        _animator.SetFloat("VelocityY", direction.y);
     }
     
     private void OnDestroy()

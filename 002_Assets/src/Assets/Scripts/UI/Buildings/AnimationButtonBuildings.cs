@@ -53,9 +53,9 @@ public class AnimationButtonBuildings : MonoBehaviour
         for (int i = 0; i < listGameObjectButton.Count; i++)
         {
             StartCoroutine(Animation_Open(listGameObjectButton[i].transform, points[i].position));
-            var result = listGameObjectButton[i].GetComponent<ItemTasksBuildings>();
+            var itemTasksBuildings = listGameObjectButton[i].GetComponent<ItemTasksBuildings>();
 
-            result?.FillingButtonEvent();
+            itemTasksBuildings?.FillingButtonEvent();
 
             SceneSingleton<EventManager>.Instance.DispatchEvent(new TutorialEvent(TutorialEventType.Click, indexClickToTutorialStartOpen));
         }

@@ -34,14 +34,14 @@ public class StartStopProducer : MonoBehaviour
         }
     }
 
-    private void OntaskQueue(TaskInQueueEvent obj)
+    private void OntaskQueue(TaskInQueueEvent taskInQueueEvent)
     {
-        if (obj.Target.Task != task || obj.Target.Initiator != _levelObject)
+        if (taskInQueueEvent.Target.Task != task || taskInQueueEvent.Target.Initiator != _levelObject)
         {
             return;
         }
 
-        if (obj.EventSubtype == TaskManagerEventType.TaskStarted)
+        if (taskInQueueEvent.EventSubtype == TaskManagerEventType.TaskStarted)
         {
             _levelObject.CurrentStateName = saveNameState;
         }

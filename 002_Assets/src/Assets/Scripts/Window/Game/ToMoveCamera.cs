@@ -119,12 +119,12 @@ namespace MoveCamera
                 () =>
                 {
                     string indexScene = "";
-                    string scaneName = SceneManager.GetActiveScene().name;
+                    string sceneName = SceneManager.GetActiveScene().name;
 
-                    for (int x = 0; x < scaneName.Length; x++)
+                    for (int x = 0; x < sceneName.Length; x++)
                     {
-                        if (char.IsDigit(scaneName[x]))
-                            indexScene += scaneName[x];
+                        if (char.IsDigit(sceneName[x]))
+                            indexScene += sceneName[x];
                     }
 
                     if (indexScene == "")
