@@ -44,7 +44,7 @@ public class FlyResource : MonoBehaviour
             return;
         }
 
-        CoinsCoroutine(target, resource.SpriteResource, moveTime, getRadiusTime, addResource, pointCreate);
+        CreateCoins(target, resource.SpriteResource, moveTime, getRadiusTime, addResource, pointCreate);
     }
 
     public void CreateCoinsBattleShip(Resource resource, Transform pointCreate = null)
@@ -67,7 +67,7 @@ public class FlyResource : MonoBehaviour
             return;
         }
 
-        CoinsCoroutine(target, resource.SpriteResource, moveTime, getRadiusTime, addResource, pointCreate);
+        CreateCoins(target, resource.SpriteResource, moveTime, getRadiusTime, addResource, pointCreate);
     }
 
 
@@ -77,10 +77,10 @@ public class FlyResource : MonoBehaviour
         var addResource = default(Action);
         Transform target = coinIndicator.gameObject.transform;
     
-        CoinsCoroutine(target, resource.SpriteResource, moveTime, getRadiusTime, addResource, pointCreate);
+        CreateCoins(target, resource.SpriteResource, moveTime, getRadiusTime, addResource, pointCreate);
     }
 
-    private void CoinsCoroutine(Transform target, Sprite resourceFly, float moveTime, float getRadiusTime, Action addResource , Transform pointCreate = null)
+    private void CreateCoins(Transform target, Sprite resourceFly, float moveTime, float getRadiusTime, Action addResource , Transform pointCreate = null)
     {
         var coins = new List<Coin>();
 

@@ -27,7 +27,7 @@ namespace SeaBattle
 
         private LevelObject _levelObjectGrapnel;
 
-        private float _tempHpPirate;
+        private float _currentHp;
         
         private LevelObject _levelObject;
         private bool _isBomb = true;
@@ -52,7 +52,7 @@ namespace SeaBattle
             
             UpdateHp(hpPirate);
             
-            _tempHpPirate = hpPirate;
+            _currentHp = hpPirate;
         }
 
         private void OnDestroy()
@@ -73,11 +73,11 @@ namespace SeaBattle
                 SceneSingleton<AudioManager>.Instance.PlaySound(null, audioClickToPirate);
             }
             
-            _tempHpPirate -= damageToClick;
+            _currentHp -= damageToClick;
             
-            UpdateHp(_tempHpPirate);
+            UpdateHp(_currentHp);
             
-            if (_tempHpPirate <= 0)
+            if (_currentHp <= 0)
             {
                 Destroy(gameObject);
             }

@@ -116,12 +116,12 @@ public class WorkProgreeBarFilling : MonoBehaviour
                 break;
             case WorkComponentEventType.WorkComplete:
 
-                var resourceValueEvent = workComponentEvent.Target.GetResourcesForWorker(
+                var resources = workComponentEvent.Target.GetResourcesForWorker(
                     workComponentEvent.Target.LevelObject.CurrentStateName);
 
-                if (flyResource != null && resourceValueEvent.Any())
+                if (flyResource != null && resources.Any())
                 {
-                    var resource = resourceValueEvent.First().Resource;
+                    var resource = resources.First().Resource;
                     
                     if (resource != null)
                     {
