@@ -32,7 +32,6 @@ public class DeteckButtonAllMarket : MonoBehaviour, IPointerEnterHandler, IPoint
         }
 
         int summAll = 0;
-        int countOne = 0;
         bool isMoreFinish = indexPrice.Length >= 4;
         bool isLead = false;
 
@@ -60,8 +59,7 @@ public class DeteckButtonAllMarket : MonoBehaviour, IPointerEnterHandler, IPoint
                     continue;
                 }
                 summAll += indexPrice[i];
-                countOne = indexPrice[i];
-                toolTip.SetContainer(i, countOne, false);
+                toolTip.SetContainer(i, indexPrice[i], false);
 
                 if (indexPrice.Length - 1 == i)
                 {

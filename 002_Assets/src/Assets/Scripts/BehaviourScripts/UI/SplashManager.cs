@@ -65,7 +65,7 @@ public class SplashManager : MonoBehaviour
            var localFile = new WWW("file://" + Path.Combine(Application.streamingAssetsPath, "Splash/" + splash.ImageName));
             yield return localFile;
             var texture = localFile.texture;
-            splash.Image = Sprite.Create(texture as  Texture2D, new Rect (0, 0, texture.width, texture.height), Vector2.zero);
+            splash.Image = Sprite.Create(texture, new Rect (0, 0, texture.width, texture.height), Vector2.zero);
         }
 
         StartCoroutine(ShowNextSplash());
