@@ -28,7 +28,7 @@ namespace SeaBattle
         {
             var playerProfile = ProfileManager.Instance.GetActiveProfile<PiratesPlayerProfile>();
 
-            var upgrade = (int)Mathf.Clamp(( int ) playerProfile.GetPersistentResourceCount(resourceShipUpgrade.name)+1,0,10);
+            var upgrade = Mathf.Clamp(( int ) playerProfile.GetPersistentResourceCount(resourceShipUpgrade.name)+1,0,10);
             playerProfile.SavePersistentResourceCount(resourceShipUpgrade.name, upgrade);
 
             ShipUpgradeManager.Instance.UpgradeShip();
