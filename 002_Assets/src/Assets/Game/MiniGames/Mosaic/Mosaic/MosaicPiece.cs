@@ -13,12 +13,12 @@ namespace Mosaic
         [SerializeField, ColorUsage(true, true)]
         private Color colorDragged;
 
-        private static MosaicPiece _partMosaic;
+        private static MosaicPiece _selectedPiece;
         private bool _isDragged;
         private bool _isPlace;
         private Vector3 _place;
         private Material _material;
-        private static readonly int Color = Shader.PropertyToID("_OutlineColor");
+        private static readonly int OutlineColor = Shader.PropertyToID("_OutlineColor");
         private static readonly int OutlineEnabled = Shader.PropertyToID("_OutlineEnabled");
         private PolygonCollider2D _polygonCollider2D;
         private SpriteRenderer _spriteRenderer;
@@ -36,7 +36,7 @@ namespace Mosaic
                 .material;
 
             _material.SetFloat(OutlineEnabled, 1);
-            _material.SetColor(Color, colorOutLine);
+            _material.SetColor(OutlineColor, colorOutLine);
 
             _polygonCollider2D = GetComponent<PolygonCollider2D>();
 
@@ -52,20 +52,20 @@ namespace Mosaic
 
         public void PaintMosaic()
         {
-            if (_partMosaic == this)
+            if (_selectedPiece == this)
                 return;
             
-            _material.SetColor(Color, colorOutLine);
+            _material.SetColor(OutlineColor, colorOutLine);
             
         }
        
         
         private void OnMouseDown()
         {
-            if (_partMosaic != this)
+            if (_selectedPiece != this)
             {
-                _material.SetColor(Color, colorDragged);
-                _partMosaic = this;
+                _material.SetColor(OutlineColor, colorDragged);
+                _selectedPiece = this;
                 _isDragged = false;
             }
             
