@@ -40,13 +40,13 @@ namespace LevelMap
             if(IsColliderCheck_Next() == false)
                 return;
 
-            var conunt = config.WinConditions.First().NeededCount;
+            var neededCount = config.WinConditions.First().NeededCount;
             var countCollect = (int)_profiler.GetPersistentResourceCount(resourceCount.name);
-            countCollect = Mathf.Clamp(countCollect, 0, conunt);
+            countCollect = Mathf.Clamp(countCollect, 0, neededCount);
             
             spriteRenderComplete_Stand.gameObject.SetActive(true);
             spriteRenderComplete_Designations.sprite = sprite_Designations_Select;
-            if ( conunt == countCollect)
+            if ( neededCount == countCollect)
             {
                 if (IsCheckLevelPersistenResource() == false)
                 {
@@ -65,7 +65,7 @@ namespace LevelMap
             if (textCount != null)
             {
                 textCount.gameObject.SetActive(true);
-                textCount.text = countCollect.ToString("f0") + "/" + conunt.ToString("f0");
+                textCount.text = countCollect.ToString("f0") + "/" + neededCount.ToString("f0");
             }
         }
 
