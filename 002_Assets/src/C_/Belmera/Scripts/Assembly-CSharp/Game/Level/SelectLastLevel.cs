@@ -18,14 +18,14 @@ public class SelectLastLevel : MonoBehaviour
     private void Start()
     {
         var player = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<PiratesPlayerProfile>();
-        var isFound = true;
+        var isAllComplete = true;
         bool isFoundMapTreacher = false;
-        var tempExpedition = listExpeditionLevel.First();
+        var expeditionToOpen = listExpeditionLevel.First();
         for (int i = 0; i < listExpeditionLevel.Count; i++)
         {
             if (listExpeditionLevel[i].IsCheckExpeditionOpen())
             {
-                tempExpedition = listExpeditionLevel[i];
+                expeditionToOpen = listExpeditionLevel[i];
                 isFoundMapTreacher = true;
                 break;
             }
@@ -33,9 +33,9 @@ public class SelectLastLevel : MonoBehaviour
 
         if (isFoundMapTreacher)
         {
-            SceneSingleton<ToMoveCamera>.Instance.MoveCameraObject(tempExpedition.transform,() =>
+            SceneSingleton<ToMoveCamera>.Instance.MoveCameraObject(expeditionToOpen.transform,() =>
             {
-                tempExpedition.AnimationChest();
+                expeditionToOpen.AnimationChest();
             });
         }
 
@@ -43,7 +43,7 @@ public class SelectLastLevel : MonoBehaviour
         {
             if (player.GetPersistentResourceCount(listLevel[i].ResourceLevel.name) <= 0)
             {
-                isFound = false;
+                isAllComplete = false;
                 listLevel[i].Select();
                 if (isFoundMapTreacher)
                 {
@@ -54,7 +54,7 @@ public class SelectLastLevel : MonoBehaviour
             }
         }
 
-        if (isFound)
+        if (isAllComplete)
         {
             listLevel.Last().Select();
             if (!isFoundMapTreacher)
