@@ -60,9 +60,9 @@ namespace Expedition
         [SerializeField]
         private Resource resource;
 
-        public SaveFlyResource(FlyResource tempFlyResource, Resource resource)
+        public SaveFlyResource(FlyResource flyResource, Resource resource)
         {
-            flyResource = tempFlyResource;
+            this.flyResource = flyResource;
             this.resource = resource;
         }
 
