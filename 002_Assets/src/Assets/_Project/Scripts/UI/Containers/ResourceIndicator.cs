@@ -152,10 +152,10 @@ public class ResourceIndicator : MonoBehaviour
         
         var valueResource = Belmera.Game.Level.Level.Instance.GetResourceCount(resource);
 
-        UpgradeTextCountResource(valueResource);
+        UpdateTextCountResource(valueResource);
     }
 
-    private void UpgradeTextCountResource(float valueResource)
+    private void UpdateTextCountResource(float valueResource)
     {
         textCountResource.text = valueResource.ToString();
 
