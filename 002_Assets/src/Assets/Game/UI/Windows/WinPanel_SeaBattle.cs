@@ -48,9 +48,9 @@ namespace SeaBattle
                     playerProfile.SavePersistentResourceCount(resourceLevel.name, currentResource);
                 }
             }
-            foreach (var portHpDestroy in FindObjectsOfType<ActionSeaBattle>())
+            foreach (var actionSeaBattle in FindObjectsOfType<ActionSeaBattle>())
             {
-                Destroy(portHpDestroy.gameObject);
+                Destroy(actionSeaBattle.gameObject);
             }
             
             ProfileManager.Instance.SaveActiveProfile();
