@@ -69,12 +69,12 @@ namespace Profile
         
 
         public int TotalStarsCount{ get{
-            int i = 0;
+            int total = 0;
             foreach(LevelResult result in _levelResults[_gameMode])
             {
-                i += result.StarsCount;
+                total += result.StarsCount;
             }
-            return i;
+            return total;
         }}
         public int StarsConsumed{ get{return _starsConsumed[_gameMode];}}
 
