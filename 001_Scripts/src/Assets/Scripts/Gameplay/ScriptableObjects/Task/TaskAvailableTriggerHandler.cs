@@ -32,7 +32,7 @@ namespace Belmera.Game.TaskManagement
             IsComplete = false;
             EventManager.Instance.AddEventListener<ResourceValueEvent>(OnResourceValueEvent);
             EventManager.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
-            EventManager.Instance.AddEventListener<NavGraphEvent>(OnWorkWaypointEvent);
+            EventManager.Instance.AddEventListener<NavGraphEvent>(OnNavGraphEvent);
             CheckTrigger();
         }
 
@@ -40,7 +40,7 @@ namespace Belmera.Game.TaskManagement
         {
             EventManager.Instance?.RemoveEventListener<ResourceValueEvent>(OnResourceValueEvent);
             EventManager.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
-            EventManager.Instance?.RemoveEventListener<NavGraphEvent>(OnWorkWaypointEvent);
+            EventManager.Instance?.RemoveEventListener<NavGraphEvent>(OnNavGraphEvent);
         }
 
         private void OnResourceValueEvent(ResourceValueEvent resourceValueEvent)
@@ -58,7 +58,7 @@ namespace Belmera.Game.TaskManagement
             CheckTrigger();
         }
 
-        private void OnWorkWaypointEvent(NavGraphEvent workWaypointComponentEvent)
+        private void OnNavGraphEvent(NavGraphEvent navGraphEvent)
         {
             CheckTrigger();
         }
@@ -73,8 +73,7 @@ namespace Belmera.Game.TaskManagement
                 return;
             }
 
-            bool conditionState = _taskAvailableTrigger.CheckTaskAvailability(ref _levelObjects);
-            if (!conditionState)
+            if (!_taskAvailableTrigger.CheckTaskAvailability(ref _levelObjects))
                 return;
 
             IsComplete = true;
