@@ -43,9 +43,9 @@ namespace Belmera.Game.LevelObject
 			_animators = GetComponentsInChildren<Animator>().ToList();
 			foreach (LevelObjectState state in _states)
 			{
-				foreach (TriggeredStateTransition model in state.StateTransitions)
+				foreach (TriggeredStateTransition stateTransition in state.StateTransitions)
 				{
-					model.SetupTriggerHandler(this);
+					stateTransition.SetupTriggerHandler(this);
 				}
 			}
 			_collider2D = GetComponent<Collider2D>();
@@ -98,13 +98,13 @@ namespace Belmera.Game.LevelObject
 			{
 				task = stateWithTask.Tasks[0];
 			}
-			foreach (TriggeredStateTransition model in stateWithTask.StateTransitions)
+			foreach (TriggeredStateTransition stateTransition in stateWithTask.StateTransitions)
 			{
-				if (model.TriggerHandler is TaskTriggerHandler taskTrigger)
+				if (stateTransition.TriggerHandler is TaskTriggerHandler taskTrigger)
 				{
 					if (taskTrigger.ContainsTask(task))
 					{
-						return model.TransitionDescription.TargetStateName;
+						return stateTransition.TransitionDescription.TargetStateName;
 					}
 				}
 			}
@@ -130,12 +130,12 @@ namespace Belmera.Game.LevelObject
 			{
 				return;
 			}
-			TriggeredStateTransition model = baseEvent.Target;
-			if (!CurrentState.StateTransitions.Contains(model))
+			TriggeredStateTransition stateTransition = baseEvent.Target;
+			if (!CurrentState.StateTransitions.Contains(stateTransition))
 			{
 				return;
 			}
-			PerformTransition(model.TransitionDescription);
+			PerformTransition(stateTransition.TransitionDescription);
 		}
 
 		private IEnumerator DelayedEnable()
@@ -200,7 +200,7 @@ namespace Belmera.Game.LevelObject
 			{
 				GameObject go = Instantiate(transition.TargetLevelObject);
 				go.transform.parent = transform.parent;
-				go.gameObject.transform.position = transform.position;
+				go.transform.position = transform.position;
 				go.GetComponent<LevelObject>()._currentStateName = transition.TargetStateName;
 
 				_currentStateName = null;

@@ -27,9 +27,9 @@ namespace Belmera.Game.LevelObject
 		{
 			set
 			{
-				foreach (TriggeredStateTransition model in _stateTransitions)
+				foreach (TriggeredStateTransition stateTransition in _stateTransitions)
 				{
-					model.Active = value;
+					stateTransition.Active = value;
 				}
 			}
 		}
