@@ -68,7 +68,7 @@ namespace Belmera.Game.LevelObject.Components.Worker
 			{
 				return false;
 			}
-			if ((!(_runnerComponent == null) && !_runnerComponent.BackpackIsEmpty) || CurrentState.StateType != WorkerComponentStateType.Active)
+			if ((_runnerComponent != null && !_runnerComponent.BackpackIsEmpty) || CurrentState.StateType != WorkerComponentStateType.Active)
 			{
 				return false;
 			}
