@@ -187,11 +187,11 @@ namespace Belmera.Game.TaskManagement
             }
         }
 
-        public bool HasFreeWorkers(WorkerResource WorkerResource)
+        public bool HasFreeWorkers(WorkerResource workerResource)
         {
             foreach (WorkerComponent worker in this._taskWorkers)
             {
-                if (worker.WorkerResource == WorkerResource && worker.IsFree())
+                if (worker.WorkerResource == workerResource && worker.IsFree())
                     return true;
             }
 
