@@ -1,5 +1,4 @@
 using Belmera.Common.Audio;
-using Belmera.Game.LevelObject.Components.AudioComponent;
 using Belmera.Utils.Singleton;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -33,7 +32,7 @@ public class ButtonClickSound : MonoBehaviour, IPointerClickHandler
         }
         if (audioData != null)
         {
-            SceneSingleton<AudioManager>.Instance.PlaySound((AudioComponent)null, audioData);
+            SceneSingleton<AudioManager>.Instance.PlaySound(null, audioData);
         }
     }
 
@@ -41,7 +40,7 @@ public class ButtonClickSound : MonoBehaviour, IPointerClickHandler
     {
         if (audioData != null)
         {
-            SceneSingleton<AudioManager>.Instance.PlaySound((AudioComponent)null, audioData);
+            SceneSingleton<AudioManager>.Instance.PlaySound(null, audioData);
         }
     }
 
@@ -53,7 +52,7 @@ public class ButtonClickSound : MonoBehaviour, IPointerClickHandler
         }
         if (audioData != null)
         {
-            SceneSingleton<AudioManager>.Instance.PlaySound((AudioComponent)null, audioData);
+            SceneSingleton<AudioManager>.Instance.PlaySound(null, audioData);
         }
     }
 }
