@@ -194,10 +194,10 @@ namespace Level.Tutorial
             }
 
             var index = -1;
-            foreach (var level in _tutorials)
+            foreach (var condition in _tutorials)
             {
                 index++;
-                if (level == tutorial)
+                if (condition == tutorial)
                 {
                     break;
                 }

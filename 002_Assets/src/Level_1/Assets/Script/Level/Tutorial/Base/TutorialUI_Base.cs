@@ -73,8 +73,7 @@ namespace Level.Tutorial
                 arrow.gameObject.SetActive(false);
             }
 
-            var tuto = Belmera.Game.Level.Level.Instance.LevelConfig.Tutorials.ToList();
-            _tutorials = tuto;
+            _tutorials = Belmera.Game.Level.Level.Instance.LevelConfig.Tutorials.ToList();
             foreach (var tutorial in _tutorials)
             {
                 ((Tutorial) tutorial).StartListen();
@@ -100,10 +99,10 @@ namespace Level.Tutorial
 
             _currentTutorial = null;
             var index = -1;
-            foreach (var level in _tutorials)
+            foreach (var condition in _tutorials)
             {
                 index++;
-                if (level == hidedTutorial)
+                if (condition == hidedTutorial)
                 {
                     break;
                 }
@@ -202,28 +201,28 @@ namespace Level.Tutorial
 
         protected void CalculateSetArrowToObject<T>() where T : MonoBehaviour
         {
-            var levelObjects = FindObjectsOfType<T>().ToList();
+            var targets = FindObjectsOfType<T>().ToList();
 
             var position = GetPlusDirection(_currentTutorial.PositionAnimationArrow);
-            for (int i = 0; i < levelObjects.Count; i++)
+            for (int i = 0; i < targets.Count; i++)
             {
                 var arrow = _listArrows[i];
                 arrow.gameObject.SetActive(true);
-                arrow.SetPosition(levelObjects[i].transform.position + position);
+                arrow.SetPosition(targets[i].transform.position + position);
                 arrow.Animator.SetTrigger(((int) _currentTutorial.PositionAnimationArrow).ToString("f0"));
             }
         }
         
         protected void CalculateSetArrowToObjectUI<T>() where T : MonoBehaviour
         {
-            var levelObjects = FindObjectsOfType<T>().ToList();
+            var targets = FindObjectsOfType<T>().ToList();
 
             var position = GetPlusDirection(_currentTutorial.PositionAnimationArrow);
-            for (int i = 0; i < levelObjects.Count; i++)
+            for (int i = 0; i < targets.Count; i++)
             {
                 var arrow = _listArrows[i];
                 arrow.gameObject.SetActive(true);
-                arrow.SetPosition(Camera.main.ScreenToWorldPoint(levelObjects[i].transform.position) + position);
+                arrow.SetPosition(Camera.main.ScreenToWorldPoint(targets[i].transform.position) + position);
                 arrow.Animator.SetTrigger(((int) _currentTutorial.PositionAnimationArrow).ToString("f0"));
             }
         }
@@ -318,9 +317,8 @@ namespace Level.Tutorial
 
             foreach (var arrow in _listArrows)
             {
-                var component = (Component) arrow;
-                component.transform.eulerAngles = Vector3.zero;
-                component.gameObject.SetActive(false);
+                arrow.transform.eulerAngles = Vector3.zero;
+                arrow.gameObject.SetActive(false);
             }
                 
             var levelObjects = Belmera.Game.Level.Level.Instance.GetLevelObject();
@@ -335,15 +333,15 @@ namespace Level.Tutorial
         
         #region Animations
         
-        IEnumerator OpenCloseWindow(GameObject gameObject)
+        IEnumerator OpenCloseWindow(GameObject window)
         {
             var time = 0f;
-            var timeAdd = 0.25f;
+            var duration = 0.25f;
             
-            while (time < timeAdd)
+            while (time < duration)
             {
                 time += Time.unscaledDeltaTime;
-                gameObject.transform.localScale = Vector3.LerpUnclamped(Vector3.zero, Vector3.one,  time / timeAdd);
+                window.transform.localScale = Vector3.LerpUnclamped(Vector3.zero, Vector3.one,  time / duration);
                 yield return null;
             }
         }
