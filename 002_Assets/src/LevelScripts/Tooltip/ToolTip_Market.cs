@@ -44,8 +44,8 @@ namespace Level
 
         public void SetStrip()
         {
-            Image imageStrip = Instantiate(this.imageStrip, imageToolTip.transform);
-            _listGameObject.Add(imageStrip.gameObject);
+            Image strip = Instantiate(imageStrip, imageToolTip.transform);
+            _listGameObject.Add(strip.gameObject);
         }
 
         public void ClosedToolTip()

@@ -103,15 +103,15 @@ namespace Level
             _listToolTipContainer.Add(containerName);
             if (task != null)
             {
-                ToolTipContainer conainerCost = Instantiate(toolTipContainer, imageBack.transform);
-                _listToolTipContainer.Add(conainerCost);
+                ToolTipContainer containerCost = Instantiate(toolTipContainer, imageBack.transform);
+                _listToolTipContainer.Add(containerCost);
                 for (int i = 0; i < task.CurrentTaskCosts.Count; i++)
                 {
                     float countResource = Belmera.Game.Level.Level.Instance.GetResourceCount(task.CurrentTaskCosts[i].Resource) - task.CurrentTaskCosts[i].ResourceCount;
                     if (countResource < 0)
                     {
-                        conainerCost.SetImage(task.CurrentTaskCosts[i].Resource.SpriteResource);
-                        conainerCost.SetText(Mathf.Abs(countResource).ToString("f0"), colorNormal);
+                        containerCost.SetImage(task.CurrentTaskCosts[i].Resource.SpriteResource);
+                        containerCost.SetText(Mathf.Abs(countResource).ToString("f0"), colorNormal);
                     }
                 }
             }
@@ -134,8 +134,8 @@ namespace Level
             {
                 return;
             }
-            Task tasks = levelObject.CurrentState.Tasks.First();
-            if (tasks == null)
+            Task task = levelObject.CurrentState.Tasks.First();
+            if (task == null)
             {
                 return;
             }
@@ -145,19 +145,19 @@ namespace Level
             _savePoint = levelObject.transform.position;
             StartCoroutine(FollowObject());
             ToolTipContainer containerName = Instantiate(toolTipContainer, imageBack.transform);
-            containerName.SetText(LocalizationManager.Instance.GetString(tasks.TaskDescription), colorNormal);
+            containerName.SetText(LocalizationManager.Instance.GetString(task.TaskDescription), colorNormal);
             _listToolTipContainer.Add(containerName);
-            ToolTipContainer conainerCost = Instantiate(toolTipContainer, imageBack.transform);
-            _listToolTipContainer.Add(conainerCost);
-            List<TaskCost> taskCosts = tasks.GetCurrentCosts(levelObject).ToList();
+            ToolTipContainer containerCost = Instantiate(toolTipContainer, imageBack.transform);
+            _listToolTipContainer.Add(containerCost);
+            List<TaskCost> taskCosts = task.GetCurrentCosts(levelObject).ToList();
             for (int i = 0; i < taskCosts.Count; i++)
             {
                 if (taskCosts[i].Resource is Belmera.Game.Resources.WorkerResource)
                 {
                     continue;
                 }
-                conainerCost.SetImage(taskCosts[i].Resource.SpriteResource);
-                conainerCost.SetText(taskCosts[i].ResourceCount.ToString("f0"), colorNormal);
+                containerCost.SetImage(taskCosts[i].Resource.SpriteResource);
+                containerCost.SetText(taskCosts[i].ResourceCount.ToString("f0"), colorNormal);
             }
 
             ToolTipContainer containerEarning = Instantiate(toolTipContainer, imageBack.transform);
@@ -166,17 +166,17 @@ namespace Level
             var resForWork = levelObject.GetComponent<ResourceToWork>();
             if (workComponent != null)
             {
-                var inCome = workComponent.GetResourcesForWorker(levelObject.GetStateNameAfterTask(null, tasks));
+                var inCome = workComponent.GetResourcesForWorker(levelObject.GetStateNameAfterTask(null, task));
 
                 if (inCome != null && inCome.Any())
                 {
-                    foreach(var ir in inCome)
+                    foreach(var resourceValue in inCome)
                     {
-                        if (ir.Resource.SpriteResource != null)
+                        if (resourceValue.Resource.SpriteResource != null)
                         {
                             containerEarning.SetText("+", colorGreen);
-                            containerEarning.SetImage(ir.Resource.SpriteResource);
-                            containerEarning.SetText((ir.Amount).ToString("f0"), colorGreen);
+                            containerEarning.SetImage(resourceValue.Resource.SpriteResource);
+                            containerEarning.SetText(resourceValue.Amount.ToString("f0"), colorGreen);
                         }
                     }
                     
