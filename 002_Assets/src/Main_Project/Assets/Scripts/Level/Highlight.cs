@@ -38,9 +38,9 @@ namespace Level
             if (Highlight._propertyId == 0)
                 Highlight._propertyId = Shader.PropertyToID("_hl_value");
 
-            foreach (var oKeyRenderere in _renderers)
+            foreach (var spriteRenderer in _renderers)
             {
-                oKeyRenderere.material = _highlightMaterial;
+                spriteRenderer.material = _highlightMaterial;
             }
             
             SceneSingleton<EventManager>.Instance.AddEventListener<LevelMouseEvent>(OnLevelMouseEvent);
@@ -107,10 +107,10 @@ namespace Level
             if (_currentHighlight > 0.2f)
                 _currentHighlight = 0.2f;
 
-            foreach (var oRenderer in _renderers)
+            foreach (var spriteRenderer in _renderers)
             {
-                if(oRenderer != null)
-                    oRenderer.material.SetFloat(_propertyId, _currentHighlight);
+                if(spriteRenderer != null)
+                    spriteRenderer.material.SetFloat(_propertyId, _currentHighlight);
             }
         }
     }

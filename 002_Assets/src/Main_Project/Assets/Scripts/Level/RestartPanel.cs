@@ -28,10 +28,10 @@ namespace  Level
                 profile.SavePersistentResourceCount("tutorial", 0);
             }
 
-            var trna = FindObjectOfType<CalculateTutorial>();
-            if (trna != null)
+            var calculateTutorial = FindObjectOfType<CalculateTutorial>();
+            if (calculateTutorial != null)
             {
-                trna.CalculateTutor();
+                calculateTutorial.CalculateTutor();
             }
             
             Close();

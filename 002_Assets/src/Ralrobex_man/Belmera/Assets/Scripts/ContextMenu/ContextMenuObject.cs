@@ -50,28 +50,28 @@ namespace ContextMenu
                 return;
             }
 
-            var takeComponentInfo = SceneSingleton<ContextMenu>.Instance;
+            var contextMenu = SceneSingleton<ContextMenu>.Instance;
 
-            if (!takeComponentInfo.IsDownToWorkers(levelMouseEvent))
+            if (!contextMenu.IsDownToWorkers(levelMouseEvent))
             {
                 return;
             }
 
-            if (takeComponentInfo.BaseLevelObject != _levelObject)
+            if (contextMenu.BaseLevelObject != _levelObject)
             {
                 return;
             }
 
-            if (!takeComponentInfo.IsCheckPath(isBlocked) && !takeComponentInfo.IsCalculateTaskNotPath(_levelObject))
+            if (!contextMenu.IsCheckPath(isBlocked) && !contextMenu.IsCalculateTaskNotPath(_levelObject))
             {
                 return;
             }
 
-            var listLevelObject = takeComponentInfo.GetListLevelObject();
+            var listLevelObject = contextMenu.GetListLevelObject();
 
             if (listLevelObject.Contains(_levelObject))
             {
-                SceneSingleton<TaskManager>.Instance.CancelTask(takeComponentInfo.BaseWorkComponent.CurrentTask);
+                SceneSingleton<TaskManager>.Instance.CancelTask(contextMenu.BaseWorkComponent.CurrentTask);
                 listLevelObject.Remove(_levelObject);
                 SceneSingleton<ContextMenu>.Instance.GetListLevelObjectNotPath().Remove(_levelObject);
 

@@ -50,7 +50,7 @@ namespace Totems
 
                 var allZone = Physics2D.OverlapCircleAll(transform.position, radiusImpact);
 
-                List<Impact> listNotImpact = new List<Impact>();
+                List<Impact> impactsInZone = new List<Impact>();
 
                 foreach (var zone in allZone)
                 {
@@ -62,7 +62,7 @@ namespace Totems
                     }
 
                     onImpact?.Invoke(impact);
-                    listNotImpact.Add(impact);
+                    impactsInZone.Add(impact);
 
                     if (!_listImpact.Contains(impact))
                     {
@@ -70,11 +70,11 @@ namespace Totems
                     }
                 }
 
-                if (_listImpact.Count > listNotImpact.Count)
+                if (_listImpact.Count > impactsInZone.Count)
                 {
                     for (int i = _listImpact.Count-1; i >= 0; i--)
                     {
-                        if (!listNotImpact.Contains(_listImpact[i]))
+                        if (!impactsInZone.Contains(_listImpact[i]))
                         {
                             onInaction?.Invoke(_listImpact[i]);
                             _listImpact.Remove(_listImpact[i]);
