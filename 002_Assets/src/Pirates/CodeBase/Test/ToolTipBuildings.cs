@@ -36,7 +36,7 @@ public class ToolTipBuildings : SceneSingleton<ToolTipBuildings>
 
     private List<GameObject> _listGameObjects;
 
-    private Coroutine _tempCoroutine;
+    private Coroutine _scaleCoroutine;
 
     private void Start()
     {
@@ -86,11 +86,11 @@ public class ToolTipBuildings : SceneSingleton<ToolTipBuildings>
             rewardContainer.SetText(Mathf.Abs(containerSelected.Task.CurrentTaskCosts[i].ResourceCount).ToString("f0"), colorNormal);
         }
         PositionToolTip(pointToolTip.position);
-        if (_tempCoroutine != null)
+        if (_scaleCoroutine != null)
         {
-            StopCoroutine(_tempCoroutine);
+            StopCoroutine(_scaleCoroutine);
         }
-        _tempCoroutine = StartCoroutine(OpenCloseToolTip(Vector3.one, animationCurveOpen));
+        _scaleCoroutine = StartCoroutine(OpenCloseToolTip(Vector3.one, animationCurveOpen));
     }
 
     public void CalculateToolTip(Task task, Vector3 pointToolTip)
@@ -144,20 +144,20 @@ public class ToolTipBuildings : SceneSingleton<ToolTipBuildings>
             rewardContainer.SetText(containerSelected.ListRemoveResource[i].Count.ToString("f0"), colorNormal);
         }
         PositionToolTip(pointToolTip);
-        if (_tempCoroutine != null)
+        if (_scaleCoroutine != null)
         {
-            StopCoroutine(_tempCoroutine);
+            StopCoroutine(_scaleCoroutine);
         }
-        _tempCoroutine = StartCoroutine(OpenCloseToolTip(Vector3.one, animationCurveOpen));
+        _scaleCoroutine = StartCoroutine(OpenCloseToolTip(Vector3.one, animationCurveOpen));
     }
 
     public void DisableToolTip()
     {
-        if (_tempCoroutine != null)
+        if (_scaleCoroutine != null)
         {
-            StopCoroutine(_tempCoroutine);
+            StopCoroutine(_scaleCoroutine);
         }
-        _tempCoroutine = StartCoroutine(OpenCloseToolTip(Vector3.zero, animationCurveClose,()=> 
+        _scaleCoroutine = StartCoroutine(OpenCloseToolTip(Vector3.zero, animationCurveClose,()=> 
         {
             if (_listGameObjects.Count > 0)
             {
@@ -172,9 +172,9 @@ public class ToolTipBuildings : SceneSingleton<ToolTipBuildings>
 
     private void PositionToolTip(Vector3 point)
     {
-        Vector3 action = Camera.main.WorldToScreenPoint(point);
+        Vector3 screenPoint = Camera.main.WorldToScreenPoint(point);
         Vector2 pivotToolTip = Vector2.down;
-        SceneSingleton<ScreenLimiterUI>.Instance.CalculatePositionLimiter(parentNormal.transform, action, parentNormal.rectTransform.rect.width, parentNormal.rectTransform.rect.height, ref pivotToolTip);
+        SceneSingleton<ScreenLimiterUI>.Instance.CalculatePositionLimiter(parentNormal.transform, screenPoint, parentNormal.rectTransform.rect.width, parentNormal.rectTransform.rect.height, ref pivotToolTip);
     }
 
     private System.Collections.IEnumerator OpenCloseToolTip(Vector3 endScale, AnimationCurve curve, System.Action onDestroy = null)

@@ -6,7 +6,7 @@ namespace  Level
 {
     public class PausePanel : Window
     {
-        private Button _butPause;
+        private Button _buttonPause;
         private Button _buttonMarket;
         
         private bool _isShow;
@@ -20,7 +20,7 @@ namespace  Level
             var buttonMarket = FindObjectOfType<MarketButton>();
             if (buttonPause != null)
             {
-                _butPause = buttonPause.GetComponent<Button>();
+                _buttonPause = buttonPause.GetComponent<Button>();
             }
 
             if (buttonMarket != null)
@@ -32,9 +32,9 @@ namespace  Level
         public void TruButtons()
         {
             SceneSingleton<Belmera.Game.Level.Level>.Instance.Paused = false;
-            if (_butPause != null)
+            if (_buttonPause != null)
             {
-                _butPause.interactable = true;
+                _buttonPause.interactable = true;
             }
 
             if (_buttonMarket != null)
@@ -48,9 +48,9 @@ namespace  Level
             base.Show();
             _isShow = true;
             SceneSingleton<Belmera.Game.Level.Level>.Instance.Paused = true;
-            if (_butPause != null)
+            if (_buttonPause != null)
             {
-                _butPause.interactable = false;
+                _buttonPause.interactable = false;
             }
             
             if (_buttonMarket != null)
