@@ -8,12 +8,12 @@ public static class CalculateCamera
     public static Vector3 GetCalculateZone(Vector3 vector3, Camera _camera, Vector2 _limitation)
     {
         float x = vector3.x;
-        float ration = Ration(_camera);
+        float aspectRatio = AspectRatio(_camera);
         
-        if (vector3.x + _camera.orthographicSize * ration > _limitation.x / 2 || vector3.x - _camera.orthographicSize * ration < -_limitation.x / 2)
+        if (vector3.x + _camera.orthographicSize * aspectRatio > _limitation.x / 2 || vector3.x - _camera.orthographicSize * aspectRatio < -_limitation.x / 2)
         {
-            x = Mathf.Abs(vector3.x) + _camera.orthographicSize * ration - _limitation.x / 2;
-            if (vector3.x + _camera.orthographicSize * ration > _limitation.x / 2)
+            x = Mathf.Abs(vector3.x) + _camera.orthographicSize * aspectRatio - _limitation.x / 2;
+            if (vector3.x + _camera.orthographicSize * aspectRatio > _limitation.x / 2)
             {
                 vector3.x -= x;
             }
@@ -43,9 +43,9 @@ public static class CalculateCamera
     public static Vector2 CheckZoneCollider(Vector2 startPoint, Vector2 delta, Camera _camera, Vector2 _limitation)
     {
         float X = 0;
-        float ration = Ration(_camera);
+        float aspectRatio = AspectRatio(_camera);
         
-        if (startPoint.x + _camera.orthographicSize * ration > _limitation.x / 2 || startPoint.x - _camera.orthographicSize * ration < -_limitation.x / 2)
+        if (startPoint.x + _camera.orthographicSize * aspectRatio > _limitation.x / 2 || startPoint.x - _camera.orthographicSize * aspectRatio < -_limitation.x / 2)
         {
             X = delta.x;
         }
@@ -59,7 +59,7 @@ public static class CalculateCamera
         return new Vector2(X, Y);
     }
 
-    private static float Ration(Camera _camera)
+    private static float AspectRatio(Camera _camera)
     {
         return (float)_camera.pixelWidth / (float)_camera.pixelHeight;
     }
