@@ -23,14 +23,14 @@ public class ProducerResourceProgresBar : MonoBehaviour
     private Image _backGround;
     private ResourceValueProducerComponent _resourceValueProducerComponent;
 
-    private Sprite _starIconSprite;
+    private Sprite _startIconSprite;
     private Vector3 _startPosition;
 
     private void Start()
     {
         SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueProducerComponentEvent>(OnCurrentResourceValueProducer);
         _backGround = GetComponent<Image>();
-        _starIconSprite = imageIcon.sprite;
+        _startIconSprite = imageIcon.sprite;
         _resourceValueProducerComponent = GetComponentInParent<ResourceValueProducerComponent>();
         _startPosition = transform.localPosition;
     }
@@ -60,7 +60,7 @@ public class ProducerResourceProgresBar : MonoBehaviour
         _backGround.enabled = true;
         _backGround.sprite = stopSprite;
         filling.fillAmount = 0f;
-        imageIcon.sprite = _starIconSprite;
+        imageIcon.sprite = _startIconSprite;
     }
 
     private void FillingImageIcon(Sprite spriteIcon)

@@ -103,12 +103,12 @@ namespace Markert
 
         public int[] GetAllPriceIndex()
         {
-            var Prices = new int[_countResource];
+            var prices = new int[_countResource];
             for (int i = 0; i < _countResource; i++)
             {
-                Prices[i] = CalculatePriceOne(_sold + i);
+                prices[i] = CalculatePriceOne(_sold + i);
             }
-            return Prices;
+            return prices;
         }
 
         private void FillingResource()
@@ -139,7 +139,7 @@ namespace Markert
                 buy.interactable = true;
                 buyAll.interactable = true;
 
-                iconImage.color = new Color(1, 1, 1, 1f);
+                iconImage.color = Color.white;
                 _priceAll = 0;
 
                 buy.GetComponentInChildren<TextMeshProUGUI>().text = _priceOne.ToString("f0");
