@@ -54,7 +54,7 @@ namespace Main
 
             _toggle.interactable = false;
 
-            System.Action invoke = () =>
+            System.Action calculateToggle = () =>
             {
                 walkthrough.CalculateToggle(this);
             };
@@ -66,16 +66,16 @@ namespace Main
                 if (resource.name == "Resource_Level_1")
                 {
                     _toggle.isOn = true;
-                    invoke();
+                    calculateToggle();
                     return;
                 }
 
-                Belmera.Game.Level.Level lvl = Belmera.Game.Level.Level.Instance;
+                Belmera.Game.Level.Level level = Belmera.Game.Level.Level.Instance;
                 PiratesLevelConfig piratesLevelConfig = null;
 
-                if (lvl != null)
+                if (level != null)
                 {
-                    piratesLevelConfig = lvl.LevelConfig as PiratesLevelConfig;
+                    piratesLevelConfig = level.LevelConfig as PiratesLevelConfig;
                 }
 
                 if (countResource > 0)
@@ -84,7 +84,7 @@ namespace Main
 
                     if (!_isOpen_lvl)
                     {
-                        invoke();
+                        calculateToggle();
                         _toggle.isOn = true;
                     }
                 }
@@ -97,7 +97,7 @@ namespace Main
                 if (piratesLevelConfig == config)
                 {
                     _toggle.isOn = true;
-                    invoke();
+                    calculateToggle();
                     _isOpen_lvl = true;
                 }
             }
@@ -108,33 +108,33 @@ namespace Main
             return _textlvl.text;
         }
 
-        public void CalculateWalkhrough(bool isTru)
+        public void CalculateWalkhrough(bool isOn)
         {
             if (imageWalkhrough == null)
             {
                 return;
             }
-            _toggle.isOn = isTru;
+            _toggle.isOn = isOn;
 
             if (!_toggle.interactable)
             {
-                _toggle.interactable = isTru;
+                _toggle.interactable = isOn;
             }
 
-            imageWalkhrough.gameObject.SetActive(isTru);
+            imageWalkhrough.gameObject.SetActive(isOn);
             imageWalkhrough.GetComponent<RectTransform>().localPosition = Vector3.zero;
 
-            if (isTru)
+            if (isOn)
             {
                 List<GameObject> gameObjects = imageWalkhrough.GetComponent<Walkthrough_MoveImage>().GetListGameObject();
-                var locked = LocalizationManager.Instance.GetString(keyLocal).Split(new[] { "\\n" }, System.StringSplitOptions.None);
+                var tooltipTexts = LocalizationManager.Instance.GetString(keyLocal).Split(new[] { "\\n" }, System.StringSplitOptions.None);
 
                 for (int i = 0; i < gameObjects.Count; i++)
                 {
-                    ButtonWalkthrough[] wlkTrh = gameObjects[i].GetComponentsInChildren<ButtonWalkthrough>();
-                    foreach (ButtonWalkthrough item in wlkTrh)
+                    ButtonWalkthrough[] buttonWalkthroughs = gameObjects[i].GetComponentsInChildren<ButtonWalkthrough>();
+                    foreach (ButtonWalkthrough item in buttonWalkthroughs)
                     {
-                        item.KeyLocalization = locked[i];
+                        item.KeyLocalization = tooltipTexts[i];
                     }
                 }
             }
