@@ -25,17 +25,17 @@ namespace Main
 
         public override void Show()
         {
-            bool noEmpty = false;
+            bool hasEmptySlot = false;
             for (int i = 0; i < _playerStrings.Length; i++)
             {
                 if (!_playerStrings[i].activeInHierarchy)
                 {
-                    noEmpty = true;
+                    hasEmptySlot = true;
                     break;
                 }
             }
 
-            if (!noEmpty)
+            if (!hasEmptySlot)
             {
                 _addPlayer.interactable = false;
             }
@@ -87,7 +87,7 @@ namespace Main
 
         public void ChangeSelectedPlayer()
         {
-            bool needRefreshScreenSize = ProfileManager.Instance.GetActiveProfile<Profile.PiratesPlayerProfile>().Fullscreen;
+            bool wasFullscreen = ProfileManager.Instance.GetActiveProfile<Profile.PiratesPlayerProfile>().Fullscreen;
 
             foreach (Toggle toggle in _toggleGroup.ActiveToggles())
             {
@@ -99,7 +99,7 @@ namespace Main
             AudioManager.Instance.SetMusicVolume(ProfileManager.Instance.GetActiveProfile<Profile.PiratesPlayerProfile>().MusicVolume);
             CursorManager.Instance.UpdateSystemCursor();
 
-            if (needRefreshScreenSize != ProfileManager.Instance.GetActiveProfile<Profile.PiratesPlayerProfile>().Fullscreen)
+            if (wasFullscreen != ProfileManager.Instance.GetActiveProfile<Profile.PiratesPlayerProfile>().Fullscreen)
             {
                 ScreenSizeManager.Instance.CheckScreenSize();
             }
