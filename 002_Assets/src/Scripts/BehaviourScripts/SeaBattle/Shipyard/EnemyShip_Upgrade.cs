@@ -14,17 +14,17 @@ public class EnemyShip_Upgrade : MonoBehaviour
     [SerializeField] private List<GameObject> listCursedPirate;
     private void Start()
     {
-        string str =  "";
+        string levelDigits =  "";
         string scene = SceneManager.GetActiveScene().name;
         foreach (char c in scene)
         {
             if (char.IsDigit(c))
             {
-                str += c;
+                levelDigits += c;
             }
         }
 
-        int shipIndex = System.Convert.ToInt32(str) + 1;
+        int shipIndex = System.Convert.ToInt32(levelDigits) + 1;
         
         if (shipIndex <= 4)
         {

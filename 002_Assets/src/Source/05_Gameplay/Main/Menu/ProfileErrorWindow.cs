@@ -23,9 +23,9 @@ namespace Main
                 return;
             }
 
-            string str = LocalizationManager.Instance.GetString(_textKey);
-            str = str.Replace("%PLAYER_NAME%", ProfileManager.CorruptedProfileName);
-            _text.text = str;
+            string message = LocalizationManager.Instance.GetString(_textKey);
+            message = message.Replace("%PLAYER_NAME%", ProfileManager.CorruptedProfileName);
+            _text.text = message;
             ProfileManager.Instance.SetActiveProfile<PiratesPlayerProfile>(string.Empty);
             ProfileManager.CurrentProfileCorrupted = false;
             CurrentWindow = null;

@@ -26,9 +26,9 @@ namespace Main
             Show();
             _documentPath = path;
             _trackIndex = trackIndex;
-            string str = LocalizationManager.Instance.GetString(_localeKey);
-            str = str.Replace("%PATH%", path);
-            _text.text = str;
+            string message = LocalizationManager.Instance.GetString(_localeKey);
+            message = message.Replace("%PATH%", path);
+            _text.text = message;
         }
 
         public void Ok()

@@ -23,9 +23,9 @@ namespace Main
         {
             Show();
             _documentPath = path;
-            string str = LocalizationManager.Instance.GetString(localeKey);
-            str = str.Replace("%PATH%", path);
-            text.text = str;
+            string message = LocalizationManager.Instance.GetString(localeKey);
+            message = message.Replace("%PATH%", path);
+            text.text = message;
         }
 
         public void Ok()
