@@ -50,9 +50,9 @@ namespace SeaBattle
 
                 isCreatePirate = true;
                 
-                var tempPirate = Instantiate(pirate, pointCreatePirate.position, Quaternion.identity);
-                tempPirate.FourGeneration = this;
-                tempPirate.LevelObjectGrapnel = _levelObjectGrapnel;
+                var newPirate = Instantiate(pirate, pointCreatePirate.position, Quaternion.identity);
+                newPirate.FourGeneration = this;
+                newPirate.LevelObjectGrapnel = _levelObjectGrapnel;
             }
         }
     }

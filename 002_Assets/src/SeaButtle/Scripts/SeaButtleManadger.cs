@@ -16,7 +16,7 @@ namespace SeaBattle
         
         private ITriggerHandler _startLevelHandler;
         private ITriggerHandler _winLevelHandler;
-        private ITriggerHandler _loserLevelHandler;
+        private ITriggerHandler _loseLevelHandler;
 
         protected override void OnDestroy()
         {
@@ -44,8 +44,8 @@ namespace SeaBattle
 
             if (loseLvl != null)
             {
-                _loserLevelHandler = loseLvl.GetHandler();
-                _loserLevelHandler.Start();
+                _loseLevelHandler = loseLvl.GetHandler();
+                _loseLevelHandler.Start();
             }
         }
         
@@ -63,7 +63,7 @@ namespace SeaBattle
                     FindObjectOfType<WinPanel_SeaBattle>().Show();
                 }
                 
-                if (triggerHandlerEvent.Target == _loserLevelHandler)
+                if (triggerHandlerEvent.Target == _loseLevelHandler)
                 {
                     FindObjectOfType<LosePanel_SeaBattle>().Show();
                 }

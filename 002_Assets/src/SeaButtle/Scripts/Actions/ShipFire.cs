@@ -13,16 +13,16 @@ namespace SeaBattle
         [SerializeField] private float timeDelay = 5f;
         [SerializeField] private float timeTheGapHpFriendly = 3f;
 
-        private ResourceValue _tempResourceValue;
+        private ResourceValue _damageResourceValue;
         
         protected override void Start()
         {
             base.Start();
             
-            _tempResourceValue = new ResourceValue();
+            _damageResourceValue = new ResourceValue();
 
-            _tempResourceValue.Resource = resourceValue.Resource;
-            _tempResourceValue.Amount = -3;
+            _damageResourceValue.Resource = resourceValue.Resource;
+            _damageResourceValue.Amount = -3;
             
             StartCoroutine(TheGapHp());
         }
@@ -33,7 +33,7 @@ namespace SeaBattle
             while (true)
             {
                 SceneSingleton<Belmera.Game.Level.Level>.Instance
-                    .ModifyResourceCount(_tempResourceValue);
+                    .ModifyResourceCount(_damageResourceValue);
 
                 yield return new WaitForSeconds(timeTheGapHpFriendly);
             }

@@ -18,7 +18,7 @@ namespace SeaBattle
         public Resource Resource => resource;
 
         protected Coroutine coroutineAddResource;
-        private float tempCountUnits;
+        private float shownCountUnits;
 
         protected virtual void Start()
         {
@@ -27,7 +27,7 @@ namespace SeaBattle
             
             textResource = GetComponentInChildren<TextMeshProUGUI>();
 
-            tempCountUnits = countUnits;
+            shownCountUnits = countUnits;
             
             UpdateTextResource(countUnits);
         }
@@ -59,8 +59,8 @@ namespace SeaBattle
             {
                 time += Time.deltaTime;
                 
-                tempCountUnits = Mathf.Lerp(tempCountUnits, countResource, time);
-                filling.fillAmount = Mathf.Lerp(tempCountUnits, countResource, time) / countUnits;
+                shownCountUnits = Mathf.Lerp(shownCountUnits, countResource, time);
+                filling.fillAmount = Mathf.Lerp(shownCountUnits, countResource, time) / countUnits;
                 yield return null;
             }
         }
