@@ -41,8 +41,8 @@ namespace Level.Tutorial
                 
                 if (countEntry == 2)
                 {
-                    var resource = ((PiratesLevelConfig)Belmera.Game.Level.Level.Instance.LevelConfig).OnLevelResources.First();
-                    Belmera.Game.Level.Level.Instance.ModifyResourceCount(resource.Resource, 40, false);
+                    var levelResource = ((PiratesLevelConfig)Belmera.Game.Level.Level.Instance.LevelConfig).OnLevelResources.First();
+                    Belmera.Game.Level.Level.Instance.ModifyResourceCount(levelResource.Resource, 40, false);
                 }
                 
             }

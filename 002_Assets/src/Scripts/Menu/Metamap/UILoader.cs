@@ -17,8 +17,8 @@ namespace Level
         {
             for (int i = 0; i < prefabsUI.Length; i++)
             {
-                Canvas uiPrefab = Instantiate(prefabsUI[i], uiParent);
-                uiPrefab.worldCamera = camera;
+                Canvas canvas = Instantiate(prefabsUI[i], uiParent);
+                canvas.worldCamera = camera;
             }
         }
     }
