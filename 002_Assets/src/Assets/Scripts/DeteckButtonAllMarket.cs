@@ -41,7 +41,7 @@ public class DeteckButtonAllMarket : MonoBehaviour, IPointerEnterHandler, IPoint
         if (indexPrice.Length == 1)
         {
             toolTip.SetContainer(0, indexPrice[0], false);
-            toolTip.SetThee();
+            toolTip.SetThree();
             toolTip.SetContainer(0, indexPrice[0], true);
         }
         else
@@ -53,7 +53,7 @@ public class DeteckButtonAllMarket : MonoBehaviour, IPointerEnterHandler, IPoint
                     if (!isLead)
                     {   
                         isLead = true;
-                        toolTip.SetThee();
+                        toolTip.SetThree();
                     }
                     summAll += indexPrice[i];
                     continue;

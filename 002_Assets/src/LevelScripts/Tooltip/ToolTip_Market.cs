@@ -24,7 +24,7 @@ namespace Level
             imageToolTip.transform.position = pointUI + Vector3.left * 165f;
         }
 
-        public void SetThee()
+        public void SetThree()
         {
             TextMeshProUGUI textMeshProUGUI = Instantiate(textThree, imageToolTip.transform);
             _listGameObject.Add(textMeshProUGUI.gameObject);

@@ -82,7 +82,7 @@ namespace Main
                 }
                 for (int i = 0; i < _arrayWalkthrough_lvl.Length; i++)
                 {
-                    _arrayWalkthrough_lvl[i].InstalizeWalkthrough(this);
+                    _arrayWalkthrough_lvl[i].InitializeWalkthrough(this);
                 }
                 butOpenClosed.onClick?.Invoke();
             };

@@ -32,7 +32,7 @@ namespace Main
         public Toggle Toggle { get { return _toggle; } }
         public static bool _isOpen_lvl;
 
-        public void InstalizeWalkthrough(Walkthrough walkthrough)
+        public void InitializeWalkthrough(Walkthrough walkthrough)
         {
             if (keyLocal == string.Empty)
             {
