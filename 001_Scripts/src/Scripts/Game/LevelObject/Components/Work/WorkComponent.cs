@@ -157,8 +157,7 @@ namespace Belmera.Game.LevelObject.Components.Work
         private void OnBonusEvent(BonusEvent bonusEvent)
         {
             if (!(bonusEvent.Target is WorkSpeedBonus bonus)) return;
-            var levelObjectBonus = bonus;
-            if (levelObjectBonus == null || !levelObjectBonus.IsLevelObjectAffected(LevelObject)) return;
+            if (bonus == null || !bonus.IsLevelObjectAffected(LevelObject)) return;
             RefreshResultSpeedBonus();
         }
 
@@ -166,8 +165,8 @@ namespace Belmera.Game.LevelObject.Components.Work
         {
             _resultSpeedBonus = 1;
             if (SceneSingleton<Game.Level.Level>.Instance == null) return;
-            var workSpeedBonus = SceneSingleton<Game.Level.Level>.Instance.GetBonuses<WorkSpeedBonus>();
-            foreach (var speedBonus in workSpeedBonus)
+            var workSpeedBonuses = SceneSingleton<Game.Level.Level>.Instance.GetBonuses<WorkSpeedBonus>();
+            foreach (var speedBonus in workSpeedBonuses)
             {
                 if (!speedBonus.IsLevelObjectAffected(LevelObject)) continue;
                 _resultSpeedBonus *= speedBonus.SpeedModifier;
@@ -345,9 +344,9 @@ namespace Belmera.Game.LevelObject.Components.Work
 
         public bool HasResorcesForWorker()
         {
-            foreach (var workerComponentState in ComponentStates)
+            foreach (var workComponentState in ComponentStates)
             {
-                if (workerComponentState.HasResourcesForWorkers())
+                if (workComponentState.HasResourcesForWorkers())
                 {
                     return true;
                 }
