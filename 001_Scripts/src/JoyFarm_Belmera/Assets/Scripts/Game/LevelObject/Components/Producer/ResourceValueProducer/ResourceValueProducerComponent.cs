@@ -74,8 +74,8 @@ namespace Belmera.Game.LevelObject.Components.Producer.ResourceValueProducer
         private void OnBonusEvent(BonusEvent bonusEvent)
         {
             if (!(bonusEvent.Target is ResourceValueProducerSpeedBonus)) return;
-            var runnerSpeedBonus = (ResourceValueProducerSpeedBonus) bonusEvent.Target;
-            if (runnerSpeedBonus == null || !runnerSpeedBonus.IsLevelObjectAffected(LevelObject)) return;
+            var producerSpeedBonus = (ResourceValueProducerSpeedBonus) bonusEvent.Target;
+            if (producerSpeedBonus == null || !producerSpeedBonus.IsLevelObjectAffected(LevelObject)) return;
             RefreshResultSpeedBonus();
         }
 
