@@ -520,9 +520,8 @@ namespace Belmera.Game.NavGraph
                             continue;
                         }
 
-                        var tempPosition = tempPosition2;
-                        if (_obstacles.Any(o => o > tempPosition1 && o < tempPosition ||
-                                               o < tempPosition1 && o > tempPosition))
+                        if (_obstacles.Any(o => o > tempPosition1 && o < tempPosition2 ||
+                                               o < tempPosition1 && o > tempPosition2))
                         {
                             continue;
                         }
