@@ -57,7 +57,7 @@ namespace Belmera.Game.NavGraph
 
                 UpdateRoadPosition();
 
-                if (Math.Abs(SceneSingleton<global::Belmera.Game.NavGraph.NavGraph>.Instance.GetPath(this, value,
+                if (Math.Abs(SceneSingleton<NavGraph>.Instance.GetPath(this, value,
                         _currentPath) - float.MaxValue) < float.Epsilon)
                 {
                     // No path found
@@ -83,7 +83,7 @@ namespace Belmera.Game.NavGraph
             var realCenter = (Vector2) transform.position;
             realCenter += _center;
             
-            SceneSingleton<global::Belmera.Game.NavGraph.NavGraph>.Instance.AddAgent(ref realCenter, out _edgeIndex, out var edgePosition);
+            SceneSingleton<NavGraph>.Instance.AddAgent(ref realCenter, out _edgeIndex, out var edgePosition);
 
             _positionArray[0] = edgePosition;
 

@@ -2,9 +2,9 @@ using Belmera.Common.Events;
 
 namespace Belmera.Game.NavGraph
 {
-    public class NavGraphEvent : BaseEvent<NavGraphEventType, global::Belmera.Game.NavGraph.NavGraph>
+    public class NavGraphEvent : BaseEvent<NavGraphEventType, NavGraph>
     {
-        public NavGraphEvent(NavGraphEventType eventSubtype, global::Belmera.Game.NavGraph.NavGraph target)
+        public NavGraphEvent(NavGraphEventType eventSubtype, NavGraph target)
         {
             EventSubtype = eventSubtype;
             Target = target;

@@ -34,12 +34,12 @@ namespace Belmera.Game.NavGraph
 
         private void OnEnable()
         {
-            SceneSingleton<global::Belmera.Game.NavGraph.NavGraph>.Instance?.AddPoint(this);
+            SceneSingleton<NavGraph>.Instance?.AddPoint(this);
         }
 
         private void OnDisable()
         {
-            SceneSingleton<global::Belmera.Game.NavGraph.NavGraph>.Instance?.RemovePoint(this);
+            SceneSingleton<NavGraph>.Instance?.RemovePoint(this);
         }
 
         private void Update()
