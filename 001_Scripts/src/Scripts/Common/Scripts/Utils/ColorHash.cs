@@ -16,7 +16,7 @@ namespace Belmera.Utils
                 return ColorsHashDictionary[inputString];
             }
 
-            var sum = inputString.Select(t => (double) t).Sum();
+            var sum = inputString.Select(character => (double) character).Sum();
 
             var decimalPoint = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 

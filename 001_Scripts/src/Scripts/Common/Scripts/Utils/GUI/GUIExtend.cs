@@ -7,10 +7,10 @@ namespace Belmera.Utils
         public static void LabelOutlined(
             Rect position,
             string text,
-            GUIStyle mainStylestyle = null,
+            GUIStyle mainStyle = null,
             GUIStyle outlineStyle = null)
         {
-            mainStylestyle ??= new GUIStyle {normal = {textColor = Color.white}};
+            mainStyle ??= new GUIStyle {normal = {textColor = Color.white}};
             outlineStyle ??= new GUIStyle {normal = {textColor = Color.black}};
 
             GUI.Label(new Rect(position.x - 1, position.y -1, position.width, position.height), text, outlineStyle);
@@ -18,7 +18,7 @@ namespace Belmera.Utils
             GUI.Label(new Rect(position.x -1, position.y + 1, position.width, position.height), text, outlineStyle);
             GUI.Label(new Rect(position.x + 1, position.y + 1, position.width, position.height), text, outlineStyle);
             
-            GUI.Label(position, text, mainStylestyle);
+            GUI.Label(position, text, mainStyle);
         }
     }
 }
