@@ -493,7 +493,7 @@ namespace Game.Tests
                 ComponentState<VisibilityAreaComponentState>(default(AreaComponentStateType), new[] { "Lit" },
                     ("_areas", new List<Area> { Data<Area>(("_center", new Vector2(0, 1)), ("_radius", 2f)) }))
             }));
-            List<string> events = RecordEvents<VisibilityAreComponentEvent>(e => e.EventSubtype.ToString());
+            List<string> events = RecordEvents<VisibilityAreaComponentEvent>(e => e.EventSubtype.ToString());
             gameObject.SetActive(true);
             UnityHost.RunFor(0.1f);
             Assert.Equal(new[] { area }, AreasOn(near));

@@ -11,7 +11,7 @@ namespace Belmera.Game.Resources
 
         public IEnumerable<WorkerResource> AlsoCanActAs => _alsoCanActAs;
 
-        public bool CanActAS(WorkerResource workerResource)
+        public bool CanActAs(WorkerResource workerResource)
         {
             return workerResource == this || _alsoCanActAs.Contains(workerResource);
         }

@@ -96,7 +96,7 @@ namespace Belmera.Game.TaskManagement
             {
                 foreach (TaskCost cost in taskInQueue.WorkerCosts)
                 {
-                    if (((WorkerResource) taskWorker.WorkerResource).CanActAS((WorkerResource) cost.Resource))
+                    if (((WorkerResource) taskWorker.WorkerResource).CanActAs((WorkerResource) cost.Resource))
                     {
                         Tuple<IReadOnlyDictionary<int, float[]>, float> waypoint = taskInQueue.Target.GetComponent<LevelObject.Components.Work.WorkComponent>()
                             .GetNearestFreeWaypointWithDistance(taskWorker.GetComponent<NavGraph.NavGraphAgent>(), false);
@@ -218,7 +218,7 @@ namespace Belmera.Game.TaskManagement
 
                     foreach (TaskCost taskCost in taskInQueue.WorkerCosts)
                     {
-                        if (((WorkerResource) workerComponent.WorkerResource).CanActAS((WorkerResource) taskCost.Resource))
+                        if (((WorkerResource) workerComponent.WorkerResource).CanActAs((WorkerResource) taskCost.Resource))
                         {
                             if (taskInQueue.Target == null)
                             {

@@ -23,7 +23,7 @@ namespace Belmera.Game.LevelObject.Components.VisibilityArea
             base.OnActivationComplete();
             UpdateAffectedObjects();
             SceneSingleton<Belmera.Common.Events.EventManager>.Instance.DispatchEvent(
-                new VisibilityAreComponentEvent(VisibilityAreComponentEventType.Activate, this));
+                new VisibilityAreaComponentEvent(VisibilityAreaComponentEventType.Activate, this));
         }
 
         protected override void DeactivateCurrentState()
@@ -31,8 +31,8 @@ namespace Belmera.Game.LevelObject.Components.VisibilityArea
             base.DeactivateCurrentState();
             foreach (var visibilityComponent in _lastAffectedComponents)
                 visibilityComponent.RemoveArea(this);
-            SceneSingleton<Belmera.Common.Events.EventManager>.Instance?.DispatchEvent(new VisibilityAreComponentEvent(
-                VisibilityAreComponentEventType.Diactivate, this));
+            SceneSingleton<Belmera.Common.Events.EventManager>.Instance?.DispatchEvent(new VisibilityAreaComponentEvent(
+                VisibilityAreaComponentEventType.Diactivate, this));
         }
 
         protected override void OnAreasChanged()

@@ -2,9 +2,9 @@ using Belmera.Common.Events;
 
 namespace Belmera.Game.LevelObject.Components.VisibilityArea
 {
-    public class VisibilityAreComponentEvent : BaseEvent<VisibilityAreComponentEventType, VisibilityAreaComponent>
+    public class VisibilityAreaComponentEvent : BaseEvent<VisibilityAreaComponentEventType, VisibilityAreaComponent>
     {
-        public VisibilityAreComponentEvent(VisibilityAreComponentEventType eventSubtype, VisibilityAreaComponent target)
+        public VisibilityAreaComponentEvent(VisibilityAreaComponentEventType eventSubtype, VisibilityAreaComponent target)
         {
             EventSubtype = eventSubtype;
             Target = target;
