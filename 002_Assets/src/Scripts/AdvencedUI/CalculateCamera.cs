@@ -61,6 +61,6 @@ public static class CalculateCamera
 
     private static float AspectRatio(Camera _camera)
     {
-        return (float)_camera.pixelWidth / (float)_camera.pixelHeight;
+        return (float)_camera.pixelWidth / _camera.pixelHeight;
     }
 }

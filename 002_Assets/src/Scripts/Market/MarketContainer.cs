@@ -172,7 +172,7 @@ namespace Markert
         {
             if (sold <= _cap)
             {
-                return Mathf.CeilToInt((_entryPrice - _exitPrice) * Mathf.Pow((float)sold / (float)_cap, 2.0f) + 2.0f * (_exitPrice - _entryPrice) * ((float)sold / (float)_cap) + _entryPrice);
+                return Mathf.CeilToInt((_entryPrice - _exitPrice) * Mathf.Pow((float)sold / _cap, 2.0f) + 2.0f * (_exitPrice - _entryPrice) * ((float)sold / _cap) + _entryPrice);
             }
             else
             {

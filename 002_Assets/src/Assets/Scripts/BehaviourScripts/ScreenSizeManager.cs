@@ -47,7 +47,7 @@ public class ScreenSizeManager : ApplicationSingleton<ScreenSizeManager>
         }
         
         _windowName = Application.productName;
-        _factAspectRatio = (float)Screen.currentResolution.width / (float)Screen.currentResolution.height;
+        _factAspectRatio = (float)Screen.currentResolution.width / Screen.currentResolution.height;
         StartCoroutine(DoCheckScreenSize());
         StartCoroutine(AsyncMenu());
         SetWindowTitle(SceneSingleton<LocalizationManager>.Instance.GetString("application_name"));
@@ -87,17 +87,17 @@ public class ScreenSizeManager : ApplicationSingleton<ScreenSizeManager>
         {
             Screen.fullScreen = true;
             Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
-            _targetAspectRatio = Mathf.Clamp(_factAspectRatio, (float)4 / (float)3, (float)16 / (float)9);
-            Screen.SetResolution((int)((float)Screen.currentResolution.height * _targetAspectRatio), Screen.currentResolution.height, FullScreenMode.FullScreenWindow);
+            _targetAspectRatio = Mathf.Clamp(_factAspectRatio, 4f / 3f, 16f / 9f);
+            Screen.SetResolution((int)(Screen.currentResolution.height * _targetAspectRatio), Screen.currentResolution.height, FullScreenMode.FullScreenWindow);
         }
         else
         {
             Screen.fullScreen = false;
             Screen.fullScreenMode = FullScreenMode.Windowed;
             _windowHeight = Mathf.Min(768, Screen.currentResolution.height - 200);
-            _targetAspectRatio = Mathf.Clamp(_factAspectRatio, (float)4 / (float)3, (float)16 / (float)9);
+            _targetAspectRatio = Mathf.Clamp(_factAspectRatio, 4f / 3f, 16f / 9f);
             _factAspectRatio = _targetAspectRatio;
-            _windowWidth = (int) ((float)_windowHeight * _targetAspectRatio);
+            _windowWidth = (int) (_windowHeight * _targetAspectRatio);
             Screen.SetResolution(_windowWidth, _windowHeight, FullScreenMode.Windowed);
         }
         
