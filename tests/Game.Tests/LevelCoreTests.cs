@@ -830,6 +830,7 @@ namespace Game.Tests
                 GameObject agent = Inactive("Agent", position);
                 agent.AddComponent<NavGraphAgent>();
                 agent.SetActive(true);
+                Assert.Equal(agent.GetComponent<NavGraphAgent>().Keys.Count(), agent.GetComponent<NavGraphAgent>().Count);
                 return (Vector2)agent.transform.position;
             }).ToArray();
             Assert.Equal(new[] { new Vector2(4, 0), new Vector2(0, 0), new Vector2(10, 10), new Vector2(6, 0) }, snapped, Near);
@@ -1028,6 +1029,9 @@ namespace Game.Tests
             UnityHost.RunFor(2f);
             Assert.Equal(5, _level.GetResourceCount(_gold));
             Assert.Equal("Work", mine.CurrentStateName);
+            mine.GetComponent<ResourceValueProducerComponent>().StartToContinue();
+            UnityHost.RunFor(0.9f);
+            Assert.Equal(10, _level.GetResourceCount(_gold));
         }
 
         [Fact]
@@ -1062,6 +1066,7 @@ namespace Game.Tests
             Assert.Equal(int.MaxValue, _level.GetResourceLimit(_gold));
             _level.ModifyResourceCount(_gold, -30);
             _level.ModifyResourceCount(Value(_gold, 25), true);
+            _level.ModifyResourceLimit(_gold, 5);
             _level.ModifyResourceLimit(_gold, 40 - int.MaxValue);
             _level.ModifyResourceCount(_gold, 100);
             _level.ModifyResourceLimit(_gold, -10);
@@ -1071,7 +1076,7 @@ namespace Game.Tests
             Assert.Equal(10, config.OnLevelResources[0].Amount);
             Assert.Equal(new[]
             {
-                "ResourceValueChanged Gold 0", "ResourceToWork Gold 25", "ResourceValueChanged Gold 25", "ResourceLimitChanged Gold 25",
+                "ResourceValueChanged Gold 0", "ResourceToWork Gold 25", "ResourceValueChanged Gold 25", "ResourceLimitChanged Gold 25", "ResourceLimitChanged Gold 25",
                 "ResourceValueChanged Gold 40", "ResourceLimitChanged Gold 40", "ResourceValueChanged Gold 30"
             }, events);
 
@@ -1200,6 +1205,13 @@ namespace Game.Tests
             float time = _level.CurrentLevelTime;
             UnityHost.RunFor(1f);
             Assert.Equal(time, _level.CurrentLevelTime);
+            PiratesLevelConfig config = (PiratesLevelConfig)_level.LevelConfig;
+            UnityEngine.Object.Destroy(_level.gameObject);
+            UnityHost.Frame();
+            _level = CreateLevel(config);
+            _level.ModifyResourceCount(_gold, 50);
+            _level.ModifyResourceCount(_wood, 5);
+            Assert.Equal(2, events.Count(e => e == "LevelComplete"));
         }
 
         [Fact]
@@ -1325,6 +1337,8 @@ namespace Game.Tests
             UnityHost.RunFor(0.2f);
             Assert.Equal(new[] { 0, 1, 77, 2, 3, 77, 4, 5, 77 }, parts.SelectMany(p => p.GetComponentsInChildren<Renderer>()).Select(r => r.sortingOrder));
             Assert.Equal(new[] { 150, 151, 0 }, palmRenderers.Select(r => r.sortingOrder));
+            parts[2].transform.position = new Vector2(0, 3);
+            Assert.Equal(0, parts[1].GetComponent<SortablePart>().CompareTo(parts[2].GetComponent<SortablePart>()));
         }
 
         private static GameObject SortableObject(float y)

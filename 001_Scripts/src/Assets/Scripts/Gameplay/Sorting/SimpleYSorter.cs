@@ -27,7 +27,7 @@ namespace Belmera.Game.Sorting
         private void Awake()
         {
             var sortingGroup = GetComponent<SortingGroup>();
-            if (sortingGroup != null)
+            if (sortingGroup != null && Application.isPlaying)
             {
                 Destroy(sortingGroup);
             }

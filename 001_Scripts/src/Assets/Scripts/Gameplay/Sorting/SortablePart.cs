@@ -32,7 +32,7 @@ namespace Belmera.Game.Sorting
 
         public int CompareTo(SortablePart other)
         {
-            if (this == other)
+            if (this == other || transform.position.y == other.transform.position.y)
             {
                 return 0;
             }

@@ -123,6 +123,7 @@ namespace Belmera.Game.Level
             if (SceneSingleton<EventManager>.Instance != null)
             {
                 SceneSingleton<EventManager>.Instance.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+                SceneSingleton<EventManager>.Instance.RemoveEventListener<LevelConditionEvent>(OnLevelConditionEvent);
             }
 
             Time.timeScale = 1f;
@@ -189,7 +190,7 @@ namespace Belmera.Game.Level
         public void ModifyResourceLimit(Resource resource, int limitModifier)
         {
             LimitedResourceValue levelResource = GetLevelResource(resource);
-            levelResource.EntryPrice = Mathf.Clamp(levelResource.EntryPrice + limitModifier, 0, int.MaxValue);
+            levelResource.EntryPrice = (int) System.Math.Clamp((long) levelResource.EntryPrice + limitModifier, 0, int.MaxValue);
             SceneSingleton<EventManager>.Instance?.DispatchEvent(new ResourceValueEvent(ResourceValueEventType.ResourceLimitChanged,levelResource));
             if (levelResource.Amount > levelResource.EntryPrice)
             {

@@ -100,9 +100,10 @@ namespace Belmera.Game.LevelObject.Components.Producer
                 yield return waitForTime;
 
                 var dt = Time.time - _lastStepTime;
+                _lastStepTime = Time.time;
                 if (CurrentState == null) continue;
 
-                _progress = dt  * (Time.timeScale > 1 ? Time.timeScale : 1f)/ CurrentState.Time * SpeedModifier;
+                _progress += dt  * (Time.timeScale > 1 ? Time.timeScale : 1f)/ CurrentState.Time * SpeedModifier;
                     DispatchUpdateEvent();
 
                 if (_progress >= 1f)

@@ -111,7 +111,7 @@ namespace Belmera.Game.LevelObject.Components.Work
                 OnTaskManagerEvent);
             if (CurrentTask != null)
             {
-                SceneSingleton<TaskManagement.TaskManager>.Instance.CancelTask(CurrentTask);
+                SceneSingleton<TaskManagement.TaskManager>.Instance?.CancelTask(CurrentTask);
             }
         }
 
