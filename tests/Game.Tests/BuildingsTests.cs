@@ -118,9 +118,13 @@ namespace Game.Tests
         public void J31_TheTaskMenuOpensWithItsPricesAndTooltipsAndAButtonQueuesItsTask()
         {
             StartLevel();
+            Profile.SavePersistentResourceCount("Plantation_tasks", 10);
+            int tutorialClicks = 0;
+            Belmera.Common.Events.EventManager.Instance.AddEventListener<global::Level.Tutorial.TutorialEvent>(e => tutorialClicks++);
 
             ClickOn("Plantation");
             UnityHost.RunFor(0.5f);
+            Assert.Equal(2, tutorialClicks);
             Assert.Equal(Vector3.one, GameObject.Find("HarvestButton").transform.localScale);
             Assert.Equal("10", GameObject.Find("HarvestPrice").GetComponent<TMP_Text>().text);
             Assert.Equal("20", GameObject.Find("ReplantPrice").GetComponent<TMP_Text>().text);
@@ -135,6 +139,7 @@ namespace Game.Tests
             Assert.True(UnityHost.RunUntil(() => Queue().Length == 0, 15f));
             Assert.False(GameObject.Find("PlantationCheck").GetComponent<Image>().enabled);
             Assert.Equal(4, _level.GetResourceCount(_level.LevelConfig.OnLevelResources[2].Resource));
+            Assert.Equal(10, Profile.GetPersistentResourceCount("Plantation_tasks"));
         }
 
         [Fact]

@@ -1244,6 +1244,9 @@ namespace Game.Tests
             Assert.Equal(300, profile.GetPersistentResourceCount("GoldAchieves"));
             Assert.True(File.Exists(Path.Combine(ProfileManager.ProfilesPath, ".profile")));
             Assert.NotNull(GameObject.Find("WinParticles(Clone)"));
+            UnityEngine.Object.Destroy(GameObject.Find("ParticalWin"));
+            UnityHost.Frame();
+            Assert.Null(GameObject.Find("WinParticles(Clone)"));
         }
 
         [Fact]

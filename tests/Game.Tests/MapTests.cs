@@ -52,6 +52,9 @@ namespace Game.Tests
             MouseTo("Level1");
             Assert.Equal("Level 1", Text("MapTooltipText"));
             Assert.Equal("The hidden object is found", Text("HiddenObjectText"));
+            Vector2 corner = Vector2.zero;
+            ScreenLimiterUI.Instance.CalculatePositionLimiter(new GameObject("Tip").transform, new Vector3(10, 10, 0), 100, 60, ref corner);
+            Assert.Equal(new Vector2(60, 40), corner);
 
             ClickOn("SeaBattle1");
             Assert.Equal("Sea battle 1", Text("SelectedLevel"));
@@ -139,6 +142,10 @@ namespace Game.Tests
             Assert.Equal("EnterpriserTrophy", GameObject.Find("AchievementIcon").GetComponent<UnityEngine.UI.Image>().sprite.name);
             Assert.Equal(100, Profile.GetPersistentResourceCount("Achieve_Enterpriser"));
             string description = Text("AchievementDescription");
+            UnityHost.RunFor(2f);
+            Object.FindObjectOfType<Achieves.AchievesUnloced>().OpenAchieves();
+            UnityHost.RunFor(1.5f);
+            Assert.True(UnityHost.GetField<System.Collections.Generic.Dictionary<int, bool>>(GameObject.Find("AchievementAnimation").GetComponent<Animator>(), "_bools")[Animator.StringToHash("Open")]);
 
             SwitchTo(Scenes.LevelMap);
             Camera.main.transform.position = new Vector3(0, -6, -10);

@@ -49,7 +49,9 @@ namespace Game.Tests
             Assert.Equal(32, _logo.sprite.texture.width);
             Assert.False(IsLoaded("Start"));
 
-            Assert.True(UnityHost.RunUntil(() => IsLoaded("Start"), 3.5f));
+            UnityHost.RunFor(2.5f);
+            Assert.False(IsLoaded("Start"));
+            Assert.True(UnityHost.RunUntil(() => IsLoaded("Start"), 1f));
             Assert.True(IsLoaded("Splash"));
         }
 

@@ -14,7 +14,7 @@ public class ParticalWin : SceneSingleton<ParticalWin>
         base.OnDestroy();
         if (_partical != null)
         {
-            Destroy(_partical);
+            Destroy(_partical.gameObject);
         }
     }
 

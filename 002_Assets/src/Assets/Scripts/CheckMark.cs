@@ -100,7 +100,7 @@ public class CheckMark : MonoBehaviour
 
                 float achievesCount = _profile.GetPersistentResourceCount(resourceAchieves.name);
 
-                if(achievesCount > countToAchieves)
+                if(achievesCount >= countToAchieves)
                 {
                     return;
                 }

@@ -173,6 +173,8 @@ namespace Level.Tutorial
                 }
             }
 
+            _triggerHandler?.Stop();
+            _triggerHandler = null;
             if (tutorial.CloseTrigger != null)
             {
                 _triggerHandler = tutorial.CloseTrigger.GetHandler();
@@ -341,7 +343,7 @@ namespace Level.Tutorial
             while (time < duration)
             {
                 time += Time.unscaledDeltaTime;
-                window.transform.localScale = Vector3.LerpUnclamped(Vector3.zero, Vector3.one,  time / duration);
+                window.transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one,  time / duration);
                 yield return null;
             }
         }

@@ -91,6 +91,8 @@ namespace ContextMenu
                         return;
                     }
 
+                    if (i < _levelObject.CurrentState.Tasks.Count - 1) continue;
+
                     if (audioDataNoResources != null)
                     {
                         SceneSingleton<AudioManager>.Instance.PlaySound(null, audioDataNoResources);

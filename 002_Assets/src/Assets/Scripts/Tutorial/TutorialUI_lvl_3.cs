@@ -185,6 +185,8 @@ namespace Level.Tutorial
             }
             
 
+            _triggerHandler?.Stop();
+            _triggerHandler = null;
             if (tutorial.CloseTrigger != null)
             {
                 _triggerHandler = tutorial.CloseTrigger.GetHandler();
@@ -405,7 +407,7 @@ namespace Level.Tutorial
             {
                 time += Time.unscaledDeltaTime;
 
-                gameObject.transform.localScale = Vector3.LerpUnclamped(Vector3.zero, Vector3.one, time / timeTransform);
+                gameObject.transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, time / timeTransform);
                 
                 yield return null;
             }

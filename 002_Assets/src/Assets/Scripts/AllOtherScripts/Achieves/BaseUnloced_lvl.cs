@@ -15,6 +15,7 @@ namespace Achieves
         [SerializeField] private TextMeshProUGUI textDescription;
     
         private Animator _animator;
+        private Coroutine _delayCloseCoroutine;
 
         private void Awake()
         {
@@ -33,7 +34,8 @@ namespace Achieves
                 textDescription.text = SceneSingleton<LocalizationManager>.Instance.GetString(keyLocalizationDescription);
             }
             _animator.SetBool("Open", true);
-            StartCoroutine(DelayClose());
+            if (_delayCloseCoroutine != null) StopCoroutine(_delayCloseCoroutine);
+            _delayCloseCoroutine = StartCoroutine(DelayClose());
         }
 
         private IEnumerator DelayClose()

@@ -29,12 +29,12 @@ public class ScreenLimiterUI : Belmera.Utils.Singleton.SceneSingleton<ScreenLimi
 
         if (positionUI.y - halfSizeY < 0)
         {
-            positionUI = startPosition;
+            positionUI.y = startPosition.y;
             positionUI += Vector3.up * (startPosition.y < halfSizeY ? halfSizeY : startPosition.y);
         }
         else if (positionUI.y + halfSizeY > Screen.height)
         {
-            positionUI = startPosition;
+            positionUI.y = startPosition.y;
             positionUI += Vector3.down * (Screen.height - startPosition.y < halfSizeY ? halfSizeY : Screen.height - startPosition.y);
         }
 

@@ -68,7 +68,7 @@ public class SplashManager : MonoBehaviour
             splash.Image = Sprite.Create(texture, new Rect (0, 0, texture.width, texture.height), Vector2.zero);
         }
 
-        StartCoroutine(ShowNextSplash());
+        _splashCoroutine = StartCoroutine(ShowNextSplash());
     }
 
     private void ShowNextSplashClick()

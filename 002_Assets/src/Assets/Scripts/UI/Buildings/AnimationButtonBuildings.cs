@@ -56,9 +56,9 @@ public class AnimationButtonBuildings : MonoBehaviour
             var itemTasksBuildings = listGameObjectButton[i].GetComponent<ItemTasksBuildings>();
 
             itemTasksBuildings?.FillingButtonEvent();
-
-            SceneSingleton<EventManager>.Instance.DispatchEvent(new TutorialEvent(TutorialEventType.Click, indexClickToTutorialStartOpen));
         }
+
+        SceneSingleton<EventManager>.Instance.DispatchEvent(new TutorialEvent(TutorialEventType.Click, indexClickToTutorialStartOpen));
 
         _isClose = false;
     }
@@ -101,6 +101,7 @@ public class AnimationButtonBuildings : MonoBehaviour
             yield return null;
         }
 
+        if (item != imageCircle.transform) yield break;
         SceneSingleton<EventManager>.Instance.DispatchEvent(new TutorialEvent(TutorialEventType.Click, indexClickToTutorialOpen));
 
     }

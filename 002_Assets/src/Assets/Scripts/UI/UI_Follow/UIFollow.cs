@@ -51,7 +51,7 @@ public class UIFollow : MonoBehaviour
 
         var direction = target.transform.position - _worldCamera.transform.position;
 
-        if (Vector3.Distance(transform.position, _worldCamera.WorldToScreenPoint(target.transform.position)) >= distance)
+        if (Vector2.Distance(transform.position, _worldCamera.WorldToScreenPoint(target.transform.position)) >= distance)
         {
             if (!imageCursor.isActiveAndEnabled)
             {

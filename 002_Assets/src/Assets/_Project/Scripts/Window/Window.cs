@@ -95,6 +95,7 @@ public class Window : MonoBehaviour
 	{
 		var time = 0.0f;
 
+		_animationComplete = false;
 		CurrentWindow = null;
 
 		while (time < timeAnimation)
