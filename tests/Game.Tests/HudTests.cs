@@ -43,7 +43,7 @@ namespace Game.Tests
             Click("HarvestButton");
         }
 
-        private static T Parameter<T>(Animator animator, string field, string name) =>
+        internal static T Parameter<T>(Animator animator, string field, string name) =>
             UnityHost.GetField<Dictionary<int, T>>(animator, field).TryGetValue(Animator.StringToHash(name), out T value) ? value : default;
 
         private static float Highlight(string name) =>

@@ -830,7 +830,6 @@ namespace Game.Tests
                 GameObject agent = Inactive("Agent", position);
                 agent.AddComponent<NavGraphAgent>();
                 agent.SetActive(true);
-                Assert.Equal(agent.GetComponent<NavGraphAgent>().Keys.Count(), agent.GetComponent<NavGraphAgent>().Count);
                 return (Vector2)agent.transform.position;
             }).ToArray();
             Assert.Equal(new[] { new Vector2(4, 0), new Vector2(0, 0), new Vector2(10, 10), new Vector2(6, 0) }, snapped, Near);

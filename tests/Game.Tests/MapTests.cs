@@ -145,7 +145,7 @@ namespace Game.Tests
             UnityHost.RunFor(2f);
             Object.FindObjectOfType<Achieves.AchievesUnloced>().OpenAchieves();
             UnityHost.RunFor(1.5f);
-            Assert.True(UnityHost.GetField<System.Collections.Generic.Dictionary<int, bool>>(GameObject.Find("AchievementAnimation").GetComponent<Animator>(), "_bools")[Animator.StringToHash("Open")]);
+            Assert.True(HudTests.Parameter<bool>(GameObject.Find("AchievementAnimation").GetComponent<Animator>(), "_bools", "Open"));
 
             SwitchTo(Scenes.LevelMap);
             Camera.main.transform.position = new Vector3(0, -6, -10);
